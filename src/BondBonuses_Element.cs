@@ -11,8 +11,6 @@ using I2.Loc;
 using Rewired;
 using UnityEngine;
 using UnityEngine.UI;
-using WorldEvents;
-using WorldGroup;
 
 public class BondBonuses_Element : MonoBehaviour {
 	public void Awake() {

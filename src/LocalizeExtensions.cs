@@ -79,6 +79,7 @@ public static class LocalizeExtensions
                     // Rows end only on a newline right after a closing quote.
                     if (ch == '\n')
                     {
+                        fields.Add(field);
                         rows.Add(fields.ToArray());
                         fields.Clear();
                         field = string.Empty;
@@ -90,7 +91,10 @@ public static class LocalizeExtensions
                     continue;
             }
         }
-        // Text without a final newline still keeps the fields finished so far as the last row.
+        // Text without a final newline still keeps its fields, a just-closed quoted one included, as
+        // the last row.
+        if (quoteState == 2)
+            fields.Add(field);
         if (fields.Count > 0)
             rows.Add(fields.ToArray());
         return rows;

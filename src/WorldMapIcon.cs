@@ -6,7 +6,7 @@
  * so callers must set them again before every call.
  */
 using System.Collections.Generic;
-using EditorExtensions;
+using static EditorExtensions;
 using TMPro;
 using UnityEngine;
 

@@ -11,8 +11,6 @@ using FlowCanvas;
 using ParadoxNotion.Design;
 using UnityEngine;
 using UnityEngine.UI;
-using WorldEvents;
-using WorldGroup;
 
 #endregion
 

@@ -1,0 +1,61 @@
+using System.Collections;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class HelperTests : SceneTest
+    {
+        [Fact]
+        public void LayerMaskContainsOnlyItsLayers()
+        {
+            LayerMask mask = (1 << 3) | (1 << 8);
+            Assert.True(mask.Contains(8));
+            Assert.False(mask.Contains(4));
+        }
+
+        [Fact]
+        public void CompleteRunsNestedEnumeratorsToTheEnd()
+        {
+            var log = new System.Collections.Generic.List<int>();
+            IEnumerator Inner() { log.Add(2); yield return null; log.Add(3); }
+            IEnumerator Outer() { log.Add(1); yield return Inner(); log.Add(4); }
+            Outer().Complete();
+            Assert.Equal(new[] { 1, 2, 3, 4 }, log);
+        }
+
+        [Fact]
+        public void FrustumTestTellsInsideIntersectAndOutside()
+        {
+            // A box between x = -10 and x = 10.
+            var planes = new[] { new Plane(Vector3.right, 10f), new Plane(Vector3.left, 10f) };
+            var inside = new Bounds(Vector3.zero, Vector3.one);
+            var outside = new Bounds(new Vector3(20f, 0f, 0f), Vector3.one);
+            Vector3 min = new Vector3(9f, 0f, 0f), max = new Vector3(11f, 1f, 1f);
+            Assert.Equal(FakeBillboardBatchRenderer.TestPlanesResults.Inside, FakeBillboardBatchRenderer.TestPlanesAABBInternalFast(planes, ref inside));
+            Assert.Equal(FakeBillboardBatchRenderer.TestPlanesResults.Outside, FakeBillboardBatchRenderer.TestPlanesAABBInternalFast(planes, ref outside));
+            Assert.Equal(FakeBillboardBatchRenderer.TestPlanesResults.Intersect, FakeBillboardBatchRenderer.TestPlanesAABBInternalFast(planes, ref min, ref max, true));
+        }
+
+        [Fact]
+        public void HudPartFollowsGameplaySettings()
+        {
+            var go = new GameObject("Compass");
+            go.SetActive(false);
+            var group = go.AddComponent<CanvasGroup>();
+            var visibility = go.AddComponent<HUDVisibility>();
+            visibility.Group = group;
+            visibility.HUDType = HUDVisibility.EHUDType.ShowCompass;
+            SettingsDescription.Settings = new SettingsDescription();
+            go.SetActive(true);
+            Assert.Equal(1f, group.alpha);
+            SettingsDescription.Settings.GameplaySettings.ShowCompass = false;
+            GameplayEvents.GameplaySettingsChanged.Trigger(new GameplayEvents.GameplaySettingsChangedEvent());
+            Assert.Equal(0f, group.alpha);
+            go.SetActive(false);
+            SettingsDescription.Settings.GameplaySettings.ShowCompass = true;
+            GameplayEvents.GameplaySettingsChanged.Trigger(new GameplayEvents.GameplaySettingsChangedEvent());
+            Assert.Equal(0f, group.alpha);
+        }
+    }
+}
