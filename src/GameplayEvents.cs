@@ -48,6 +48,8 @@ public static class GameplayEvents
     public class EntityInterrogationFinishedEvent { }
     public class ItemCraftedEvent { }
     public class EntityPickedUpItemEvent { }
+    public class EntityKilledEvent { public Entity Entity; public UnityEngine.Component Killer; }
+    public class EntityStunnedEvent { public Entity Entity; public Entity Source; }
 
     public static readonly GameEvent<DayChangedEvent> DayChanged = new GameEvent<DayChangedEvent>();
     public static readonly GameEvent<GameplaySettingsChangedEvent> GameplaySettingsChanged = new GameEvent<GameplaySettingsChangedEvent>();
@@ -59,4 +61,6 @@ public static class GameplayEvents
     public static readonly GameEvent<EntityInterrogationFinishedEvent> EntityInterrogationFinished = new GameEvent<EntityInterrogationFinishedEvent>();
     public static readonly GameEvent<ItemCraftedEvent> ItemCrafted = new GameEvent<ItemCraftedEvent>();
     public static readonly GameEvent<EntityPickedUpItemEvent> EntityPickedUpItem = new GameEvent<EntityPickedUpItemEvent>();
+    public static readonly GameEvent<EntityKilledEvent> EntityKilled = new GameEvent<EntityKilledEvent>();
+    public static readonly GameEvent<EntityStunnedEvent> EntityStunned = new GameEvent<EntityStunnedEvent>();
 }

@@ -183,6 +183,7 @@ namespace UnityEngine
             hit = Cast(new Ray(origin, direction), 0f, maxDistance, layerMask).OrderBy(h => h.distance).FirstOrDefault();
             return hit.collider != null;
         }
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) => Cast(new Ray(origin, direction), 0f, maxDistance, layerMask).OrderBy(h => h.distance).ToArray();
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hit, int layerMask) => Raycast(start, end - start, out hit, (end - start).magnitude, layerMask);
         public static int SphereCastNonAlloc(Ray ray, float radius, RaycastHit[] results, float maxDistance, int layerMask)
         {

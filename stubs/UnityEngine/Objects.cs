@@ -177,6 +177,7 @@ namespace UnityEngine
             if (worldPositionStays) { position = pos; rotation = rot; }
         }
         public Transform root => parent_ == null ? this : parent_.root;
+        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parent_) if (t == p) return true; return false; }
         public int childCount => children.Count;
         public Transform GetChild(int i) => children[i];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();

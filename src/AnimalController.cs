@@ -1,0 +1,6 @@
+/// <summary>
+/// An animal entity.
+/// </summary>
+public class AnimalController : Entity
+{
+}

@@ -1,0 +1,127 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// A living character or animal of the world. It keeps its status values (health first), the item
+/// it holds and its spare attach points, the bones that take more or less damage, and who asked
+/// for it (its world group). Every awake entity is in AllEntities until it is destroyed.
+/// </summary>
+public class Entity : SavedBehaviour
+{
+    [System.Serializable]
+    public class StatusVariable
+    {
+        public string Name;
+        public float Base = 100f;
+        public float Current = 100f;
+    }
+
+    [System.Serializable]
+    public class StatusList : List<StatusVariable>
+    {
+        public StatusVariable Find(string name)
+        {
+            return Find(s => s.Name == name);
+        }
+    }
+
+    [System.Serializable]
+    public class ImportantBone
+    {
+        public Transform Transform;
+        public Collider Collider;
+        public float DamageScale = 1f;
+    }
+
+    [System.Serializable]
+    public class ItemAttachPoint
+    {
+        public Transform Transform;
+        public ItemBase Item;
+    }
+
+    public static List<Entity> AllEntities = new List<Entity>();
+
+    private static int nextUID;
+
+    public int UID;
+
+    public float Skill;
+
+    public ItemBase ActiveItem;
+
+    public ItemAttachPoint[] SpareAttachPoints = new ItemAttachPoint[0];
+
+    public ImportantBone[] ImportantBones = new ImportantBone[0];
+
+    public StatusList Status = new StatusList();
+
+    /// <summary>The world group (or other owner) that spawned this entity.</summary>
+    public ResourceBasedBehaviour RequestedBy;
+
+    protected StatusVariable health;
+
+    public Transform cachedTransform
+    {
+        get { return transform; }
+    }
+
+    public AINavMeshHumanoid AINavMeshHumanoid
+    {
+        get { return GetComponent<AINavMeshHumanoid>(); }
+    }
+
+    public override void Awake()
+    {
+        base.Awake();
+        UID = ++nextUID;
+        health = Status.Find("Health");
+        if (health == null)
+        {
+            health = new StatusVariable { Name = "Health" };
+            Status.Add(health);
+        }
+        AllEntities.Add(this);
+    }
+
+    public void OnDestroy()
+    {
+        AllEntities.Remove(this);
+    }
+
+    public bool IsAlive()
+    {
+        return health.Current > 0f;
+    }
+
+    /// <summary>
+    /// Takes the damage, scaled by the first important bone on the shot's line unless
+    /// forceDealDamage is set; at zero health the entity is killed. Returns whether it was hit.
+    /// </summary>
+    public virtual bool TakeHit(Component from, float damage, Vector3 shootFrom, Vector3 shootDir, ref RaycastHit hit, bool forceDealDamage = false, bool triggerDeathAnimation = true)
+    {
+        if (!IsAlive())
+        {
+            return false;
+        }
+        if (!forceDealDamage)
+        {
+            foreach (ImportantBone bone in ImportantBones)
+            {
+                if (bone.Collider != null && bone.Collider.Raycast(new Ray(shootFrom, shootDir), out RaycastHit boneHit, 8192f))
+                {
+                    hit = boneHit;
+                    damage *= bone.DamageScale;
+                    break;
+                }
+            }
+        }
+        health.Current -= damage;
+        if (health.Current <= 0f)
+        {
+            health.Current = 0f;
+            GameplayEvents.EntityKilled.Trigger(new GameplayEvents.EntityKilledEvent { Entity = this, Killer = from });
+        }
+        return true;
+    }
+}

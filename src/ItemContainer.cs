@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// A storage in the world (chest, stash, bag) holding items with their amounts. Every awake
+/// container is in AllContainers until it is destroyed.
+/// </summary>
+public class ItemContainer : SavedBehaviour
+{
+    public static List<ItemContainer> AllContainers = new List<ItemContainer>();
+
+    public List<WorldGroup.ItemAmountDescription> AvailableItems = new List<WorldGroup.ItemAmountDescription>();
+
+    public Transform cachedTransform
+    {
+        get { return transform; }
+    }
+
+    public override void Awake()
+    {
+        base.Awake();
+        AllContainers.Add(this);
+    }
+
+    public void OnDestroy()
+    {
+        AllContainers.Remove(this);
+    }
+}

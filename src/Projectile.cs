@@ -1,0 +1,45 @@
+using UnityEngine;
+
+/// <summary>
+/// A shot in flight. Each frame it moves by its velocity; the first collider on the way that is
+/// not its emitter's stops it, and OnCollide handles the hit.
+/// </summary>
+public class Projectile : MonoBehaviour
+{
+    public Entity EntityEmitter;
+
+    public Vector3 Velocity;
+
+    public bool collided;
+
+    public Transform cachedTransform
+    {
+        get { return transform; }
+    }
+
+    private void Update()
+    {
+        if (collided)
+        {
+            return;
+        }
+        Vector3 step = Velocity * Time.deltaTime;
+        foreach (RaycastHit hit in Physics.RaycastAll(cachedTransform.position, step, step.magnitude, ~0))
+        {
+            if (EntityEmitter != null && hit.transform.IsChildOf(EntityEmitter.cachedTransform))
+            {
+                continue;
+            }
+            cachedTransform.position = hit.point;
+            OnCollide(hit.transform, hit.point);
+            return;
+        }
+        cachedTransform.position += step;
+    }
+
+    protected virtual void OnCollide(Transform hit, Vector3 point)
+    {
+        collided = true;
+        Velocity = Vector3.zero;
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A world object whose state goes into the save game.
+/// </summary>
+public class SavedBehaviour : ResourceBasedBehaviour
+{
+}
