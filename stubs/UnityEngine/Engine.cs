@@ -180,7 +180,7 @@ namespace UnityEngine
         }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance, int layerMask)
         {
-            hit = Cast(new Ray(origin, direction), 0f, maxDistance, layerMask).OrderBy(h => h.distance).FirstOrDefault();
+            hit = RaycastAll(origin, direction, maxDistance, layerMask).FirstOrDefault();
             return hit.collider != null;
         }
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) => Cast(new Ray(origin, direction), 0f, maxDistance, layerMask).OrderBy(h => h.distance).ToArray();
