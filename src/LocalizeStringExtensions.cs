@@ -16,4 +16,10 @@ public static class LocalizeStringExtensions
         }
         return args != null && args.Length > 0 ? string.Format(text, args) : text;
     }
+
+    /// <summary>A dialog-box text: localized as Localize does, with no arguments.</summary>
+    public static string DB(this string text)
+    {
+        return text.Localize();
+    }
 }

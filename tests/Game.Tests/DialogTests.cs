@@ -1,0 +1,83 @@
+using FlowCanvas.Nodes;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class DialogTests : SceneTest
+    {
+        private static T Part<T>(GameObject parent, string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go.AddComponent<T>();
+        }
+
+        private static Button LabelledButton(GameObject parent, string name)
+        {
+            var button = Part<Button>(parent, name);
+            Part<Text>(button.gameObject, "Label");
+            return button;
+        }
+
+        [Fact]
+        public void ShowDialogBoxFiresDoneOnShowAndClosedWhenAnAnswerIsPressed()
+        {
+            Resources.Register("UI/Dialog Box/Default", Engine.CreateAsset("Dialog Box", go =>
+            {
+                var box = go.AddComponent<DialogBoxHandler>();
+                box.HeaderUpper = Part<TMPro.TextMeshProUGUI>(go, "Upper");
+                box.HeaderLower = Part<TMPro.TextMeshProUGUI>(go, "Lower");
+                box.Text = Part<TMPro.TextMeshProUGUI>(go, "Text");
+                box.Question = Part<TMPro.TextMeshProUGUI>(go, "Question");
+                box.ButtonTemplate = LabelledButton(go, "Answer");
+                box.ButtonTemplate.gameObject.SetActive(false);
+            }));
+            var node = new ShowDialogBox();
+            node.Register();
+            node.SetInput("Text", "The bridge is out.");
+            node.SetInput("Buttons", new[] { "Turn back" });
+            int done = 0, closed = 0;
+            node.FlowOutputs["Done"].target = f => done++;
+            node.FlowOutputs["Closed"].target = f => closed++;
+
+            node.FlowInputs["In"](new FlowCanvas.Flow());
+            var dialog = node.GetOutput<DialogBoxHandler>("Result");
+            Assert.Equal(1, done);
+            Assert.Equal("The bridge is out.", dialog.Text.text);
+            Assert.Contains(dialog, BaseDialogBox.AllDialogs);
+
+            var answer = dialog.ButtonTemplate.transform.parent.GetComponentsInChildren<Button>()[0];
+            Assert.Equal("Turn back", answer.GetComponentInChildren<Text>().text);
+            answer.Press();
+            Assert.Equal(1, closed);
+            Assert.DoesNotContain(dialog, BaseDialogBox.AllDialogs);
+        }
+
+        [Fact]
+        public void InputFieldBoxHandsTheTypedTextToItsButtonAndReleasesTheTimeScale()
+        {
+            Resources.Register("UI/Input Field Box", Engine.CreateAsset("Input Field Box", go =>
+            {
+                var box = go.AddComponent<InputFieldHandler>();
+                box.BodyText = Part<TMPro.TextMeshProUGUI>(go, "Body");
+                box.InputBox = Part<InputField>(go, "Input");
+                box.LeftButton = LabelledButton(go, "Left");
+                box.RightButton = LabelledButton(go, "Right");
+            }));
+            string typed = null;
+            var dialog = InputFieldHandler.Show("Name your horse", rightButton: "OK", onRightButton: text => typed = text);
+            Assert.False(dialog.LeftButton.gameObject.activeSelf);
+            Assert.Equal(1, InputFieldHandler.Instances);
+
+            dialog.InputBox.text = "Ash";
+            dialog.RightButton.Press();
+            Engine.Frames(60);
+
+            Assert.Equal("Ash", typed);
+            Assert.Equal(0, InputFieldHandler.Instances);
+            Assert.Equal(1f, TimeManager.Instance.CurrentTimeScale, 2);
+        }
+    }
+}
