@@ -1,9 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// Handles a character's weapons; its locomotion tells how the character moves.
+/// Handles a character's weapons; its locomotion tells how the character moves. Mounted and
+/// MountedWagon tell whether the character rides a horse or a wagon.
 /// </summary>
 public class CharacterWeaponController : MonoBehaviour
 {
     public CharacterLocomotion Locomotion;
+
+    public bool Mounted;
+
+    public bool MountedWagon;
 }

@@ -1,6 +1,7 @@
 /*
  * Exposes the enabled loading-screen component through the static Instance, which is cleared on
- * disable, so it is null while no loading screen is active.
+ * disable, so it is null while no loading screen is active. Enabling it announces that the
+ * loading screen appears (LoadingScreenWillAppear).
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,6 +18,7 @@ public class LoadingScreen_MenuHandler : MonoBehaviour
     void OnEnable()
     {
         LoadingScreen_MenuHandler.Instance = this;
+        GameplayEvents.LoadingScreenWillAppear.Trigger(new GameplayEvents.LoadingScreenWillAppearEvent());
     }
 
     void OnDisable()

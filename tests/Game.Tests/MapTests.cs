@@ -1,0 +1,69 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class MapTests : SceneTest
+    {
+        private static MapTimeControl.MapControlButton SpeedButton(Transform parent, int speed)
+        {
+            var go = new GameObject("Speed " + speed);
+            go.transform.SetParent(parent, false);
+            return new MapTimeControl.MapControlButton
+            {
+                Interactable = true,
+                Button = go,
+                Speed = speed,
+                Icon = go.AddComponent<Image>(),
+                MainBG = new GameObject("BG").AddComponent<Image>(),
+                EnterExit = go.AddComponent<MouseEnterExitTrigger>(),
+                Click = go.AddComponent<MousePointerClickTrigger>(),
+            };
+        }
+
+        private static MapTimeControl Control()
+        {
+            var go = new GameObject("Map Time Control");
+            go.SetActive(false);
+            var control = go.AddComponent<MapTimeControl>();
+            control.AllButtons = new[] { SpeedButton(go.transform, 1), SpeedButton(go.transform, 5) };
+            control.WarningPanel = new GameObject("Warning");
+            go.SetActive(true);
+            return control;
+        }
+
+        [Fact]
+        public void MapSpeedButtonSpeedsTimeUpUntilTheLoadingScreenAppears()
+        {
+            var control = Control();
+            Assert.True(control.AllButtons[0].Selected);
+
+            control.AllButtons[1].Click.OnPointerClick();
+            Engine.Frames(30);
+            Assert.True(control.AllButtons[1].Selected);
+            Assert.False(control.AllButtons[0].Selected);
+            Assert.Equal(5f, TimeManager.Instance.CurrentTimeScale);
+
+            Make<LoadingScreen_MenuHandler>();
+            Engine.Frames(30);
+            Assert.Equal(1f, TimeManager.Instance.CurrentTimeScale);
+            Assert.True(control.AllButtons[0].Selected);
+        }
+
+        [Fact]
+        public void MapSpeedButtonsAreLockedWhileThePlayerRides()
+        {
+            var player = Make<PlayerActions>("Player");
+            player.characterWeaponController = player.gameObject.AddComponent<CharacterWeaponController>();
+            player.characterWeaponController.Mounted = true;
+            var control = Control();
+            Assert.True(control.WarningPanel.activeSelf);
+
+            control.AllButtons[1].Click.OnPointerClick();
+            Engine.Frames(30);
+            Assert.False(control.AllButtons[1].Selected);
+            Assert.Equal(1f, TimeManager.Instance.CurrentTimeScale);
+        }
+    }
+}
