@@ -56,6 +56,11 @@ public class Entity : SavedBehaviour
 
     public StatusList Status = new StatusList();
 
+    public Faction Faction;
+
+    /// <summary>What the entity carries: one entry per kind of item, each holding an item made from its prefab.</summary>
+    public List<WorldGroup.ItemAmountDescription> Items = new List<WorldGroup.ItemAmountDescription>();
+
     /// <summary>The world group (or other owner) that spawned this entity.</summary>
     public ResourceBasedBehaviour RequestedBy;
 
@@ -87,6 +92,58 @@ public class Entity : SavedBehaviour
     public void OnDestroy()
     {
         AllEntities.Remove(this);
+    }
+
+    /// <summary>Adds the amount of the prefab's item to what is carried and returns the carried item.</summary>
+    public ItemBase GiveItem(ItemBase prefab, int amount)
+    {
+        WorldGroup.ItemAmountDescription carried = Items.Find(i => i.Item.Prefab == prefab.Prefab);
+        if (carried == null)
+        {
+            ItemBase item = Instantiate(prefab, cachedTransform);
+            item.Prefab = prefab.Prefab;
+            item.gameObject.SetActive(false);
+            carried = new WorldGroup.ItemAmountDescription { Item = item };
+            Items.Add(carried);
+        }
+        carried.Amount += amount;
+        return carried.Item;
+    }
+
+    public int CountItems(ItemBase prefab)
+    {
+        int count = 0;
+        foreach (WorldGroup.ItemAmountDescription carried in Items)
+        {
+            if (carried.Item.Prefab == prefab.Prefab)
+            {
+                count += carried.Amount;
+            }
+        }
+        return count;
+    }
+
+    /// <summary>Takes up to the amount of the prefab's item away and returns how many were missing.</summary>
+    public int ConsumeItems(ItemBase prefab, int amount)
+    {
+        WorldGroup.ItemAmountDescription carried = Items.Find(i => i.Item.Prefab == prefab.Prefab);
+        if (carried == null)
+        {
+            return amount;
+        }
+        int taken = Mathf.Min(amount, carried.Amount);
+        carried.Amount -= taken;
+        if (carried.Amount == 0)
+        {
+            Items.Remove(carried);
+            Destroy(carried.Item.gameObject);
+        }
+        return amount - taken;
+    }
+
+    public bool TakeItem(ItemBase prefab)
+    {
+        return ConsumeItems(prefab, 1) == 0;
     }
 
     public bool IsAlive()

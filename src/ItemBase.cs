@@ -8,6 +8,15 @@ public class ItemBase : SavedBehaviour
 {
     public string BasicDescription;
 
+    private ItemBase prefab;
+
+    /// <summary>The prefab this item was made from; a prefab is its own.</summary>
+    public ItemBase Prefab
+    {
+        get { return prefab != null ? prefab : this; }
+        set { prefab = value; }
+    }
+
     public Transform cachedTransform
     {
         get { return transform; }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -14,6 +15,13 @@ public class WorldGroup : SavedBehaviour
         public int Amount;
     }
 
+    /// <summary>The group's people.</summary>
+    [Serializable]
+    public class UnitsDescription
+    {
+        public List<Entity> Units = new List<Entity>();
+    }
+
     public enum EMode
     {
         Travel,
@@ -21,6 +29,11 @@ public class WorldGroup : SavedBehaviour
     }
 
     public EMode Mode;
+
+    public UnitsDescription Units = new UnitsDescription();
+
+    /// <summary>The factions this group is hostile to.</summary>
+    public Faction[] EnemyFactions = new Faction[0];
 
     public bool ForceCurrentMode;
 

@@ -86,6 +86,9 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>A data asset (no scene object).</summary>
+    public class ScriptableObject : Object { }
+
     public class Component : Object
     {
         internal GameObject gameObject_;

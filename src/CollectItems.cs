@@ -1,0 +1,35 @@
+using UnityEngine;
+
+/// <summary>
+/// A condition met by collecting items, and delivering them to Target where DeliveryType says so.
+/// Prologue and Epilogue are the texts shown before and after.
+/// </summary>
+public class CollectItems : MonoBehaviour
+{
+    public enum EDeliveryType
+    {
+        Target,
+        Keep
+    }
+
+    [System.Serializable]
+    public class ItemToCollect
+    {
+        public ItemBase Item;
+        public int Amount = 1;
+    }
+
+    public ResourceBasedBehaviour Target;
+
+    public ItemToCollect[] ItemsToCollect = new ItemToCollect[0];
+
+    public EDeliveryType DeliveryType;
+
+    public bool DisposeOnDelivery;
+
+    public bool AutoIncreaseItemSourceRadius;
+
+    public string Prologue;
+
+    public string Epilogue;
+}
