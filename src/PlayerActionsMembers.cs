@@ -18,6 +18,12 @@ public partial class PlayerActions : MonoBehaviour
 
     public bool PlayingCutscene { get; set; }
 
+    /// <summary>Sets a captured humanoid free.</summary>
+    public void DoRelease(AINavMeshHumanoid humanoid)
+    {
+        humanoid.State = AINavMeshHumanoid.EState.None;
+    }
+
     private void Awake()
     {
         Instance = this;

@@ -32,6 +32,11 @@ public class WorldGroup : SavedBehaviour
 
     public UnitsDescription Units = new UnitsDescription();
 
+    /// <summary>The people this group holds captive, and the prefabs they are made from.</summary>
+    public int Prisoners;
+
+    public Entity[] PrisonerPrefabs = new Entity[0];
+
     /// <summary>The factions this group is hostile to.</summary>
     public Faction[] EnemyFactions = new Faction[0];
 
@@ -39,6 +44,28 @@ public class WorldGroup : SavedBehaviour
 
     /// <summary>What the group works on: another group, an item or an animal.</summary>
     public Component Target;
+
+    /// <summary>
+    /// Makes a unit of this group from the prefab at the position, under parent (the group when
+    /// none); with addToUnits it joins Units, and a health above zero replaces the prefab's.
+    /// formationPoint (0..1 on X and Z) is the unit's place in the group's area, which a spawn at a
+    /// given position does not need.
+    /// </summary>
+    public Entity CreateUnit(Vector3 formationPoint, Vector3 position, bool addToUnits, Entity prefab, Transform parent, float health)
+    {
+        Entity unit = Instantiate(prefab, position, Quaternion.identity);
+        unit.cachedTransform.SetParent(parent != null ? parent : cachedTransform, true);
+        unit.RequestedBy = this;
+        if (health > 0f)
+        {
+            unit.Status.Find("Health").Current = health;
+        }
+        if (addToUnits)
+        {
+            Units.Units.Add(unit);
+        }
+        return unit;
+    }
 
     public Transform cachedTransform
     {

@@ -46,5 +46,54 @@ namespace Game.Tests
             container.transform.position = new Vector3(100f, 0f, 0f);
             Assert.Equal(TaskStatus.Failure, task.Tick(seeker.gameObject));
         }
+    
+        private static (WagonLockInteractableObject, WorldGroup) PrisonerWagon(int prisoners)
+        {
+            var group = Make<WorldGroup>("Convoy");
+            group.Prisoners = prisoners;
+            group.PrisonerPrefabs = new[] { Engine.CreateAsset("Prisoner", go => go.AddComponent<AINavMeshHumanoid>()).AddComponent<Entity>() };
+            var wagon = Make<WagonControllerEx>("Wagon", group.transform);
+            wagon.VisualPart = wagon.transform;
+            wagon.WagonPrisoners = prisoners;
+            wagon.JailKeyItem = Engine.CreateAsset("Jail Key", go => go.AddComponent<ItemBase>().Name = "Jail Key").GetComponent<ItemBase>();
+            var wagonLock = Make<WagonLockInteractableObject>("Lock", wagon.transform);
+            wagonLock.Wagon = wagon;
+            return (wagonLock, group);
+        }
+
+        [Fact]
+        public void WagonLockOpenedWithTheKeyFreesEveryPrisoner()
+        {
+            var player = Make<PlayerActions>("Player");
+            player.entity = player.gameObject.AddComponent<Entity>();
+            var (wagonLock, group) = PrisonerWagon(2);
+            player.entity.GiveItem(wagonLock.Wagon.JailKeyItem, 1);
+
+            wagonLock.OnInteract();
+
+            Assert.Equal(0, player.entity.CountItems(wagonLock.Wagon.JailKeyItem));
+            Assert.Equal(0, wagonLock.Wagon.WagonPrisoners);
+            Assert.Equal(0, group.Prisoners);
+            var freed = group.GetComponentsInChildren<AINavMeshHumanoid>();
+            Assert.Equal(2, freed.Length);
+            Assert.All(freed, h => Assert.Equal(AINavMeshHumanoid.EState.None, h.State));
+            Assert.False(wagonLock.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void WagonLockStaysShutWithoutTheKeyOrWithNoPrisoners()
+        {
+            var player = Make<PlayerActions>("Player");
+            player.entity = player.gameObject.AddComponent<Entity>();
+            LocalizeManager.Instance.LoadCsv("\"Key\",\"English\"\n\"WagonLock_OpenCage\",\"Needs {0}\"\n\"WagonLock_UnableInteract\",\"Empty\"\n");
+            var (wagonLock, _) = PrisonerWagon(1);
+            wagonLock.OnInteract();
+            var (emptyLock, _) = PrisonerWagon(0);
+            emptyLock.OnInteract();
+
+            Assert.Equal(1, wagonLock.Wagon.WagonPrisoners);
+            Assert.True(wagonLock.gameObject.activeSelf);
+            Assert.Equal(new[] { "Needs Jail Key", "Empty" }, InformationalScreen.Instance.Messages.ConvertAll(m => m.Text));
+        }
     }
 }
