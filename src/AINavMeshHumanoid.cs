@@ -29,4 +29,16 @@ public class AINavMeshHumanoid : MonoBehaviour
         State = state;
         Crouch = false;
     }
+
+    /// <summary>Makes the humanoid from the prefab with its behaviour tree running the given tree.</summary>
+    public static Entity InstantiateWithCustomTree(Entity prefab, Vector3 position, Quaternion rotation, BehaviorDesigner.Runtime.ExternalBehaviorTree tree)
+    {
+        Entity entity = Instantiate(prefab, position, rotation);
+        BehaviorDesigner.Runtime.BehaviorTree behaviorTree = entity.GetComponent<BehaviorDesigner.Runtime.BehaviorTree>();
+        if (behaviorTree != null)
+        {
+            behaviorTree.RootTask = tree.RootTask;
+        }
+        return entity;
+    }
 }

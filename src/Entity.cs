@@ -66,11 +66,6 @@ public class Entity : SavedBehaviour
 
     protected StatusVariable health;
 
-    public Transform cachedTransform
-    {
-        get { return transform; }
-    }
-
     public AINavMeshHumanoid AINavMeshHumanoid
     {
         get { return GetComponent<AINavMeshHumanoid>(); }

@@ -50,6 +50,9 @@ public static class GameplayEvents
     public class EntityPickedUpItemEvent { }
     public class EntityKilledEvent { public Entity Entity; public UnityEngine.Component Killer; }
     public class EntityStunnedEvent { public Entity Entity; public Entity Source; }
+    public class EntityCapturedEvent { public Entity Entity; }
+    public class BossDiscoveredEvent { public BossDefinition Boss; }
+    public class BossCreatedEvent { public BossDefinition Boss; }
 
     public static readonly GameEvent<DayChangedEvent> DayChanged = new GameEvent<DayChangedEvent>();
     public static readonly GameEvent<GameplaySettingsChangedEvent> GameplaySettingsChanged = new GameEvent<GameplaySettingsChangedEvent>();
@@ -63,4 +66,7 @@ public static class GameplayEvents
     public static readonly GameEvent<EntityPickedUpItemEvent> EntityPickedUpItem = new GameEvent<EntityPickedUpItemEvent>();
     public static readonly GameEvent<EntityKilledEvent> EntityKilled = new GameEvent<EntityKilledEvent>();
     public static readonly GameEvent<EntityStunnedEvent> EntityStunned = new GameEvent<EntityStunnedEvent>();
+    public static readonly GameEvent<EntityCapturedEvent> EntityCaptured = new GameEvent<EntityCapturedEvent>();
+    public static readonly GameEvent<BossDiscoveredEvent> BossDiscovered = new GameEvent<BossDiscoveredEvent>();
+    public static readonly GameEvent<BossCreatedEvent> BossCreated = new GameEvent<BossCreatedEvent>();
 }

@@ -17,11 +17,6 @@ public class ItemBase : SavedBehaviour
         set { prefab = value; }
     }
 
-    public Transform cachedTransform
-    {
-        get { return transform; }
-    }
-
     public virtual string GetDescription(bool shortDescriptionOnly, ItemBase compareTo)
     {
         if (shortDescriptionOnly)

@@ -14,6 +14,11 @@ public class RangedWeaponItem : WeaponItem
         public MinMaxFloat AiEffectiveDistance;
 
         public ItemBase[] AmmoTypes = new ItemBase[0];
+
+        /// <summary>The rounds loaded now, and how many the weapon holds.</summary>
+        public int CurrentBullets;
+
+        public int MaxBullets;
     }
 
     public WeaponDescription Description = new WeaponDescription();

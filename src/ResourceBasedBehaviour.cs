@@ -11,8 +11,13 @@ public class ResourceBasedBehaviour : MonoBehaviour
 
     public string SceneId;
 
+    /// <summary>A behaviour made at run time gets its own scene id when it wakes.</summary>
     public virtual void Awake()
     {
+        if (string.IsNullOrEmpty(SceneId))
+        {
+            SceneId = System.Guid.NewGuid().ToString();
+        }
     }
 
     public virtual void Start()

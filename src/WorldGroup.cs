@@ -28,7 +28,15 @@ public class WorldGroup : SavedBehaviour
         Camp
     }
 
+    public static List<WorldGroup> AllGroups = new List<WorldGroup>();
+
     public EMode Mode;
+
+    /// <summary>Whether the group stands in the world; a group only on the map is not spawned.</summary>
+    public bool Spawned = true;
+
+    /// <summary>The size of the group's area around its centre.</summary>
+    public float SpawnIn = 100f;
 
     public UnitsDescription Units = new UnitsDescription();
 
@@ -67,8 +75,43 @@ public class WorldGroup : SavedBehaviour
         return unit;
     }
 
-    public Transform cachedTransform
+    public Vector3 Center
     {
-        get { return transform; }
+        get { return cachedTransform.position; }
+    }
+
+    /// <summary>Whether the point lies in the group's area, grown by the scale (on the ground plane).</summary>
+    public bool ContainsPoint(Vector3 point, float scale = 1f)
+    {
+        return (point - Center).ToPlaneXZ().magnitude <= SpawnIn * 0.5f * scale;
+    }
+
+    /// <summary>The nearest group to the position other than except, of the spawned ones when onlySpawned.</summary>
+    public static WorldGroup WorldGroup_FindNearest(WorldGroup except, Vector3 position, bool onlySpawned)
+    {
+        WorldGroup nearest = null;
+        float nearestDistance = float.MaxValue;
+        foreach (WorldGroup group in AllGroups)
+        {
+            float distance = (group.Center - position).sqrMagnitude;
+            if (group != except && (group.Spawned || !onlySpawned) && distance < nearestDistance)
+            {
+                nearest = group;
+                nearestDistance = distance;
+            }
+        }
+        return nearest;
+    }
+
+    public override void OnEnable()
+    {
+        base.OnEnable();
+        AllGroups.Add(this);
+    }
+
+    public override void OnDisable()
+    {
+        base.OnDisable();
+        AllGroups.Remove(this);
     }
 }

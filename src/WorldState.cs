@@ -12,6 +12,23 @@ public class WorldState : MonoBehaviour
 
     public bool PlayerDied;
 
+    /// <summary>The spawn difficulty chosen for this world: 0 is the easiest.</summary>
+    public int SelectedSpawnDifficulty;
+
+    /// <summary>The player's skill points and karma.</summary>
+    public int SP;
+
+    public int Karma;
+
+    public NameGenerator Names = new NameGenerator();
+
+    /// <summary>Adds skill points and karma; source names what they were earned for (for the reader of a call).</summary>
+    public void AddSpAndKarma(int sp, int karma, string source)
+    {
+        SP += sp;
+        Karma += karma;
+    }
+
     private void Awake()
     {
         Instance = this;
