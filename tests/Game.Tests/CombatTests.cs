@@ -9,7 +9,7 @@ namespace Game.Tests
     public class CombatTests : SceneTest
     {
         [Fact]
-        public void StunProjectileStunsTheHumanoidWhoseWeakBoneIsHit()
+        public void StunProjectileStunsTheHumanoidWhoseWeakBoneIsHitAndNothingOnAWall()
         {
             Make<WorldState>();
             var target = Make<Entity>("Target");
@@ -21,8 +21,14 @@ namespace Game.Tests
             System.Action<GameplayEvents.EntityStunnedEvent> onStun = e => stunnedEntity = e.Entity;
             GameplayEvents.EntityStunned.Subscribe(onStun, false);
 
+            var onCollide = typeof(StunProjectile).GetMethod("OnCollide", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            var wall = new GameObject("Wall").transform;
+            onCollide.Invoke(Make<StunProjectile>(), new object[] { wall, head.transform.position });
+            Assert.Null(stunnedEntity);
+            Assert.NotEqual(AINavMeshHumanoid.EState.Stunned, humanoid.State);
+
             var shot = Make<StunProjectile>();
-            typeof(StunProjectile).GetMethod("OnCollide", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(shot, new object[] { head.transform, head.transform.position });
+            onCollide.Invoke(shot, new object[] { head.transform, head.transform.position });
             GameplayEvents.EntityStunned.Unsubscribe(onStun);
 
             Assert.Equal(AINavMeshHumanoid.EState.Stunned, humanoid.State);
@@ -94,6 +100,40 @@ namespace Game.Tests
             Assert.Equal(1, wagonLock.Wagon.WagonPrisoners);
             Assert.True(wagonLock.gameObject.activeSelf);
             Assert.Equal(new[] { "Needs Jail Key", "Empty" }, InformationalScreen.Instance.Messages.ConvertAll(m => m.Text));
+        }
+    
+        [Fact]
+        public void MeleeWeaponStrikesTheEntityInFrontOfItsOwner()
+        {
+            var owner = Make<Entity>("Owner");
+            var target = Make<Entity>("Target");
+            target.transform.position = new Vector3(0f, 0f, 1.5f);
+            target.gameObject.AddComponent<BoxCollider>().center = Vector3.up;
+            var axe = Make<MeleeWeaponItem>("Axe");
+            axe.Damage = 30f;
+
+            axe.Use(owner, false);
+
+            Assert.Equal(70f, target.Status.Find("Health").Current);
+            Assert.Equal(100f, owner.Status.Find("Health").Current);
+        }
+
+        [Fact]
+        public void ItemDescriptionsAreLocalizedAndAFishSaysNothingOnceThePlayerDied()
+        {
+            LocalizeManager.Instance.LoadCsv("\"Key\",\"English\"\n\"Arrow\",\"Arrow\"\n\"Arrow_Desc\",\"Flies far\"\n\"Trout_Desc\",\"A river fish\"\n");
+            var arrow = Make<AmmoType>();
+            arrow.Name = "$Arrow";
+            arrow.BasicDescription = "$Arrow_Desc";
+            var trout = Make<FishItem>();
+            trout.BasicDescription = "$Trout_Desc";
+            var world = Make<WorldState>();
+
+            Assert.Equal("Arrow", arrow.GetDescription(true, null));
+            Assert.Equal("Flies far", arrow.GetDescription(false, trout));
+            Assert.Equal("A river fish", trout.GetDescription(false, null));
+            world.PlayerDied = true;
+            Assert.Equal(string.Empty, trout.GetDescription(true, null));
         }
     }
 }
