@@ -1,0 +1,7 @@
+/// <summary>
+/// Something that decides whether its map icons are shown on the world map.
+/// </summary>
+public interface IVisibleOnMapSource
+{
+    bool IsVisibleOnMap();
+}
