@@ -11,6 +11,9 @@ public class AIHumanoidSenses : MonoBehaviour
 
     public Entity SeenEnemy;
 
+    /// <summary>The enemy it is noticing but has not fully seen yet.</summary>
+    public Entity GainingEnemy;
+
     public Entity SeenAnimal;
 
     public Transform cachedTransform

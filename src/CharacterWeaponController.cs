@@ -11,4 +11,7 @@ public class CharacterWeaponController : MonoBehaviour
     public bool Mounted;
 
     public bool MountedWagon;
+
+    /// <summary>The animal being ridden, or null.</summary>
+    public AnimalController ActiveMount;
 }

@@ -22,6 +22,13 @@ public class ConditionGroup : MonoBehaviour
 
     public static List<ConditionGroup> AllConditionGroups = new List<ConditionGroup>();
 
+    public string Name;
+
+    public string Tag = string.Empty;
+
+    /// <summary>Whether the objectives panel tracks this group.</summary>
+    public bool AllowTracking;
+
     public List<ConditionDescription> WinConditions = new List<ConditionDescription>();
 
     private void OnEnable()

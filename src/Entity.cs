@@ -64,7 +64,23 @@ public class Entity : SavedBehaviour
     /// <summary>The world group (or other owner) that spawned this entity.</summary>
     public ResourceBasedBehaviour RequestedBy;
 
+    /// <summary>The abilities the entity can use, loaded from their resources.</summary>
+    public List<Ability> KnownAbilities = new List<Ability>();
+
+    /// <summary>Height of the body's centre above the entity's position.</summary>
+    public float CenterHeight = 1f;
+
     protected StatusVariable health;
+
+    public StatusVariable Health
+    {
+        get { return health; }
+    }
+
+    public Vector3 Center
+    {
+        get { return cachedTransform.position + Vector3.up * CenterHeight; }
+    }
 
     public AINavMeshHumanoid AINavMeshHumanoid
     {
@@ -84,7 +100,7 @@ public class Entity : SavedBehaviour
         AllEntities.Add(this);
     }
 
-    public void OnDestroy()
+    public virtual void OnDestroy()
     {
         AllEntities.Remove(this);
     }

@@ -53,6 +53,7 @@ public static class GameplayEvents
     public class EntityCapturedEvent { public Entity Entity; }
     public class BossDiscoveredEvent { public BossDefinition Boss; }
     public class BossCreatedEvent { public BossDefinition Boss; }
+    public class AnimalDamagedEvent { public AnimalController Animal; public UnityEngine.Component Damager; }
 
     public static readonly GameEvent<DayChangedEvent> DayChanged = new GameEvent<DayChangedEvent>();
     public static readonly GameEvent<GameplaySettingsChangedEvent> GameplaySettingsChanged = new GameEvent<GameplaySettingsChangedEvent>();
@@ -69,4 +70,5 @@ public static class GameplayEvents
     public static readonly GameEvent<EntityCapturedEvent> EntityCaptured = new GameEvent<EntityCapturedEvent>();
     public static readonly GameEvent<BossDiscoveredEvent> BossDiscovered = new GameEvent<BossDiscoveredEvent>();
     public static readonly GameEvent<BossCreatedEvent> BossCreated = new GameEvent<BossCreatedEvent>();
+    public static readonly GameEvent<AnimalDamagedEvent> AnimalDamaged = new GameEvent<AnimalDamagedEvent>();
 }

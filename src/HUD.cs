@@ -1,3 +1,4 @@
+using System.Text;
 using UnityEngine;
 
 /// <summary>
@@ -6,4 +7,31 @@ using UnityEngine;
 public class HUD : MonoBehaviour
 {
     public static bool MouseNeeded;
+
+    /// <summary>
+    /// The objectives of a condition group as text, a line per condition: its prologue and, with
+    /// listItems, a line per item to collect with how many the entity holds. Completed conditions
+    /// are left out unless showCompleted, optional ones unless showOptional.
+    /// </summary>
+    public static string FillConditionGroupDescription(ConditionGroup group, Entity entity, bool listItems, bool showCompleted, bool showOptional)
+    {
+        StringBuilder text = new StringBuilder();
+        foreach (ConditionGroup.ConditionDescription condition in group.WinConditions)
+        {
+            CollectItems collect = condition.Condition as CollectItems;
+            if (collect == null || (condition.ForceComplete && !showCompleted) || (!condition.Required && !showOptional))
+            {
+                continue;
+            }
+            text.AppendLine(collect.Prologue.Localize());
+            if (listItems)
+            {
+                foreach (CollectItems.ItemToCollect item in collect.ItemsToCollect)
+                {
+                    text.AppendLine($"  {item.Item.name} {entity.CountItems(item.Item)}/{item.Amount}");
+                }
+            }
+        }
+        return text.ToString();
+    }
 }

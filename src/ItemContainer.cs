@@ -11,10 +11,8 @@ public class ItemContainer : SavedBehaviour
 
     public List<WorldGroup.ItemAmountDescription> AvailableItems = new List<WorldGroup.ItemAmountDescription>();
 
-    public Transform cachedTransform
-    {
-        get { return transform; }
-    }
+    /// <summary>The most weight the container holds.</summary>
+    public float ContainerMaxWeight = 100f;
 
     public override void Awake()
     {

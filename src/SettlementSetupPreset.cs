@@ -26,6 +26,9 @@ public class SettlementSetupPreset : ScriptableObject
         /// <summary>The nearest similar one must be at least this far away; 0 sets no limit.</summary>
         public float MinDistanceToSimilar;
 
+        /// <summary>How many units the settlement should hold.</summary>
+        public MinMaxInt PreferredUnits;
+
         /// <summary>Whether a point with this many similar ones, the nearest that far away, fits.</summary>
         public bool Fits(Vector3 point, int similars, float closestDistance)
         {
@@ -36,4 +39,6 @@ public class SettlementSetupPreset : ScriptableObject
             return MinDistanceToSimilar <= 0f || similars == 0 || closestDistance >= MinDistanceToSimilar;
         }
     }
+
+    public LimitationsDescription Limitations = new LimitationsDescription();
 }

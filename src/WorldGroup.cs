@@ -20,6 +20,11 @@ public class WorldGroup : SavedBehaviour
     public class UnitsDescription
     {
         public List<Entity> Units = new List<Entity>();
+
+        public override string ToString()
+        {
+            return Units.Count.ToString();
+        }
     }
 
     public enum EMode
@@ -47,6 +52,11 @@ public class WorldGroup : SavedBehaviour
 
     /// <summary>The factions this group is hostile to.</summary>
     public Faction[] EnemyFactions = new Faction[0];
+
+    public Faction Faction;
+
+    /// <summary>The settlement preset the group was built from, or null.</summary>
+    public SettlementSetupPreset SettlementSetupOverride;
 
     public bool ForceCurrentMode;
 
@@ -95,6 +105,23 @@ public class WorldGroup : SavedBehaviour
         {
             float distance = (group.Center - position).sqrMagnitude;
             if (group != except && (group.Spawned || !onlySpawned) && distance < nearestDistance)
+            {
+                nearest = group;
+                nearestDistance = distance;
+            }
+        }
+        return nearest;
+    }
+
+    /// <summary>The nearest group of the nation (faction) to the position, of the spawned ones when onlySpawned.</summary>
+    public static WorldGroup WorldGroup_FindNearestByNation(Faction nation, Vector3 position, bool onlySpawned)
+    {
+        WorldGroup nearest = null;
+        float nearestDistance = float.MaxValue;
+        foreach (WorldGroup group in AllGroups)
+        {
+            float distance = (group.Center - position).sqrMagnitude;
+            if (group.Faction == nation && (group.Spawned || !onlySpawned) && distance < nearestDistance)
             {
                 nearest = group;
                 nearestDistance = distance;

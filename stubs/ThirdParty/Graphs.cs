@@ -146,5 +146,19 @@ namespace FlowCanvas.Nodes
 }
 
 namespace Cinemachine { public class CinemachineStateDrivenCamera : MonoBehaviour { public interface ICutsceneActor { bool InCutscene { get; } } } }
-namespace Ballistics { public class BulletHandler : MonoBehaviour { public static BulletHandler instance; } }
+namespace Ballistics
+{
+    /// <summary>What a surface is made of: the object spawned where a bullet hits it.</summary>
+    public class BallisticMaterial : ScriptableObject { public GameObject ImpactObject; }
+    /// <summary>Spawns hit objects; no renderer, so the object is only placed.</summary>
+    public class BulletHandler : MonoBehaviour
+    {
+        public static BulletHandler instance;
+        public GameObject CreateHitObjectAt(Vector3 position, Vector3 normal, BallisticMaterial material)
+        {
+            if (material == null || material.ImpactObject == null) return null;
+            return UnityEngine.Object.Instantiate(material.ImpactObject, position, Quaternion.LookRotation(normal));
+        }
+    }
+}
 namespace Rewired { public static class ReInput { } }
