@@ -154,6 +154,7 @@ namespace Ballistics
     public class BulletHandler : MonoBehaviour
     {
         public static BulletHandler instance;
+        private void Awake() { instance = this; }
         public GameObject CreateHitObjectAt(Vector3 position, Vector3 normal, BallisticMaterial material)
         {
             if (material == null || material.ImpactObject == null) return null;

@@ -53,9 +53,9 @@ namespace UnityEngine
         {
             this.name = name;
             isAsset = Engine.CreatingAsset;
-            var t = new Transform(); t.gameObject_ = this; components.Add(t);
+            var t = Array.IndexOf(types, typeof(RectTransform)) >= 0 ? new RectTransform() : new Transform(); t.gameObject_ = this; components.Add(t);
             if (!isAsset) Engine.Register(this);
-            foreach (var type in types) AddComponent(type);
+            foreach (var type in types) if (type != typeof(RectTransform)) AddComponent(type);
         }
         public GameObject gameObject => this;
         public Transform transform => (Transform)components[0];
@@ -401,7 +401,7 @@ namespace UnityEngine
         {
             Engine.CreatingAsset = true;
             GameObject g;
-            try { g = new GameObject(src.name); } finally { Engine.CreatingAsset = false; }
+            try { g = src.transform is RectTransform ? new GameObject(src.name, typeof(RectTransform)) : new GameObject(src.name); } finally { Engine.CreatingAsset = false; }
             g.isAsset = false; g.activeSelf_ = src.activeSelf_; g.layer = src.layer; g.tag = src.tag;
             map[src] = g; map[src.transform] = g.transform;
             g.transform.localPosition = src.transform.localPosition; g.transform.localRotation = src.transform.localRotation; g.transform.localScale = src.transform.localScale;
