@@ -174,5 +174,29 @@ namespace Game.Tests
             Assert.Equal(120f, horse.Health.Base);
             Assert.False(bond.UpgradeButton.gameObject.activeSelf);
         }
+    
+
+        [Fact]
+        public void CalledHorseComesToThePlayerUnlessTooFarOrKnocked()
+        {
+            var player = Player();
+            var horse = Horse(new Vector3(160f, 0f, 0f));
+            var ability = Make<CallHorseAbility>();
+            Assert.False(ability.CanBeUsed(player.entity));
+            Assert.Equal("$CallHorseAbility_HorseTooFar".Localize(), ability.CantBeUsedReason(player.entity));
+
+            horse.transform.position = new Vector3(100f, 0f, 0f);
+            Assert.True(ability.CanBeUsed(player.entity));
+            ability.EndUse(player.entity);
+            Assert.True(player.CallHorseAbilityUsed);
+            Engine.Frames(40, 0.5f);
+            Assert.False(player.CallHorseAbilityUsed);
+            Assert.True(Vector3.Distance(horse.transform.position, player.transform.position) <= player.CallHorseStopDistance);
+
+            var hit = new RaycastHit();
+            horse.TakeHit(null, 500f, Vector3.zero, Vector3.right, ref hit, true);
+            Assert.False(ability.CanBeUsed(player.entity));
+            Assert.Equal("$CallHorseAbility_HorseKnocked".Localize(), ability.CantBeUsedReason(player.entity));
+        }
     }
 }
