@@ -74,6 +74,22 @@ namespace Game.Tests
             Assert.True(horse.Health.Current > 1f);
         }
 
+        private static HorseBagMenu BagMenu(params BondBonuses_Element[] bondBonuses)
+        {
+            var menuObject = new GameObject("Horse Bag");
+            menuObject.SetActive(false);
+            var menu = menuObject.AddComponent<HorseBagMenu>();
+            menu.Heal = menuObject.AddComponent<Button>();
+            menu.HealEnterExit = menuObject.AddComponent<MouseEnterExitTrigger>();
+            menu.HealthLabel = menuObject.AddComponent<Text>();
+            menu.Health = menuObject.AddComponent<Image>();
+            menu.Sp = menuObject.AddComponent<Image>();
+            menu.SaddlebagLabel = new GameObject("Empty");
+            menu.BondBonuses = bondBonuses;
+            menuObject.SetActive(true);
+            return menu;
+        }
+
         [Fact]
         public void HealButtonSpendsTheHealingItemsAndRefusesWithoutThem()
         {
@@ -97,17 +113,7 @@ namespace Game.Tests
             }));
             horse.Health.Current = 40f;
 
-            var menuObject = new GameObject("Horse Bag");
-            menuObject.SetActive(false);
-            var menu = menuObject.AddComponent<HorseBagMenu>();
-            menu.Heal = menuObject.AddComponent<Button>();
-            menu.HealEnterExit = menuObject.AddComponent<MouseEnterExitTrigger>();
-            menu.HealthLabel = menuObject.AddComponent<Text>();
-            menu.Health = menuObject.AddComponent<Image>();
-            menu.Sp = menuObject.AddComponent<Image>();
-            menu.SaddlebagLabel = new GameObject("Empty");
-            menu.BondBonuses = new BondBonuses_Element[0];
-            menuObject.SetActive(true);
+            var menu = BagMenu();
             Engine.Frame();
             Assert.True(menu.Heal.interactable);
 
@@ -141,15 +147,6 @@ namespace Game.Tests
             hide.Prefab = hide;
             horse.BondProgress[1].Requirements = new[] { new WorldGroup.ItemAmountDescription { Item = hide, Amount = 1 } };
 
-            var menuObject = new GameObject("Horse Bag");
-            menuObject.SetActive(false);
-            var menu = menuObject.AddComponent<HorseBagMenu>();
-            menu.Heal = menuObject.AddComponent<Button>();
-            menu.HealEnterExit = menuObject.AddComponent<MouseEnterExitTrigger>();
-            menu.HealthLabel = menuObject.AddComponent<Text>();
-            menu.Health = menuObject.AddComponent<Image>();
-            menu.Sp = menuObject.AddComponent<Image>();
-            menu.SaddlebagLabel = new GameObject("Empty");
             var bondObject = new GameObject("Bond");
             bondObject.SetActive(false);
             var bond = bondObject.AddComponent<BondBonuses_Element>();
@@ -157,8 +154,7 @@ namespace Game.Tests
             bond.EnterExitTrigger = bond.gameObject.AddComponent<MouseEnterExitTrigger>();
             bond.UpgradeButton = new GameObject("Upgrade").AddComponent<Button>();
             bond.DotElement = new GameObject("Dot").AddComponent<Image>();
-            menu.BondBonuses = new[] { bond };
-            menuObject.SetActive(true);
+            BagMenu(bond);
             bond.gameObject.SetActive(true);
             Assert.False(bond.UpgradeButton.gameObject.activeSelf);
 
