@@ -99,12 +99,17 @@ public class WorldGroup : SavedBehaviour
     /// <summary>The nearest group to the position other than except, of the spawned ones when onlySpawned.</summary>
     public static WorldGroup WorldGroup_FindNearest(WorldGroup except, Vector3 position, bool onlySpawned)
     {
+        return FindNearest(group => group != except, position, onlySpawned);
+    }
+
+    private static WorldGroup FindNearest(Predicate<WorldGroup> match, Vector3 position, bool onlySpawned)
+    {
         WorldGroup nearest = null;
         float nearestDistance = float.MaxValue;
         foreach (WorldGroup group in AllGroups)
         {
             float distance = (group.Center - position).sqrMagnitude;
-            if (group != except && (group.Spawned || !onlySpawned) && distance < nearestDistance)
+            if (match(group) && (group.Spawned || !onlySpawned) && distance < nearestDistance)
             {
                 nearest = group;
                 nearestDistance = distance;
@@ -116,18 +121,7 @@ public class WorldGroup : SavedBehaviour
     /// <summary>The nearest group of the nation (faction) to the position, of the spawned ones when onlySpawned.</summary>
     public static WorldGroup WorldGroup_FindNearestByNation(Faction nation, Vector3 position, bool onlySpawned)
     {
-        WorldGroup nearest = null;
-        float nearestDistance = float.MaxValue;
-        foreach (WorldGroup group in AllGroups)
-        {
-            float distance = (group.Center - position).sqrMagnitude;
-            if (group.Faction == nation && (group.Spawned || !onlySpawned) && distance < nearestDistance)
-            {
-                nearest = group;
-                nearestDistance = distance;
-            }
-        }
-        return nearest;
+        return FindNearest(group => group.Faction == nation, position, onlySpawned);
     }
 
     public override void OnEnable()
