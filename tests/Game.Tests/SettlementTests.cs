@@ -54,5 +54,45 @@ namespace Game.Tests
             Assert.False(group.BurnStages[0].Visual.activeSelf);
             Assert.True(group.BurnStages[1].Visual.activeSelf);
         }
+
+        [Fact]
+        public void BurnSettlementBurnsOnlyAnEmptyEnemySettlementThePlayerStandsInAfterAFullHold()
+        {
+            var player = HorseTests.Player();
+            var enemy = new Faction();
+            player.entity.Faction = new Faction { EnemyFactions = new[] { enemy } };
+            player.BurnedSettlementPrefab = Engine.CreateAsset("Burned", go => go.AddComponent<BurnedWorldGroup>().BurnStages = new BurnedWorldGroup.BurnStageDesc[0]).GetComponent<BurnedWorldGroup>();
+            var settlement = Make<WorldGroup>("Settlement");
+            settlement.Faction = enemy;
+            settlement.transform.position = new Vector3(80f, 0f, 0f);
+            var ability = Make<BurnSettlementAbility>();
+            ability.ParticleSystems = new ParticleSystem[0];
+            ability.BurnTime = 2f;
+            Engine.Frame();
+
+            Assert.False(ability.CanBeUsed(player.entity));
+            Assert.Equal("$BurnSettlementAbility_NotInsideSettlement".Localize(), ability.CantBeUsedReason(player.entity));
+
+            player.transform.position = new Vector3(60f, 0f, 0f);
+            settlement.Units.Units.Add(Make<Entity>("Settler"));
+            Assert.False(ability.CanBeUsed(player.entity));
+            Assert.Equal("$BurnSettlementAbility_Populated".Localize(), ability.CantBeUsedReason(player.entity));
+
+            settlement.Units.Units.Clear();
+            Assert.True(ability.CanBeUsed(player.entity));
+            ability.EndUse(player.entity);
+            Engine.Frames(5, 0.5f);
+            Assert.True(settlement != null);
+
+            ability.HoldTimer = ability.HoldTime;
+            ability.EndUse(player.entity);
+            Assert.True(player.Acting);
+            Engine.Frames(6, 0.5f);
+            Assert.False(player.Acting);
+            Assert.True(settlement == null);
+            var burned = Object.FindObjectOfType<BurnedWorldGroup>();
+            Assert.Equal("Settlement", burned.name);
+            Assert.Equal(new Vector3(80f, 0f, 0f), burned.transform.position);
+        }
     }
 }
