@@ -33,4 +33,9 @@ public class WorldState : MonoBehaviour
     {
         Instance = this;
     }
+
+    private void Start()
+    {
+        StartCoroutine(WorldSavePoint_Manual.CheckAllPoints());
+    }
 }

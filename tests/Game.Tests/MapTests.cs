@@ -65,5 +65,33 @@ namespace Game.Tests
             Assert.False(control.AllButtons[1].Selected);
             Assert.Equal(1f, TimeManager.Instance.CurrentTimeScale);
         }
+
+        private static WorldSavePoint_Manual SavePoint(float hour)
+        {
+            TimeManager.Instance.CurrentWorldHour = hour;
+            var go = new GameObject("Save Point");
+            go.SetActive(false);
+            go.AddComponent<WorldSavePoint_Manual>().Settings = new WorldSavePoint_Manual.SettingsDescription();
+            go.SetActive(true);
+            return go.GetComponent<WorldSavePoint_Manual>();
+        }
+
+        [Fact]
+        public void ManualSavePointsExpireAfterTheirLifetimeButNotWhileTheWorldLoads()
+        {
+            Make<WorldState>();
+            var old = SavePoint(10f);
+            var fresh = SavePoint(40f);
+            TimeManager.Instance.CurrentWorldHour = 47f;
+            WorldState.LoadingWorldState = true;
+            Engine.Frames(300);
+            bool keptWhileLoading = old != null;
+            WorldState.LoadingWorldState = false;
+            Assert.True(keptWhileLoading);
+
+            Engine.Frames(300);
+            Assert.True(old == null);
+            Assert.Equal(new[] { fresh }, WorldSavePoint_Manual.AllManualWorldSavePoints);
+        }
     }
 }
