@@ -93,5 +93,31 @@ namespace Game.Tests
             Assert.True(old == null);
             Assert.Equal(new[] { fresh }, WorldSavePoint_Manual.AllManualWorldSavePoints);
         }
+
+        [Fact]
+        public void SaveIsRefusedWithoutAPlayerWhileActingOrInCombatAndOnceThePlayerDied()
+        {
+            Assert.False(GameplayExtensions.SaveAllowed(out string reason));
+            Assert.Equal("$Extensions_YouAreDead".Localize(), reason);
+
+            var player = HorseTests.Player();
+            var senses = Make<AIHumanoidSenses>();
+            senses.SeenEnemy = player.entity;
+            Assert.False(GameplayExtensions.SaveAllowed(out reason));
+            Assert.Equal("$Extensions_CombatGoingOn".Localize(), reason);
+
+            player.Acting = true;
+            Assert.False(GameplayExtensions.SaveAllowed(out reason));
+            Assert.Equal("$Extensions_Interacting".Localize(), reason);
+
+            player.Acting = false;
+            senses.SeenEnemy = null;
+            Assert.True(GameplayExtensions.SaveAllowed(out reason));
+            Assert.Equal(string.Empty, reason);
+
+            WorldState.Instance.PlayerDied = true;
+            Assert.False(GameplayExtensions.SaveAllowed(out reason));
+            Assert.Equal("$Extensions_YouAreDead".Localize(), reason);
+        }
     }
 }
