@@ -13,4 +13,13 @@ public class WorldMap : MonoBehaviour
     {
         Instance = this;
     }
+
+    /// <summary>While the map is shown, every enabled icon follows it.</summary>
+    private void LateUpdate()
+    {
+        for (int i = 0; i < WorldMapIcon.AllIcons.Count; i++)
+        {
+            WorldMapIcon.AllIcons[i].UpdateWithMap();
+        }
+    }
 }

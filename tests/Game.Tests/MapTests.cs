@@ -1,3 +1,4 @@
+using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -118,6 +119,40 @@ namespace Game.Tests
             WorldState.Instance.PlayerDied = true;
             Assert.False(GameplayExtensions.SaveAllowed(out reason));
             Assert.Equal("$Extensions_YouAreDead".Localize(), reason);
+        }
+
+        private static WorldMapIcon Icon(Vector3 position)
+        {
+            var icon = Make<MeshRenderer>("Icon").gameObject.AddComponent<WorldMapIcon>();
+            icon.transform.position = position;
+            icon.MaintainScreenSize = true;
+            return icon;
+        }
+
+        [Fact]
+        public void MapIconsAreRaisedAboveTheMapAndShownNearThePlayerOrWhenAlwaysVisible()
+        {
+            HorseTests.Player();
+            Make<WorldMap>().TargetCamera = Make<Camera>();
+            WorldMap.Instance.TargetCamera.orthographicSize = 0.05f;
+            var near = Icon(new Vector3(100f, 3f, 0f));
+            var far = Icon(new Vector3(300f, 0f, 0f));
+            var always = Icon(new Vector3(300f, 0f, 0f));
+            always.AlwaysVisible = true;
+            near.WorldGroupReference = Make<WorldGroup>("Camp");
+            near.WorldGroupReference.SettlementSetupOverride = new SettlementSetupPreset();
+            near.WorldGroupReference.SettlementSetupOverride.Limitations.PreferredUnits.Max = 5;
+            near.NameLabel = Make<TextMeshPro>();
+            near.CountLabel = Make<TextMeshPro>();
+            Engine.Frame();
+
+            Assert.True(near.iconRenderer.enabled);
+            Assert.False(far.iconRenderer.enabled);
+            Assert.True(always.iconRenderer.enabled);
+            Assert.Equal(new Vector3(100f, 16f, 0f), near.transform.position);
+            Assert.Equal(new Vector3(1.6f, 0f, 1.6f), near.transform.localScale);
+            Assert.Equal("CAMP", near.NameLabel.text);
+            Assert.Equal("0/5", near.CountLabel.text);
         }
     }
 }
