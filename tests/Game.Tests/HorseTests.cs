@@ -170,7 +170,6 @@ namespace Game.Tests
             Assert.Equal(120f, horse.Health.Base);
             Assert.False(bond.UpgradeButton.gameObject.activeSelf);
         }
-    
 
         [Fact]
         public void CalledHorseComesToThePlayerUnlessTooFarOrKnocked()
@@ -193,6 +192,99 @@ namespace Game.Tests
             horse.TakeHit(null, 500f, Vector3.zero, Vector3.right, ref hit, true);
             Assert.False(ability.CanBeUsed(player.entity));
             Assert.Equal("$CallHorseAbility_HorseKnocked".Localize(), ability.CantBeUsedReason(player.entity));
+        }
+
+        private static HorsePaintMenu PaintMenu()
+        {
+            var menuObject = new GameObject("Horse Paint Menu");
+            menuObject.SetActive(false);
+            var menu = menuObject.AddComponent<HorsePaintMenu>();
+            Transform Child(string name)
+            {
+                var child = new GameObject(name);
+                child.transform.SetParent(menuObject.transform, false);
+                return child.transform;
+            }
+            HorsePaint_Element Swatch() => Engine.CreateAsset("Swatch", go =>
+            {
+                var element = go.AddComponent<HorsePaint_Element>();
+                element.Icon = go.AddComponent<Image>();
+                element.Checker = new GameObject("Checker").AddComponent<Image>();
+                element.Checker.transform.SetParent(go.transform, false);
+            }).GetComponent<HorsePaint_Element>();
+            menu.TabContaier = Child("Tab Container").gameObject;
+            menu.DisableOnTabEnabled = new GameObject[0];
+            menu.Root = Child("Root").gameObject;
+            menu.Root.SetActive(false);
+            menu.TabRoot = Child("Tabs");
+            menu.PaintParent = Child("Paints");
+            menu.NameGeneratorDesc = Child("Generator").gameObject.AddComponent<Text>();
+            menu.HealthStat = Child("Health").gameObject.AddComponent<Text>();
+            menu.StaminaStat = Child("Stamina").gameObject.AddComponent<Text>();
+            menu.WeightStat = Child("Weight").gameObject.AddComponent<Text>();
+            menu.NamePanel = Child("Name").gameObject.AddComponent<InputField>();
+            menu.OnConfirmClick = Child("Confirm").gameObject.AddComponent<Button>();
+            menu.BodyTemplate = Swatch();
+            menu.PaintTemplate = Swatch();
+            menu.Tabs = new[] { new HorsePaintMenu.PaintTabDescription { Name = "$Body", TabType = HorsePaintMenu.ETabType.Body }, new HorsePaintMenu.PaintTabDescription { Name = "$Paint", TabType = HorsePaintMenu.ETabType.Paint } };
+            menu.TabPrefab = Engine.CreateAsset("Tab", go =>
+            {
+                go.AddComponent<Button>();
+                var highlight = new GameObject("Highlight");
+                highlight.transform.SetParent(go.transform, false);
+                new GameObject("Label").AddComponent<Text>().transform.SetParent(go.transform, false);
+                go.AddComponent<FeaturesPaintControl_Categories>().Highlight = highlight;
+            }).GetComponent<FeaturesPaintControl_Categories>();
+            menuObject.SetActive(true);
+            return menu;
+        }
+
+        private static bool[] NamedFeats(HorsePaintMenu menu, string name)
+        {
+            menu.NamePanel.text = name;
+            Engine.Frames(8, 0.25f);
+            return new[] { menu.HealthStat.enabled, menu.StaminaStat.enabled, menu.WeightStat.enabled, menu.OnConfirmClick.interactable };
+        }
+
+        [Fact]
+        public void PaintMenuAppliesTheChosenPaintAndTheSameNameGivesTheSameFeats()
+        {
+            var player = Player();
+            var horse = Horse(Vector3.zero);
+            foreach (var material in HorsePaintsDB.Instance.HorseBodyPaints.SelectMany(paint => paint.Skin))
+            {
+                material.SetTexture("_NormalMap", new Texture2D());
+                material.SetTexture("_TextureSampleCamo", new Texture2D());
+            }
+            horse.BodySkinRenderers[0].sharedMaterial = HorsePaintsDB.Instance.HorseBodyPaints[0].Skin[0];
+            Resources.Register("Prefabs/Gameplay/Abilities/Call Horse Ability", Engine.CreateAsset("Call Horse Ability", go => go.AddComponent<CallHorseAbility>().ResourcePath = "Prefabs/Gameplay/Abilities/Call Horse Ability"));
+            var menu = PaintMenu();
+            Assert.Equal("$Paint".Localize(), menu.Tabs[1].Root.GetComponentInChildren<Text>().text);
+            Assert.True(menu.Tabs[0].Root.Highlight.activeSelf);
+
+            menu.PaintParent.GetChild(1).GetComponent<HorsePaint_Element>().OnClick();
+            Assert.Equal(1, horse.BodyMaterialIndex);
+            Assert.Equal("Black", horse.BodySkinRenderers[0].sharedMaterial.name);
+            Assert.False(menu.PaintParent.GetChild(0).GetComponent<HorsePaint_Element>().Checker.enabled);
+            Assert.True(menu.PaintParent.GetChild(1).GetComponent<HorsePaint_Element>().Checker.enabled);
+
+            menu.Tabs[1].Root.GetComponent<Button>().onClick.Invoke();
+            Assert.False(menu.Tabs[0].Root.Highlight.activeSelf);
+            Assert.Same(HorsePaintsDB.Instance.HorseColorPaint[0].NormalMap, horse.BodySkinRenderers[0].sharedMaterial.GetTexture("_NormalMap"));
+
+            menu.Show();
+            Assert.Equal(new[] { false, false, false, false }, NamedFeats(menu, "St"));
+            var feats = NamedFeats(menu, "Star");
+            Assert.Contains(true, feats.Take(3));
+            Assert.True(feats[3]);
+            NamedFeats(menu, "Moonlight");
+            Assert.Equal(feats, NamedFeats(menu, "star 7!"));
+
+            menu.OnConfirmClick.onClick.Invoke();
+            Assert.Equal("star 7!", horse.HorseName);
+            Assert.Equal(7, horse.BondLevel);
+            Assert.Single(player.entity.KnownAbilities.OfType<CallHorseAbility>());
+            Assert.False(menu.Root.activeSelf);
         }
     }
 }
