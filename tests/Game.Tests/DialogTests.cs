@@ -56,6 +56,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ShowMessageBoxShowsTheTextWithOnlyAnOkButtonThatClosesIt()
+        {
+            Resources.Register("UI/Message Box", Engine.CreateAsset("Message Box", go =>
+            {
+                var box = go.AddComponent<MessageBoxHandler>();
+                box.BodyText = Part<TMPro.TextMeshProUGUI>(go, "Body");
+                box.LeftButton = LabelledButton(go, "Left");
+                box.RightButton = LabelledButton(go, "Right");
+            }));
+            Assert.True(new ShowMessageBox().Invoke("The game was saved."));
+            var message = Object.FindObjectOfType<MessageBoxHandler>();
+            Assert.Equal("The game was saved.", message.BodyText.text);
+            Assert.False(message.LeftButton.gameObject.activeSelf);
+            Assert.Equal("OK", message.RightButton.GetComponentInChildren<Text>().text);
+            Assert.Contains(message, BaseDialogBox.AllDialogs);
+
+            message.RightButton.Press();
+            Assert.DoesNotContain(message, BaseDialogBox.AllDialogs);
+        }
+
+        [Fact]
         public void InputFieldBoxHandsTheTypedTextToItsButtonAndReleasesTheTimeScale()
         {
             Resources.Register("UI/Input Field Box", Engine.CreateAsset("Input Field Box", go =>
