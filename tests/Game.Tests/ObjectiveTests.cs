@@ -1,6 +1,7 @@
 using FlowCanvas.Nodes;
 using NodeCanvas.DialogueTrees;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -50,6 +51,71 @@ namespace Game.Tests
             Assert.Equal("Steal it", collect.Prologue);
             Assert.Equal("Steal from Camp", collect.Epilogue);
             Assert.True(collect.transform.parent == DynamicObjectsRoot.Instance.Transform);
+        }
+
+        private static FeaturesControlCurrentObjective ObjectivePanel()
+        {
+            var panelObject = new GameObject("Current Objective");
+            panelObject.SetActive(false);
+            var panel = panelObject.AddComponent<FeaturesControlCurrentObjective>();
+            T Part<T>(string name) where T : Component
+            {
+                var part = new GameObject(name, typeof(RectTransform));
+                part.transform.SetParent(panelObject.transform, false);
+                return part.GetComponent<T>() ?? part.AddComponent<T>();
+            }
+            panel.MinimizeButton = Part<Button>("Minimize");
+            panel.LockButton = Part<Button>("Lock");
+            panel.LockImage = Part<Image>("Lock Image");
+            panel.Header = Part<Text>("Header");
+            panel.Content = Part<Text>("Content");
+            panel.MissionDescription = Part<Transform>("Mission").gameObject;
+            panel.Delimiter = Part<Transform>("Delimiter").gameObject;
+            panel.Root = Part<RectTransform>("Root");
+            panel.Root.sizeDelta = new Vector2(300f, 200f);
+            panel.GroupsRect = Part<RectTransform>("Groups");
+            panel.GroupsRect.sizeDelta = new Vector2(300f, 120f);
+            panel.Fitter = Part<ContentSizeFitter>("Fitter");
+            panelObject.SetActive(true);
+            return panel;
+        }
+
+        [Fact]
+        public void CurrentObjectivePanelFollowsTheTrackedGroupAndReopensUnlessLocked()
+        {
+            var player = HorseTests.Player();
+            var wood = Engine.CreateAsset("Wood", go => go.AddComponent<ItemBase>()).GetComponent<ItemBase>();
+            var objective = Make<ConditionGroup>("Objective");
+            objective.Name = "Build a shelter";
+            objective.AllowTracking = true;
+            var collect = Make<CollectItems>("Collect");
+            collect.Prologue = "Gather wood";
+            collect.ItemsToCollect = new[] { new CollectItems.ItemToCollect { Item = wood, Amount = 3 } };
+            objective.WinConditions.Add(new ConditionGroup.ConditionDescription { Condition = collect });
+            var panel = ObjectivePanel();
+            Assert.Equal("Build a shelter", panel.Header.text);
+            Assert.Contains("Wood 0/3", panel.Content.text);
+
+            panel.MinimizeButton.onClick.Invoke();
+            Assert.Equal(38f, panel.Root.sizeDelta.y);
+            Assert.False(panel.MissionDescription.activeSelf);
+            player.entity.GiveItem(wood, 2);
+            GameplayEvents.EntityPickedUpItem.Trigger(new GameplayEvents.EntityPickedUpItemEvent());
+            Engine.Frame();
+            Assert.Contains("Wood 2/3", panel.Content.text);
+            Assert.False(panel.Minimized);
+            Assert.True(panel.MissionDescription.activeSelf);
+
+            panel.LockButton.onClick.Invoke();
+            panel.MinimizeButton.onClick.Invoke();
+            GameplayEvents.ConditionGroupUpdated.Trigger(new GameplayEvents.ConditionGroupUpdatedEvent());
+            Engine.Frame();
+            Assert.True(panel.Minimized);
+
+            objective.Tag = "Onboarding_Start";
+            panel.UpdateConitionInfo(true);
+            Assert.False(panel.LockButton.gameObject.activeSelf);
+            Assert.False(panel.ObjectivesLocked);
         }
     }
 }
