@@ -9,6 +9,7 @@ public static class Program
     public static void Main()
     {
         Engine.Log = Console.WriteLine;
+        Engine.Load();
         LocalizeManager.Instance.LoadCsv("\"Key\",\"English\"\n\"Menu_WorldMap\",\"World map\"\n\"Menu_Tribe\",\"Tribe\"\n");
 
         var menu = new GameObject("Menu");

@@ -269,6 +269,13 @@ namespace UnityEngine
         }
         internal static void Register(GameObject go) => scene.Add(go);
         public static IEnumerable<GameObject> SceneObjects() => scene.Where(g => g != null).ToList();
+        /// <summary>Runs the game's [RuntimeInitializeOnLoadMethod] methods, as the engine does when the game loads.</summary>
+        public static void Load()
+        {
+            foreach (var method in typeof(Engine).Assembly.GetTypes().SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)).Where(m => m.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute))))
+                method.Invoke(null, null);
+        }
+
         /// <summary>Empties the scene (between tests).</summary>
         public static void Reset()
         {

@@ -57,5 +57,21 @@ namespace Game.Tests
             GameplayEvents.GameplaySettingsChanged.Trigger(new GameplayEvents.GameplaySettingsChangedEvent());
             Assert.Equal(0f, group.alpha);
         }
+
+        [Fact]
+        public void LoadingTheGameSetsTheInvariantCulture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Engine.Load();
+                Assert.Equal("1.5", 1.5f.ToString());
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
     }
 }
