@@ -1,3 +1,4 @@
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -153,6 +154,31 @@ namespace Game.Tests
             Assert.Equal(new Vector3(1.6f, 0f, 1.6f), near.transform.localScale);
             Assert.Equal("CAMP", near.NameLabel.text);
             Assert.Equal("0/5", near.CountLabel.text);
+        }
+
+        [Fact]
+        public void TribeCommandButtonsAreLockedAndClearedTogetherButTheSignalSmokeButton()
+        {
+            var buttons = new FeaturesTribeControl_Tribe.ButtonsDescription();
+            var fields = typeof(FeaturesTribeControl_Tribe.ButtonsDescription).GetFields().Where(f => f.FieldType == typeof(Button)).ToArray();
+            int clicks = 0;
+            foreach (var field in fields)
+            {
+                var button = Make<Button>(field.Name);
+                button.onClick.AddListener(() => clicks++);
+                field.SetValue(buttons, button);
+            }
+            buttons.TurnButtons(false);
+            buttons.ResetHandlers();
+            foreach (var field in fields)
+            {
+                ((Button)field.GetValue(buttons)).onClick.Invoke();
+            }
+            Assert.Equal(new[] { "SetSignalSmoke" }, fields.Where(f => ((Button)f.GetValue(buttons)).interactable).Select(f => f.Name));
+            Assert.Equal(1, clicks);
+
+            buttons.TurnButtons(true);
+            Assert.True(buttons.Attack.interactable);
         }
     }
 }
