@@ -82,5 +82,50 @@ namespace Game.Tests
             senses.SeenEnemy.transform.position = new Vector3(60f, 0f, 0f);
             Assert.Equal(TaskStatus.Failure, task.Tick(shooter.gameObject));
         }
+
+        private class TraderScript : BaseExternalScript
+        {
+            private readonly DynamicVariable<int> gold = new DynamicVariable<int>("Gold");
+            private readonly StaticVariable<string> season = new StaticVariable<string>("Season");
+
+            public void Bind(ExternalScript owner)
+            {
+                gold.Owner = owner;
+                season.Owner = owner;
+            }
+
+            public int Gold { get => gold; set => gold.Value = value; }
+
+            public string Season { get => season; set => season.Value = value; }
+        }
+
+        [Fact]
+        public void ScriptVariablesWriteTheirOwnBlackboardOrTheSharedOneWhereTheVariableExists()
+        {
+            var owner = Make<ExternalScript>();
+            var script = owner.gameObject.AddComponent<TraderScript>();
+            script.Bind(owner);
+            Assert.Equal(0, script.Gold);
+            script.Gold = 5;
+            Assert.Equal(5, owner.DynamicBlackboard.GetValue<int>("Gold"));
+            Assert.Equal(5, script.Gold);
+
+            script.Season = "Winter";
+            Assert.Null(script.Season);
+            Assert.False(owner.StaticBlackboard.variables.ContainsKey("Season"));
+            var other = Make<ExternalScript>();
+            other.StaticBlackboard.SetValue("Season", "Summer");
+            try
+            {
+                Assert.Equal("Summer", script.Season);
+                script.Season = "Autumn";
+                Assert.Equal("Autumn", other.StaticBlackboard.GetValue<string>("Season"));
+                Assert.Equal(0, other.DynamicBlackboard.GetValue<int>("Gold"));
+            }
+            finally
+            {
+                other.StaticBlackboard.variables.Remove("Season");
+            }
+        }
     }
 }
