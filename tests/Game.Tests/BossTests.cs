@@ -54,6 +54,38 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BossIsDiscoveredOnlyOnceCreatedAndWhenThePlayerComesNear()
+        {
+            World(new Vector3(1000f, 0f, 0f));
+            var boss = Boss();
+            var marker = new GameObject("Marker");
+            var unknown = new GameObject("Unknown");
+            boss.Settings.DiscoveredObjects = new[] { marker };
+            boss.Settings.NotDiscoveredObjects = new[] { unknown };
+            boss.Discovered = true;
+            boss.gameObject.SetActive(true);
+            Assert.False(boss.Discovered);
+            Assert.False(marker.activeSelf || unknown.activeSelf);
+
+            Engine.Frames(400);
+            Assert.True(boss.Created);
+            Assert.False(marker.activeSelf);
+            Assert.True(unknown.activeSelf);
+            Engine.Frames(1000);
+            Assert.False(boss.Discovered);
+
+            BossDefinition discovered = null;
+            System.Action<GameplayEvents.BossDiscoveredEvent> onDiscovered = e => discovered = e.Boss;
+            GameplayEvents.BossDiscovered.Subscribe(onDiscovered);
+            PlayerActions.Instance.transform.position = new Vector3(800f, 0f, 0f);
+            Engine.Frames(1000);
+            GameplayEvents.BossDiscovered.Unsubscribe(onDiscovered);
+            Assert.Same(boss, discovered);
+            Assert.True(marker.activeSelf);
+            Assert.False(unknown.activeSelf);
+        }
+
+        [Fact]
         public void BossSpotIsRefusedInsideAGroupNearThePlayerOrBeyondTheLimit()
         {
             World();
