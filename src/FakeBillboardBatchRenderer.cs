@@ -125,7 +125,7 @@ public class FakeBillboardBatchRenderer : MonoBehaviour
         processingThread = new Thread(_ =>
         {
             var previousFrameIndex = -1;
-            while (true)
+            while (processingThread != null)
             {
                 if (previousFrameIndex == currentFrame)
                 {
@@ -168,7 +168,7 @@ public class FakeBillboardBatchRenderer : MonoBehaviour
 
     private void OnDisable()
     {
-        processingThread.Abort();
+        // Thread.Abort is not supported on this runtime: clearing the field ends the loop.
         processingThread = null;
     }
 

@@ -38,6 +38,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BillboardsInsideTheCameraViewAreDrawnInOneBatchUntilDisabled()
+        {
+            var cameraObject = new GameObject("Camera");
+            cameraObject.SetActive(false);
+            cameraObject.AddComponent<MainCameraAccessor>().Main = cameraObject.AddComponent<Camera>();
+            cameraObject.SetActive(true);
+            var billboards = new GameObject("Billboards");
+            billboards.SetActive(false);
+            var batch = billboards.AddComponent<FakeBillboardBatchRenderer>();
+            var mesh = new FakeBillboardBatchRenderer.InstancedMeshDescription { MeshRenderer = billboards.AddComponent<MeshRenderer>(), Mesh = new Mesh(), Materials = new[] { new Material() }, Bounds = new Bounds(Vector3.zero, Vector3.one) };
+            foreach (float z in new[] { 50f, -50f, 80f })
+            {
+                mesh.Transforms.Add(Matrix4x4.TRS(new Vector3(0f, 0f, z), Quaternion.identity, Vector3.one));
+            }
+            batch.Meshes = new System.Collections.Generic.List<FakeBillboardBatchRenderer.InstancedMeshDescription> { mesh };
+            Graphics.DrawCalls.Clear();
+            billboards.SetActive(true);
+            for (int i = 0; i < 500 && Graphics.DrawCalls.Count == 0; i++)
+            {
+                System.Threading.Thread.Sleep(2);
+                Engine.Frame();
+            }
+            billboards.SetActive(false);
+
+            Assert.Equal((mesh.Mesh, 0, mesh.Materials[0], 2), Graphics.DrawCalls[0]);
+        }
+
+        [Fact]
         public void HudPartFollowsGameplaySettings()
         {
             var go = new GameObject("Compass");
