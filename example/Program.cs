@@ -1,6 +1,7 @@
 // The engine's part for a small scene built in code: a localized menu with tabs, a HUD part that
-// follows the gameplay settings and a character whose bones are scaled by preset. It runs the
-// lifecycle (Awake/OnEnable/Start, then Update/LateUpdate frames) and prints what happens.
+// follows the gameplay settings, a character whose bones are scaled by preset, and a player who
+// calls their personal horse and burns an empty enemy settlement. It runs the lifecycle
+// (Awake/OnEnable/Start, then Update/LateUpdate frames) and prints what happens.
 using System;
 using UnityEngine;
 
@@ -54,5 +55,56 @@ public static class Program
             Engine.Frame();
             Console.WriteLine($"Frame {Time.frameCount}: time {Time.time:F2}s, hips scale {hips.localScale}");
         }
+
+        new GameObject("World State").AddComponent<WorldState>();
+        new GameObject("Environment").AddComponent<EnvironmentVariables>();
+        new GameObject("Bullets").AddComponent<Ballistics.BulletHandler>();
+        var playerObject = new GameObject("Player");
+        playerObject.AddComponent<Entity>();
+        playerObject.AddComponent<CharacterWeaponController>();
+        var player = playerObject.AddComponent<PlayerActions>();
+
+        Resources.Register("Prefabs/Horse Paints DB", Engine.CreateAsset("Horse Paints DB", go =>
+        {
+            var db = go.AddComponent<HorsePaintsDB>();
+            db.HorseBodyPaints = db.HorseHairPaints = db.HorseSaddlePaints = new[] { new HorsePaintsDB.HorsePaint { Skin = new[] { new Material() } } };
+            db.HorseColorPaint = new[] { new HorsePaintsDB.HorseColorPaintDesc { NormalMap = new Texture2D(), Sample = new Texture2D() } };
+        }));
+        var horsePrefab = Engine.CreateAsset("Horse", go =>
+        {
+            go.AddComponent<Animator>();
+            var prefab = go.AddComponent<PersonalHorse>();
+            prefab.Status.Add(new Entity.StatusVariable { Name = "BondSP" });
+            prefab.BondSettings = new PersonalHorse.HorseBondSettingsDesc { Bag = go.AddComponent<ItemContainer>(), HealHorseItems = new WorldGroup.ItemAmountDescription[0] };
+            prefab.BondProgress = new[] { new PersonalHorse.HorseBondProgressDesc() };
+            prefab.Mount.HighlightComponent = go.AddComponent<Highlight>();
+            prefab.BodySkinRenderers = new[] { go.AddComponent<SkinnedMeshRenderer>() };
+            prefab.BodySkinRenderers[0].sharedMaterials = new[] { new Material() };
+            prefab.HairSkinRenderers = prefab.SaddleRenderers = new SkinnedMeshRenderer[0];
+            prefab.MapIcon = new GameObject("Icon");
+        });
+        var horse = UnityEngine.Object.Instantiate(horsePrefab, new Vector3(120f, 0f, 0f), Quaternion.identity).GetComponent<PersonalHorse>();
+        var callHorse = new GameObject("Call Horse").AddComponent<CallHorseAbility>();
+        Engine.Frame();
+        Console.WriteLine($"Horse is {Vector3.Distance(horse.transform.position, playerObject.transform.position):F0} m away; call allowed: {callHorse.CanBeUsed(player.entity)}");
+        callHorse.EndUse(player.entity);
+        Engine.Frames(60, 0.5f);
+        Console.WriteLine($"After the call the horse is {Vector3.Distance(horse.transform.position, playerObject.transform.position):F0} m away");
+
+        var enemy = new Faction();
+        player.entity.Faction = new Faction { EnemyFactions = new[] { enemy } };
+        player.BurnedSettlementPrefab = Engine.CreateAsset("Burned Settlement", go => go.AddComponent<BurnedWorldGroup>().BurnStages = new BurnedWorldGroup.BurnStageDesc[0]).GetComponent<BurnedWorldGroup>();
+        var settlement = new GameObject("Old Camp").AddComponent<WorldGroup>();
+        settlement.Faction = enemy;
+        settlement.transform.position = new Vector3(300f, 0f, 0f);
+        var burn = new GameObject("Burn Settlement").AddComponent<BurnSettlementAbility>();
+        burn.ParticleSystems = new ParticleSystem[0];
+        Console.WriteLine("Burn from here: " + (burn.CanBeUsed(player.entity) ? "allowed" : burn.CantBeUsedReason(player.entity)));
+        playerObject.transform.position = new Vector3(290f, 0f, 0f);
+        Console.WriteLine("Burn inside the camp: " + (burn.CanBeUsed(player.entity) ? "allowed" : burn.CantBeUsedReason(player.entity)));
+        burn.HoldTimer = burn.HoldTime;
+        burn.EndUse(player.entity);
+        Engine.Frames(12, 0.5f);
+        Console.WriteLine($"Settlement still standing: {settlement != null}; burned groups: {BurnedWorldGroup.AllBurnedGroups.Count}");
     }
 }
