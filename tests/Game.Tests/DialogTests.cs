@@ -77,6 +77,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ExtensionNodesCompareDestroyedObjectsAsNullAndAppendListsInPlace()
+        {
+            var crate = new GameObject("Crate");
+            Object.DestroyImmediate(crate);
+            Assert.True(new CheckObject().Invoke(crate, null));
+            Assert.False(new CheckComponent().Invoke(Make<Entity>(), null));
+            Assert.False(new InvertBool().Invoke(true));
+            Assert.Null(new GetFSMOwner().Invoke(new GameObject("No graph")));
+
+            var list = new System.Collections.Generic.List<int> { 1 };
+            Assert.Same(list, new AddListToList<int>().Invoke(list, new System.Collections.Generic.List<int> { 2, 3 }));
+            Assert.Equal(new[] { 1, 2, 3 }, list);
+        }
+
+        [Fact]
         public void InputFieldBoxHandsTheTypedTextToItsButtonAndReleasesTheTimeScale()
         {
             Resources.Register("UI/Input Field Box", Engine.CreateAsset("Input Field Box", go =>
