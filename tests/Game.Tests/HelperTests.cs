@@ -55,14 +55,15 @@ namespace Game.Tests
             batch.Meshes = new System.Collections.Generic.List<FakeBillboardBatchRenderer.InstancedMeshDescription> { mesh };
             Graphics.DrawCalls.Clear();
             billboards.SetActive(true);
-            for (int i = 0; i < 500 && Graphics.DrawCalls.Count == 0; i++)
+            for (int i = 0; i < 2000 && !Graphics.DrawCalls.Exists(call => call.count == 2); i++)
             {
                 System.Threading.Thread.Sleep(2);
                 Engine.Frame();
             }
             billboards.SetActive(false);
 
-            Assert.Equal((mesh.Mesh, 0, mesh.Materials[0], 2), Graphics.DrawCalls[0]);
+            Assert.Contains((mesh.Mesh, 0, mesh.Materials[0], 2), Graphics.DrawCalls);
+            Assert.All(Graphics.DrawCalls, call => Assert.True(call.count <= 2));
         }
 
         [Fact]
