@@ -54,6 +54,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MapSpeedIsDroppedByTheSpeedOneButtonAndWhenTheMapCloses()
+        {
+            var control = Control();
+            control.AllButtons[1].Click.OnPointerClick();
+            control.AllButtons[0].Click.OnPointerClick();
+            Engine.Frames(30);
+            Assert.Equal(1f, TimeManager.Instance.CurrentTimeScale);
+
+            control.AllButtons[1].Click.OnPointerClick();
+            Engine.Frames(30);
+            control.gameObject.SetActive(false);
+            Engine.Frames(30);
+            Assert.Equal(1f, TimeManager.Instance.CurrentTimeScale);
+            Assert.True(control.AllButtons[0].Selected);
+            Assert.False(control.AllButtons[1].Selected);
+        }
+
+        [Fact]
         public void MapSpeedButtonsAreLockedWhileThePlayerRides()
         {
             var player = Make<PlayerActions>("Player");
