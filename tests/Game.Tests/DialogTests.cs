@@ -7,17 +7,10 @@ namespace Game.Tests
 {
     public class DialogTests : SceneTest
     {
-        private static T Part<T>(GameObject parent, string name) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go.AddComponent<T>();
-        }
-
         private static Button LabelledButton(GameObject parent, string name)
         {
-            var button = Part<Button>(parent, name);
-            Part<Text>(button.gameObject, "Label");
+            var button = Make<Button>(name, parent.transform);
+            Make<Text>("Label", button.transform);
             return button;
         }
 
@@ -27,10 +20,10 @@ namespace Game.Tests
             Resources.Register("UI/Dialog Box/Default", Engine.CreateAsset("Dialog Box", go =>
             {
                 var box = go.AddComponent<DialogBoxHandler>();
-                box.HeaderUpper = Part<TMPro.TextMeshProUGUI>(go, "Upper");
-                box.HeaderLower = Part<TMPro.TextMeshProUGUI>(go, "Lower");
-                box.Text = Part<TMPro.TextMeshProUGUI>(go, "Text");
-                box.Question = Part<TMPro.TextMeshProUGUI>(go, "Question");
+                box.HeaderUpper = Make<TMPro.TextMeshProUGUI>("Upper", go.transform);
+                box.HeaderLower = Make<TMPro.TextMeshProUGUI>("Lower", go.transform);
+                box.Text = Make<TMPro.TextMeshProUGUI>("Text", go.transform);
+                box.Question = Make<TMPro.TextMeshProUGUI>("Question", go.transform);
                 box.ButtonTemplate = LabelledButton(go, "Answer");
                 box.ButtonTemplate.gameObject.SetActive(false);
             }));
@@ -61,7 +54,7 @@ namespace Game.Tests
             Resources.Register("UI/Message Box", Engine.CreateAsset("Message Box", go =>
             {
                 var box = go.AddComponent<MessageBoxHandler>();
-                box.BodyText = Part<TMPro.TextMeshProUGUI>(go, "Body");
+                box.BodyText = Make<TMPro.TextMeshProUGUI>("Body", go.transform);
                 box.LeftButton = LabelledButton(go, "Left");
                 box.RightButton = LabelledButton(go, "Right");
             }));
@@ -97,8 +90,8 @@ namespace Game.Tests
             Resources.Register("UI/Input Field Box", Engine.CreateAsset("Input Field Box", go =>
             {
                 var box = go.AddComponent<InputFieldHandler>();
-                box.BodyText = Part<TMPro.TextMeshProUGUI>(go, "Body");
-                box.InputBox = Part<InputField>(go, "Input");
+                box.BodyText = Make<TMPro.TextMeshProUGUI>("Body", go.transform);
+                box.InputBox = Make<InputField>("Input", go.transform);
                 box.LeftButton = LabelledButton(go, "Left");
                 box.RightButton = LabelledButton(go, "Right");
             }));

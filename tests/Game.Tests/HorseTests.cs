@@ -209,8 +209,7 @@ namespace Game.Tests
             {
                 var element = go.AddComponent<HorsePaint_Element>();
                 element.Icon = go.AddComponent<Image>();
-                element.Checker = new GameObject("Checker").AddComponent<Image>();
-                element.Checker.transform.SetParent(go.transform, false);
+                element.Checker = Make<Image>("Checker", go.transform);
             }).GetComponent<HorsePaint_Element>();
             menu.TabContaier = Child("Tab Container").gameObject;
             menu.DisableOnTabEnabled = new GameObject[0];
@@ -218,12 +217,12 @@ namespace Game.Tests
             menu.Root.SetActive(false);
             menu.TabRoot = Child("Tabs");
             menu.PaintParent = Child("Paints");
-            menu.NameGeneratorDesc = Child("Generator").gameObject.AddComponent<Text>();
-            menu.HealthStat = Child("Health").gameObject.AddComponent<Text>();
-            menu.StaminaStat = Child("Stamina").gameObject.AddComponent<Text>();
-            menu.WeightStat = Child("Weight").gameObject.AddComponent<Text>();
-            menu.NamePanel = Child("Name").gameObject.AddComponent<InputField>();
-            menu.OnConfirmClick = Child("Confirm").gameObject.AddComponent<Button>();
+            menu.NameGeneratorDesc = Make<Text>("Generator", menuObject.transform);
+            menu.HealthStat = Make<Text>("Health", menuObject.transform);
+            menu.StaminaStat = Make<Text>("Stamina", menuObject.transform);
+            menu.WeightStat = Make<Text>("Weight", menuObject.transform);
+            menu.NamePanel = Make<InputField>("Name", menuObject.transform);
+            menu.OnConfirmClick = Make<Button>("Confirm", menuObject.transform);
             menu.BodyTemplate = Swatch();
             menu.PaintTemplate = Swatch();
             menu.Tabs = new[] { new HorsePaintMenu.PaintTabDescription { Name = "$Body", TabType = HorsePaintMenu.ETabType.Body }, new HorsePaintMenu.PaintTabDescription { Name = "$Paint", TabType = HorsePaintMenu.ETabType.Paint } };
@@ -232,7 +231,7 @@ namespace Game.Tests
                 go.AddComponent<Button>();
                 var highlight = new GameObject("Highlight");
                 highlight.transform.SetParent(go.transform, false);
-                new GameObject("Label").AddComponent<Text>().transform.SetParent(go.transform, false);
+                Make<Text>("Label", go.transform);
                 go.AddComponent<FeaturesPaintControl_Categories>().Highlight = highlight;
             }).GetComponent<FeaturesPaintControl_Categories>();
             menuObject.SetActive(true);

@@ -58,24 +58,24 @@ namespace Game.Tests
             var panelObject = new GameObject("Current Objective");
             panelObject.SetActive(false);
             var panel = panelObject.AddComponent<FeaturesControlCurrentObjective>();
-            T Part<T>(string name) where T : Component
+            RectTransform Rect(string name)
             {
-                var part = new GameObject(name, typeof(RectTransform));
-                part.transform.SetParent(panelObject.transform, false);
-                return part.GetComponent<T>() ?? part.AddComponent<T>();
+                var rect = new GameObject(name, typeof(RectTransform));
+                rect.transform.SetParent(panelObject.transform, false);
+                return (RectTransform)rect.transform;
             }
-            panel.MinimizeButton = Part<Button>("Minimize");
-            panel.LockButton = Part<Button>("Lock");
-            panel.LockImage = Part<Image>("Lock Image");
-            panel.Header = Part<Text>("Header");
-            panel.Content = Part<Text>("Content");
-            panel.MissionDescription = Part<Transform>("Mission").gameObject;
-            panel.Delimiter = Part<Transform>("Delimiter").gameObject;
-            panel.Root = Part<RectTransform>("Root");
+            panel.MinimizeButton = Make<Button>("Minimize", panelObject.transform);
+            panel.LockButton = Make<Button>("Lock", panelObject.transform);
+            panel.LockImage = Make<Image>("Lock Image", panelObject.transform);
+            panel.Header = Make<Text>("Header", panelObject.transform);
+            panel.Content = Make<Text>("Content", panelObject.transform);
+            panel.MissionDescription = Rect("Mission").gameObject;
+            panel.Delimiter = Rect("Delimiter").gameObject;
+            panel.Root = Rect("Root");
             panel.Root.sizeDelta = new Vector2(300f, 200f);
-            panel.GroupsRect = Part<RectTransform>("Groups");
+            panel.GroupsRect = Rect("Groups");
             panel.GroupsRect.sizeDelta = new Vector2(300f, 120f);
-            panel.Fitter = Part<ContentSizeFitter>("Fitter");
+            panel.Fitter = Make<ContentSizeFitter>("Fitter", panelObject.transform);
             panelObject.SetActive(true);
             return panel;
         }
