@@ -94,5 +94,43 @@ namespace Game.Tests
             Assert.Equal("Settlement", burned.name);
             Assert.Equal(new Vector3(80f, 0f, 0f), burned.transform.position);
         }
+
+        [Fact]
+        public void CreateWorldGroupSpawnsTheGroupOnAFittingSpotFacingTheRoadAndReportsNullWhenNoSpotFits()
+        {
+            Make<WorldDescription>().Nodes = new[]
+            {
+                new WorldDescription.NodeDescription { PlanePoints = new[] { new Vector3(20f, 0f, 0f) }, NearestRoadNode = 1 },
+                new WorldDescription.NodeDescription { Center = new Vector3(0f, 0f, 500f), RoadPoints = new[] { new Vector3(20f, 0f, 40f) }, NearestRoadNode = 1 },
+            };
+            var bandit = Engine.CreateAsset("Bandit", go => go.AddComponent<Entity>()).GetComponent<Entity>();
+            var prefab = Engine.CreateAsset("Bandits", go => go.AddComponent<WorldGroup>().Units.Units.Add(bandit)).GetComponent<WorldGroup>();
+            var meat = Engine.CreateAsset("Meat", go => go.AddComponent<ItemBase>()).GetComponent<ItemBase>();
+            var loot = new LootList { Items = new[] { new FishItem.ItemAmountDescriptionChance { Item = meat, Amount = 3, Chance = 1f } } };
+            var node = new FlowCanvas.Nodes.CreateWorldGroup();
+            node.Register();
+            node.SetInput("Units", new MinMaxInt { Min = 2, Max = 2 });
+            node.SetInput("Prefab", prefab);
+            node.SetInput("Spawn Radius", new MinMaxFloat { Min = 20f, Max = 20f });
+            node.SetInput("Loot List", loot);
+            node.SetInput("Min Plane points", 1);
+            node.SetInput("Place on plane point", true);
+            node.SetInput("Align to nearest road", true);
+            int outs = 0;
+            node.FlowOutputs["Out"].target = f => outs++;
+
+            node.FlowInputs["In"](new FlowCanvas.Flow());
+            var group = node.GetOutput<WorldGroup>("World Group");
+            Assert.Contains(group, WorldGroup.AllGroups);
+            Assert.Equal(new Vector3(20f, 0f, 0f), group.Center);
+            Assert.Equal(1f, group.transform.forward.z, 3);
+            Assert.Equal(2, group.Units.Units.Count);
+            Assert.Equal(6, group.Units.Units[0].CountItems(meat));
+
+            node.SetInput("Min Plane points", 2);
+            node.FlowInputs["In"](new FlowCanvas.Flow());
+            Assert.Null(node.GetOutput<WorldGroup>("World Group"));
+            Assert.Equal(2, outs);
+        }
     }
 }
