@@ -162,4 +162,38 @@ namespace Ballistics
         }
     }
 }
-namespace Rewired { public static class ReInput { } }
+namespace Rewired
+{
+    /// <summary>The input players; a test or the example presses a player's actions by name.</summary>
+    public static class ReInput
+    {
+        public static readonly PlayerHelper players = new PlayerHelper();
+        public class PlayerHelper
+        {
+            private readonly Dictionary<int, Player> all = new Dictionary<int, Player>();
+            public Player GetPlayer(int id) => all.TryGetValue(id, out var p) ? p : all[id] = new Player();
+        }
+    }
+    /// <summary>An action is down on the frame it is pressed, held until it is released, and up on the frame it is released.</summary>
+    public class Player
+    {
+        private readonly Dictionary<string, (int frame, float time)> pressed = new Dictionary<string, (int, float)>();
+        private readonly Dictionary<string, (int frame, float held)> releasedAt = new Dictionary<string, (int, float)>();
+        public void Press(string action) => pressed[action] = (UnityEngine.Time.frameCount, UnityEngine.Time.unscaledTime);
+        public void Release(string action) { if (pressed.TryGetValue(action, out var p)) releasedAt[action] = (UnityEngine.Time.frameCount, UnityEngine.Time.unscaledTime - p.time); pressed.Remove(action); }
+        public bool GetButton(string action) => pressed.ContainsKey(action);
+        public bool GetButtonDown(string action) => pressed.TryGetValue(action, out var p) && p.frame == UnityEngine.Time.frameCount;
+        public bool GetButtonUp(string action) => releasedAt.TryGetValue(action, out var r) && r.frame == UnityEngine.Time.frameCount;
+        public float GetButtonPrevTimePressed(string action) => releasedAt.TryGetValue(action, out var r) ? r.held : 0f;
+        public float GetButtonTimePressed(string action) => pressed.TryGetValue(action, out var p) ? UnityEngine.Time.unscaledTime - p.time : 0f;
+    }
+}
+namespace FMODUnity
+{
+    /// <summary>A sound event; no audio, the parameters are only kept.</summary>
+    public class StudioEventEmitter : MonoBehaviour
+    {
+        public readonly Dictionary<string, float> Parameters = new Dictionary<string, float>();
+        public void SetParameter(string name, float value, bool ignoreSeekSpeed = false) => Parameters[name] = value;
+    }
+}
