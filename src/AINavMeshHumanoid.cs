@@ -23,6 +23,21 @@ public class AINavMeshHumanoid : MonoBehaviour
         get { return GetComponent<Entity>(); }
     }
 
+    public Transform cachedTransform
+    {
+        get { return transform; }
+    }
+
+    public CharacterWeaponController characterWeaponController
+    {
+        get { return GetComponent<CharacterWeaponController>(); }
+    }
+
+    public CharacterLocomotion locomotion
+    {
+        get { return GetComponent<CharacterLocomotion>(); }
+    }
+
     /// <summary>Stops moving and stays in the given state until it is set again.</summary>
     public void EnterRestMode(EState state)
     {

@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// An animal entity, run by its behaviour tree: sharedTarget is what it attacks, sharedScaredOf
-/// what it flees. A rideable animal has a Mount; MountedBy is the entity riding it. Every awake
+/// what it flees. A rideable animal has a Mount; MountedBy is the character riding it. Every awake
 /// animal is in AllAnimals until it is destroyed.
 /// </summary>
 public class AnimalController : Entity
@@ -33,7 +33,7 @@ public class AnimalController : Entity
 
     public EState State;
     public MountDescription Mount = new MountDescription();
-    public Entity MountedBy;
+    public CharacterMovementController MountedBy;
     public float AttackDamage;
     public ImportantBone[] RegularBones = new ImportantBone[0];
     [HideInInspector] public Vector3 upVector = Vector3.up;

@@ -14,6 +14,11 @@ public class Entity : SavedBehaviour
         public string Name;
         public float Base = 100f;
         public float Current = 100f;
+
+        public float GetPercentage()
+        {
+            return Base > 0f ? Current / Base : 0f;
+        }
     }
 
     [System.Serializable]
@@ -36,8 +41,11 @@ public class Entity : SavedBehaviour
     [System.Serializable]
     public class ItemAttachPoint
     {
-        public Transform Transform;
+        public Transform Point;
         public ItemBase Item;
+
+        /// <summary>The size of the items this point holds.</summary>
+        public int MaxItemSize;
     }
 
     public static List<Entity> AllEntities = new List<Entity>();
@@ -66,6 +74,12 @@ public class Entity : SavedBehaviour
 
     /// <summary>The abilities the entity can use, loaded from their resources.</summary>
     public List<Ability> KnownAbilities = new List<Ability>();
+
+    /// <summary>The points (eyes, shoulders) the entity looks from.</summary>
+    public Transform[] RayCastPoints = new Transform[0];
+
+    /// <summary>The most weight the entity carries and still jumps.</summary>
+    public float MaxWeight = 50f;
 
     /// <summary>Height of the body's centre above the entity's position.</summary>
     public float CenterHeight = 1f;
@@ -119,6 +133,21 @@ public class Entity : SavedBehaviour
         }
         carried.Amount += amount;
         return carried.Item;
+    }
+
+    public float CalculateItemsWeight()
+    {
+        float weight = 0f;
+        foreach (WorldGroup.ItemAmountDescription carried in Items)
+        {
+            weight += carried.Item.Weight * carried.Amount;
+        }
+        return weight;
+    }
+
+    public bool hasAnyItem()
+    {
+        return Items.Count > 0;
     }
 
     public int CountItems(ItemBase prefab)

@@ -6,7 +6,29 @@ using UnityEngine;
 /// </summary>
 public class ItemBase : SavedBehaviour
 {
+    public enum EItemSlot
+    {
+        None,
+        Bow
+    }
+
     public string BasicDescription;
+
+    /// <summary>The weapon slot the item goes to, its size on an attach point and its weight.</summary>
+    public EItemSlot Slot;
+
+    public int Size;
+
+    public float Weight;
+
+    public bool CanBePickedUp = true;
+
+    /// <summary>Whether the player uses it by a press, or keeps using it while the button is held.</summary>
+    public bool CanBeUsed;
+
+    public bool CanBeUsedHold;
+
+    private bool owned;
 
     private ItemBase prefab;
 
@@ -24,6 +46,23 @@ public class ItemBase : SavedBehaviour
             return Name.Localize();
         }
         return BasicDescription.Localize();
+    }
+
+    /// <summary>Whether someone owns the item: marked owned, or carried by an entity.</summary>
+    public bool HasOwner()
+    {
+        return owned || GetComponentInParent<Entity>() != null;
+    }
+
+    public void MarkAsOwned()
+    {
+        owned = true;
+    }
+
+    /// <summary>Destroys the item's object after the delay in seconds.</summary>
+    public void Destroy(float delay)
+    {
+        Destroy(gameObject, delay);
     }
 
     public virtual void Use(Entity owner, bool aiming)

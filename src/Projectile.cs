@@ -12,6 +12,23 @@ public class Projectile : MonoBehaviour
 
     public bool collided;
 
+    /// <summary>Every enabled projectile; a landed one that CanBePickedUp gives back a round of its AmmoType.</summary>
+    public static System.Collections.Generic.List<Projectile> AllProjectiles = new System.Collections.Generic.List<Projectile>();
+
+    public bool CanBePickedUp;
+
+    public AmmoType AmmoType;
+
+    private void OnEnable()
+    {
+        AllProjectiles.Add(this);
+    }
+
+    private void OnDisable()
+    {
+        AllProjectiles.Remove(this);
+    }
+
     public Transform cachedTransform
     {
         get { return transform; }

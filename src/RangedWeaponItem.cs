@@ -6,9 +6,42 @@ using System;
 /// </summary>
 public class RangedWeaponItem : WeaponItem
 {
+    public enum EWeaponType
+    {
+        Rifle,
+        Bow
+    }
+
     [Serializable]
     public class WeaponDescription
     {
+        public enum EWeaponGrade
+        {
+            Broken,
+            LowQuality,
+            Normal
+        }
+
+        public EWeaponGrade Grade = EWeaponGrade.Normal;
+
+        /// <summary>The chance (0..1) a shot jams, and the chance it breaks the weapon down a grade.</summary>
+        public float JamChance;
+
+        public float BreakChance;
+
+        /// <summary>Shots left before a break is possible; -1 until rolled from BreakFreeUsesRange.</summary>
+        public int BreakFreeUses = -1;
+
+        public MinMaxInt BreakFreeUsesRange;
+
+        /// <summary>What the weapon becomes when it breaks down a grade, or null.</summary>
+        public RangedWeaponItem LowerGradeWeapon;
+
+        /// <summary>The rounds it loads, and the seconds a reload takes.</summary>
+        public AmmoType AmmoType;
+
+        public float ReloadTime = 1f;
+
         public float AiEffectiveRange;
 
         public MinMaxFloat AiEffectiveDistance;
@@ -20,6 +53,8 @@ public class RangedWeaponItem : WeaponItem
 
         public int MaxBullets;
     }
+
+    public EWeaponType WeaponType;
 
     public WeaponDescription Description = new WeaponDescription();
 }

@@ -41,4 +41,7 @@ public class SettlementSetupPreset : ScriptableObject
     }
 
     public LimitationsDescription Limitations = new LimitationsDescription();
+
+    /// <summary>The size of the settlement's layout.</summary>
+    public Bounds Bounds;
 }

@@ -6,6 +6,17 @@ using UnityEngine;
 /// </summary>
 public class TotemAnimalSelector : MonoBehaviour
 {
+    public static TotemAnimalSelector Instance;
+
+    /// <summary>Opens the selector from its resource unless it is open already.</summary>
+    public static void Show()
+    {
+        if (Instance == null)
+        {
+            Instance = (Instantiate(Resources.Load("UI/Totem Animal Selector")) as GameObject).GetComponent<TotemAnimalSelector>();
+        }
+    }
+
     public class FeatDescription
     {
         public string Tag;

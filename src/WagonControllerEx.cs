@@ -6,7 +6,49 @@ using UnityEngine;
 /// </summary>
 public class WagonControllerEx : MonoBehaviour
 {
+    public enum EWagonType
+    {
+        Default,
+        Prisoners
+    }
+
     public Transform VisualPart;
+
+    public EWagonType VisualWagonType;
+
+    public WagonLockInteractableObject WagonLock;
+
+    /// <summary>Who drives the wagon now, or null.</summary>
+    public Entity Driver;
+
+    public float DisassembleTime = 2f;
+
+    /// <summary>Whether someone can get on: nobody drives it.</summary>
+    public bool CanInteract()
+    {
+        return Driver == null;
+    }
+
+    /// <summary>The mount trigger nearest to the position, of those under the wagon.</summary>
+    public WagonMountTriggers GetNearestMountTrigger(Vector3 position)
+    {
+        WagonMountTriggers nearest = null;
+        foreach (WagonMountTriggers trigger in GetComponentsInChildren<WagonMountTriggers>())
+        {
+            if (nearest == null || Vector3.Distance(trigger.cachedTransform.position, position) < Vector3.Distance(nearest.cachedTransform.position, position))
+            {
+                nearest = trigger;
+            }
+        }
+        return nearest;
+    }
+
+    /// <summary>Takes the wagon apart: it is gone after DisassembleTime.</summary>
+    public System.Collections.IEnumerator Disassemble()
+    {
+        yield return new WaitForSeconds(DisassembleTime);
+        Destroy(gameObject);
+    }
 
     public ItemBase JailKeyItem;
 

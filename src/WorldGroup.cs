@@ -102,6 +102,24 @@ public class WorldGroup : SavedBehaviour
         return FindNearest(group => group != except, position, onlySpawned);
     }
 
+    /// <summary>The same, of the groups with at least minUnits units that are not of exceptFaction.</summary>
+    public static WorldGroup WorldGroup_FindNearest(WorldGroup except, Vector3 position, bool onlySpawned, int minUnits, Faction exceptFaction)
+    {
+        return FindNearest(group => group != except && group.Units.Units.Count >= minUnits && group.Faction != exceptFaction, position, onlySpawned);
+    }
+
+    /// <summary>How far the point is from the group's centre, on the ground plane.</summary>
+    public float Distance(Vector3 point)
+    {
+        return (point - Center).ToPlaneXZ().magnitude;
+    }
+
+    /// <summary>The most units the group holds: its preset's preferred maximum, or its units.</summary>
+    public int SettlementMaxUnits
+    {
+        get { return SettlementSetupOverride != null ? SettlementSetupOverride.Limitations.PreferredUnits.Max : Units.Units.Count; }
+    }
+
     private static WorldGroup FindNearest(Predicate<WorldGroup> match, Vector3 position, bool onlySpawned)
     {
         WorldGroup nearest = null;

@@ -12,6 +12,14 @@ public class WorldState : MonoBehaviour
 
     public bool PlayerDied;
 
+    /// <summary>Whether the first tutorial is done, and the totem animal chosen (empty until chosen).</summary>
+    public bool InitialTutorialCompleted;
+
+    public string TotemAnimal = string.Empty;
+
+    /// <summary>The point the player marked on the map.</summary>
+    public Vector3 MapHighlightPoint;
+
     /// <summary>The spawn difficulty chosen for this world: 0 is the easiest.</summary>
     public int SelectedSpawnDifficulty;
 
