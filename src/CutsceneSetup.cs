@@ -6,6 +6,13 @@ using UnityEngine;
 /// </summary>
 public class CutsceneSetup : MonoBehaviour
 {
+    /// <summary>The trigger its actors' animators play, how long it lasts, and whether the last actor dies at its end.</summary>
+    public string AnimationTrigger = "Cutscene";
+
+    public float Duration = 2f;
+
+    public bool KillsVictim;
+
     public interface ICutsceneActor
     {
         bool InCutscene { get; }

@@ -9,6 +9,19 @@ public class ItemExchangeDialogBox : BaseDialogBox
 {
     public static int ActiveExchangeDialogs;
 
+    /// <summary>The items on the other side of the exchange (a container, a body, a bag), and its title.</summary>
+    public System.Collections.Generic.List<WorldGroup.ItemAmountDescription> OtherItems;
+
+    public string Title;
+
+    public static ItemExchangeDialogBox Show(System.Collections.Generic.List<WorldGroup.ItemAmountDescription> otherItems, string title)
+    {
+        ItemExchangeDialogBox dialog = (Instantiate(UnityEngine.Resources.Load("UI/Item Exchange Dialog")) as UnityEngine.GameObject).GetComponent<ItemExchangeDialogBox>();
+        dialog.OtherItems = otherItems;
+        dialog.Title = title;
+        return dialog;
+    }
+
     public Text WeightText;
 
     public float OverridedWeight;

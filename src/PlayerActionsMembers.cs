@@ -132,5 +132,6 @@ public partial class PlayerActions : MonoBehaviour
         entity = GetComponent<Entity>();
         characterWeaponController = GetComponent<CharacterWeaponController>();
         cachedTransform = transform;
+        FindParts();
     }
 }

@@ -228,6 +228,12 @@ namespace UnityEngine.AI
             hit = new NavMeshHit { position = p, hit = true };
             return true;
         }
+        /// <summary>Plain navigation has no edges, so nothing blocks the way.</summary>
+        public static bool Raycast(Vector3 from, Vector3 to, out NavMeshHit hit, int areaMask)
+        {
+            hit = new NavMeshHit { position = to };
+            return false;
+        }
     }
     public class NavMeshObstacle : Behaviour { public float radius = 0.5f, height = 2f; }
 }

@@ -39,6 +39,7 @@ namespace UnityEngine
         public static Object Instantiate(Object original) => Instantiate(original, null);
         public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent);
         public static T FindObjectOfType<T>() where T : Object => Engine.SceneObjects().SelectMany(g => g.GetComponents<Component>()).OfType<T>().FirstOrDefault();
+        public static T[] FindObjectsOfType<T>() where T : Object => Engine.SceneObjects().SelectMany(g => g.GetComponents<Component>()).OfType<T>().ToArray();
     }
 
     public class GameObject : Object
