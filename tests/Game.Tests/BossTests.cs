@@ -28,9 +28,8 @@ namespace Game.Tests
 
         private static void World(params Vector3[] planePoints)
         {
-            Make<WorldState>().SelectedSpawnDifficulty = 2;
-            Make<PlayerActions>("Player");
-            MainCameraAccessor.CameraMain = Make<Camera>();
+            Player();
+            WorldState.Instance.SelectedSpawnDifficulty = 2;
             Make<WorldDescription>().Nodes = new[] { new WorldDescription.NodeDescription { PlanePoints = planePoints } };
         }
 

@@ -70,8 +70,7 @@ namespace Game.Tests
         [Fact]
         public void WagonLockOpenedWithTheKeyFreesEveryPrisoner()
         {
-            var player = Make<PlayerActions>("Player");
-            player.entity = player.gameObject.AddComponent<Entity>();
+            var player = Player();
             var (wagonLock, group) = PrisonerWagon(2);
             player.entity.GiveItem(wagonLock.Wagon.JailKeyItem, 1);
 
@@ -89,8 +88,7 @@ namespace Game.Tests
         [Fact]
         public void WagonLockStaysShutWithoutTheKeyOrWithNoPrisoners()
         {
-            var player = Make<PlayerActions>("Player");
-            player.entity = player.gameObject.AddComponent<Entity>();
+            var player = Player();
             LocalizeManager.Instance.LoadCsv("\"Key\",\"English\"\n\"WagonLock_OpenCage\",\"Needs {0}\"\n\"WagonLock_UnableInteract\",\"Empty\"\n");
             var (wagonLock, _) = PrisonerWagon(1);
             wagonLock.OnInteract();

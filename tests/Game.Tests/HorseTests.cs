@@ -7,17 +7,6 @@ namespace Game.Tests
 {
     public class HorseTests : SceneTest
     {
-        internal static PlayerActions Player()
-        {
-            Make<WorldState>();
-            Make<EnvironmentVariables>();
-            Make<Ballistics.BulletHandler>();
-            var go = new GameObject("Player");
-            go.AddComponent<Entity>();
-            go.AddComponent<CharacterWeaponController>();
-            return go.AddComponent<PlayerActions>();
-        }
-
         internal static PersonalHorse Horse(Vector3 position)
         {
             if (Resources.Load("Prefabs/Horse Paints DB") == null)

@@ -74,8 +74,7 @@ namespace Game.Tests
         [Fact]
         public void MapSpeedButtonsAreLockedWhileThePlayerRides()
         {
-            var player = Make<PlayerActions>("Player");
-            player.characterWeaponController = player.gameObject.AddComponent<CharacterWeaponController>();
+            var player = Player();
             player.characterWeaponController.Mounted = true;
             var control = Control();
             Assert.True(control.WarningPanel.activeSelf);
@@ -120,7 +119,7 @@ namespace Game.Tests
             Assert.False(GameplayExtensions.SaveAllowed(out string reason));
             Assert.Equal("$Extensions_YouAreDead".Localize(), reason);
 
-            var player = HorseTests.Player();
+            var player = Player();
             var senses = Make<AIHumanoidSenses>();
             senses.SeenEnemy = player.entity;
             Assert.False(GameplayExtensions.SaveAllowed(out reason));
@@ -151,7 +150,7 @@ namespace Game.Tests
         [Fact]
         public void MapIconsAreRaisedAboveTheMapAndShownNearThePlayerOrWhenAlwaysVisible()
         {
-            HorseTests.Player();
+            Player();
             Make<WorldMap>().TargetCamera = Make<Camera>();
             WorldMap.Instance.TargetCamera.orthographicSize = 0.05f;
             var near = Icon(new Vector3(100f, 3f, 0f));
@@ -159,6 +158,7 @@ namespace Game.Tests
             var always = Icon(new Vector3(300f, 0f, 0f));
             always.AlwaysVisible = true;
             near.WorldGroupReference = Make<WorldGroup>("Camp");
+            near.WorldGroupReference.Faction = new Faction();
             near.WorldGroupReference.SettlementSetupOverride = new SettlementSetupPreset();
             near.WorldGroupReference.SettlementSetupOverride.Limitations.PreferredUnits.Max = 5;
             near.NameLabel = Make<TextMeshPro>();

@@ -32,8 +32,7 @@ namespace Game.Tests
         {
             LocalizeManager.Instance.LoadCsv("\"Key\",\"English\"\n\"CollectItems_Steal\",\"Steal it\"\n\"CollectItems_StealFrom\",\"Steal from \"\n");
             var tribe = new Faction();
-            var player = Make<PlayerActions>("Player");
-            player.entity = player.gameObject.AddComponent<Entity>();
+            var player = Player();
             player.entity.Faction = tribe;
             var group = Make<WorldGroup>("Camp");
             group.Name = "Camp";
@@ -83,7 +82,7 @@ namespace Game.Tests
         [Fact]
         public void CurrentObjectivePanelFollowsTheTrackedGroupAndReopensUnlessLocked()
         {
-            var player = HorseTests.Player();
+            var player = Player();
             var wood = Engine.CreateAsset("Wood", go => go.AddComponent<ItemBase>()).GetComponent<ItemBase>();
             var objective = Make<ConditionGroup>("Objective");
             objective.Name = "Build a shelter";

@@ -14,6 +14,33 @@ namespace Game.Tests
 
         public void Dispose() => Engine.Reset();
 
+        /// <summary>The player with the parts its LateUpdate reads, in a world with its cameras and handlers.</summary>
+        internal static PlayerActions Player()
+        {
+            Make<WorldState>();
+            Make<EnvironmentVariables>();
+            Make<Ballistics.BulletHandler>();
+            Make<PlayerEventsHandler>();
+            Make<CharacterCamera>();
+            var cameras = new GameObject("Cameras");
+            cameras.SetActive(false);
+            cameras.AddComponent<MainCameraAccessor>().Main = cameras.AddComponent<Camera>();
+            cameras.SetActive(true);
+            var go = new GameObject("Player");
+            go.AddComponent<UnityEngine.AI.NavMeshObstacle>();
+            var entity = go.AddComponent<Entity>();
+            entity.Faction = new Faction();
+            foreach (var status in new[] { "Stamina", "Stamina Gain", "Stamina Lose" })
+            {
+                entity.Status.Add(new Entity.StatusVariable { Name = status, Base = status == "Stamina" ? 100f : 1f });
+            }
+            go.AddComponent<CharacterWeaponController>().Locomotion = go.AddComponent<CharacterLocomotion>();
+            go.AddComponent<RootMotion.FinalIK.GrounderBipedIK>();
+            var player = go.AddComponent<PlayerActions>();
+            player.SettlementSnapshot = Make<FMODUnity.StudioEventEmitter>("Settlement Snapshot", go.transform);
+            return player;
+        }
+
         protected static T Make<T>(string name = null, Transform parent = null) where T : Component
         {
             var go = new GameObject(name ?? typeof(T).Name);

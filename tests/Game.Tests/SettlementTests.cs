@@ -58,7 +58,7 @@ namespace Game.Tests
         [Fact]
         public void BurnSettlementBurnsOnlyAnEmptyEnemySettlementThePlayerStandsInAfterAFullHold()
         {
-            var player = HorseTests.Player();
+            var player = Player();
             var enemy = new Faction();
             player.entity.Faction = new Faction { EnemyFactions = new[] { enemy } };
             player.BurnedSettlementPrefab = Engine.CreateAsset("Burned", go => go.AddComponent<BurnedWorldGroup>().BurnStages = new BurnedWorldGroup.BurnStageDesc[0]).GetComponent<BurnedWorldGroup>();
