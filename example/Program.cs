@@ -59,10 +59,19 @@ public static class Program
         new GameObject("World State").AddComponent<WorldState>();
         new GameObject("Environment").AddComponent<EnvironmentVariables>();
         new GameObject("Bullets").AddComponent<Ballistics.BulletHandler>();
+        new GameObject("Player Events").AddComponent<PlayerEventsHandler>();
+        new GameObject("Character Camera").AddComponent<CharacterCamera>();
+        var cameras = new GameObject("Cameras");
+        cameras.SetActive(false);
+        cameras.AddComponent<MainCameraAccessor>().Main = cameras.AddComponent<Camera>();
+        cameras.SetActive(true);
         var playerObject = new GameObject("Player");
-        playerObject.AddComponent<Entity>();
-        playerObject.AddComponent<CharacterWeaponController>();
+        playerObject.AddComponent<UnityEngine.AI.NavMeshObstacle>();
+        playerObject.AddComponent<Entity>().Faction = new Faction();
+        playerObject.AddComponent<CharacterWeaponController>().Locomotion = playerObject.AddComponent<CharacterLocomotion>();
+        playerObject.AddComponent<RootMotion.FinalIK.GrounderBipedIK>();
         var player = playerObject.AddComponent<PlayerActions>();
+        player.SettlementSnapshot = new GameObject("Settlement Snapshot").AddComponent<FMODUnity.StudioEventEmitter>();
 
         Resources.Register("Prefabs/Horse Paints DB", Engine.CreateAsset("Horse Paints DB", go =>
         {
