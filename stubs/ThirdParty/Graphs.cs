@@ -174,13 +174,16 @@ namespace Rewired
             public Player GetPlayer(int id) => all.TryGetValue(id, out var p) ? p : all[id] = new Player();
         }
     }
-    /// <summary>An action is down on the frame it is pressed, held until it is released, and up on the frame it is released.</summary>
+    /// <summary>
+    /// A press or release between frames counts on the next frame, as the engine reads input at a
+    /// frame's start: the action is down on that frame, held until released, then up on one frame.
+    /// </summary>
     public class Player
     {
         private readonly Dictionary<string, (int frame, float time)> pressed = new Dictionary<string, (int, float)>();
         private readonly Dictionary<string, (int frame, float held)> releasedAt = new Dictionary<string, (int, float)>();
-        public void Press(string action) => pressed[action] = (UnityEngine.Time.frameCount, UnityEngine.Time.unscaledTime);
-        public void Release(string action) { if (pressed.TryGetValue(action, out var p)) releasedAt[action] = (UnityEngine.Time.frameCount, UnityEngine.Time.unscaledTime - p.time); pressed.Remove(action); }
+        public void Press(string action) => pressed[action] = (UnityEngine.Time.frameCount + 1, UnityEngine.Time.unscaledTime);
+        public void Release(string action) { if (pressed.TryGetValue(action, out var p)) releasedAt[action] = (UnityEngine.Time.frameCount + 1, UnityEngine.Time.unscaledTime - p.time); pressed.Remove(action); }
         public bool GetButton(string action) => pressed.ContainsKey(action);
         public bool GetButtonDown(string action) => pressed.TryGetValue(action, out var p) && p.frame == UnityEngine.Time.frameCount;
         public bool GetButtonUp(string action) => releasedAt.TryGetValue(action, out var r) && r.frame == UnityEngine.Time.frameCount;

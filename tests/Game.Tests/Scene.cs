@@ -36,6 +36,9 @@ namespace Game.Tests
             }
             go.AddComponent<CharacterWeaponController>().Locomotion = go.AddComponent<CharacterLocomotion>();
             go.AddComponent<RootMotion.FinalIK.GrounderBipedIK>();
+            entity.RayCastPoints = new[] { new GameObject("Eyes").transform };
+            entity.RayCastPoints[0].SetParent(go.transform, false);
+            entity.RayCastPoints[0].localPosition = new Vector3(0f, 1.6f, 0f);
             var player = go.AddComponent<PlayerActions>();
             player.SettlementSnapshot = Make<FMODUnity.StudioEventEmitter>("Settlement Snapshot", go.transform);
             return player;
