@@ -57,4 +57,15 @@ public class RangedWeaponItem : WeaponItem
     public EWeaponType WeaponType;
 
     public WeaponDescription Description = new WeaponDescription();
+
+    /// <summary>Fires a loaded round: it strikes as the weapon does, and an empty weapon does nothing.</summary>
+    public override void Use(Entity owner, bool aiming)
+    {
+        if (Description.CurrentBullets <= 0)
+        {
+            return;
+        }
+        Description.CurrentBullets--;
+        base.Use(owner, aiming);
+    }
 }

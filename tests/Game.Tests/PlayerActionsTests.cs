@@ -75,5 +75,68 @@ namespace Game.Tests
             Assert.True(knife != null);
             Assert.Empty(player.entity.Items);
         }
+
+        [Fact]
+        public void InteractMountsThePersonalHorseInFrontButAKnockedOneIsHealedByHoldingDrag()
+        {
+            var player = Player();
+            PersonalHorse HorseInFront()
+            {
+                var horse = HorseTests.Horse(new Vector3(0f, 0f, 2f));
+                horse.gameObject.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+                horse.Mount.MountCutscenes = new[] { new GameObject("Mount Cutscene") };
+                return horse;
+            }
+            var knocked = HorseInFront();
+            var hit = new RaycastHit();
+            knocked.TakeHit(null, 500f, Vector3.zero, Vector3.forward, ref hit, true);
+
+            Tap("Interact");
+            Assert.False(player.characterWeaponController.Mounted);
+            Hold("Drag Body");
+            Assert.True(knocked.Health.Current >= 1f);
+
+            Object.DestroyImmediate(knocked.gameObject);
+            var horse = HorseInFront();
+            Tap("Interact");
+            Assert.True(player.characterWeaponController.Mounted);
+            Assert.Same(player.characterWeaponController, horse.MountedBy);
+        }
+
+        [Fact]
+        public void HoldingDragOnThePersonalHorseOpensItsBag()
+        {
+            Player();
+            var horse = HorseTests.Horse(new Vector3(0f, 0f, 2f));
+            horse.gameObject.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+            Resources.Register("UI/Item Exchange Dialog", Engine.CreateAsset("Item Exchange Dialog", go => go.AddComponent<ItemExchangeDialogBox>()));
+
+            Hold("Drag Body");
+            Assert.Same(horse.BondSettings.Bag.AvailableItems, horse.CurrentExchangeDialog.OtherItems);
+        }
+
+        [Fact]
+        public void HoldingInteractAtASavePointFindsItThenSavesAndRestingPassesTime()
+        {
+            var player = Player();
+            var savePoint = InFront<WorldSavePoint>("Save Point");
+            float hour = TimeManager.Instance.CurrentWorldHour;
+            string saved = null;
+            System.Func<string> lastMessage = () => InformationalScreen.Instance.Messages.LastOrDefault()?.Text;
+
+            Hold("Interact");
+            Assert.True(savePoint.IsDiscovered);
+            Assert.Null(lastMessage());
+
+            Hold("Interact");
+            Assert.Equal("$PlayerActions_GameSaved".Localize(player.DefaultSaveName), lastMessage());
+
+            Hold("Drag Body");
+            Assert.True(TimeManager.Instance.CurrentWorldHour >= hour + player.RestHours);
+
+            Make<AIHumanoidSenses>().SeenEnemy = player.entity;
+            Hold("Interact");
+            Assert.Equal("$Extensions_CombatGoingOn".Localize(), lastMessage());
+        }
     }
 }
