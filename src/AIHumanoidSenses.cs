@@ -14,7 +14,7 @@ public class AIHumanoidSenses : MonoBehaviour
     /// <summary>The enemy it is noticing but has not fully seen yet.</summary>
     public Entity GainingEnemy;
 
-    public Entity SeenAnimal;
+    public AnimalController SeenAnimal;
 
     public Transform cachedTransform
     {

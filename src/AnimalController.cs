@@ -7,7 +7,7 @@ using UnityEngine;
 /// what it flees. A rideable animal has a Mount; MountedBy is the character riding it. Every awake
 /// animal is in AllAnimals until it is destroyed.
 /// </summary>
-public class AnimalController : Entity
+public class AnimalController : Creature
 {
     public enum EState
     {

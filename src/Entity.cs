@@ -2,42 +2,12 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A living character or animal of the world. It keeps its status values (health first), the item
-/// it holds and its spare attach points, the bones that take more or less damage, and who asked
-/// for it (its world group). Every awake entity is in AllEntities until it is destroyed.
+/// A character of the world. It keeps the item it holds and its spare attach points, what it
+/// carries and knows, its faction, and who asked for it (its world group). Every awake entity is
+/// in AllEntities until it is destroyed.
 /// </summary>
-public class Entity : SavedBehaviour
+public class Entity : Creature
 {
-    [System.Serializable]
-    public class StatusVariable
-    {
-        public string Name;
-        public float Base = 100f;
-        public float Current = 100f;
-
-        public float GetPercentage()
-        {
-            return Base > 0f ? Current / Base : 0f;
-        }
-    }
-
-    [System.Serializable]
-    public class StatusList : List<StatusVariable>
-    {
-        public StatusVariable Find(string name)
-        {
-            return Find(s => s.Name == name);
-        }
-    }
-
-    [System.Serializable]
-    public class ImportantBone
-    {
-        public Transform Transform;
-        public Collider Collider;
-        public float DamageScale = 1f;
-    }
-
     [System.Serializable]
     public class ItemAttachPoint
     {
@@ -60,10 +30,6 @@ public class Entity : SavedBehaviour
 
     public ItemAttachPoint[] SpareAttachPoints = new ItemAttachPoint[0];
 
-    public ImportantBone[] ImportantBones = new ImportantBone[0];
-
-    public StatusList Status = new StatusList();
-
     public Faction Faction;
 
     /// <summary>What the entity carries: one entry per kind of item, each holding an item made from its prefab.</summary>
@@ -81,21 +47,6 @@ public class Entity : SavedBehaviour
     /// <summary>The most weight the entity carries and still jumps.</summary>
     public float MaxWeight = 50f;
 
-    /// <summary>Height of the body's centre above the entity's position.</summary>
-    public float CenterHeight = 1f;
-
-    protected StatusVariable health;
-
-    public StatusVariable Health
-    {
-        get { return health; }
-    }
-
-    public Vector3 Center
-    {
-        get { return cachedTransform.position + Vector3.up * CenterHeight; }
-    }
-
     public AINavMeshHumanoid AINavMeshHumanoid
     {
         get { return GetComponent<AINavMeshHumanoid>(); }
@@ -105,16 +56,10 @@ public class Entity : SavedBehaviour
     {
         base.Awake();
         UID = ++nextUID;
-        health = Status.Find("Health");
-        if (health == null)
-        {
-            health = new StatusVariable { Name = "Health" };
-            Status.Add(health);
-        }
         AllEntities.Add(this);
     }
 
-    public virtual void OnDestroy()
+    public override void OnDestroy()
     {
         AllEntities.Remove(this);
     }
@@ -186,39 +131,9 @@ public class Entity : SavedBehaviour
         return ConsumeItems(prefab, 1) == 0;
     }
 
-    public bool IsAlive()
+    /// <summary>At zero health the entity is killed: EntityKilled is raised.</summary>
+    protected override void Killed(Component from)
     {
-        return health.Current > 0f;
-    }
-
-    /// <summary>
-    /// Takes the damage, scaled by the first important bone on the shot's line unless
-    /// forceDealDamage is set; at zero health the entity is killed. Returns whether it was hit.
-    /// </summary>
-    public virtual bool TakeHit(Component from, float damage, Vector3 shootFrom, Vector3 shootDir, ref RaycastHit hit, bool forceDealDamage = false, bool triggerDeathAnimation = true)
-    {
-        if (!IsAlive())
-        {
-            return false;
-        }
-        if (!forceDealDamage)
-        {
-            foreach (ImportantBone bone in ImportantBones)
-            {
-                if (bone.Collider != null && bone.Collider.Raycast(new Ray(shootFrom, shootDir), out RaycastHit boneHit, 8192f))
-                {
-                    hit = boneHit;
-                    damage *= bone.DamageScale;
-                    break;
-                }
-            }
-        }
-        health.Current -= damage;
-        if (health.Current <= 0f)
-        {
-            health.Current = 0f;
-            GameplayEvents.EntityKilled.Trigger(new GameplayEvents.EntityKilledEvent { Entity = this, Killer = from });
-        }
-        return true;
+        GameplayEvents.EntityKilled.Trigger(new GameplayEvents.EntityKilledEvent { Entity = this, Killer = from });
     }
 }

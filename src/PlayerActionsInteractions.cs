@@ -183,8 +183,8 @@ public partial class PlayerActions
         return NavMesh.Raycast(from, to, out NavMeshHit hit, NavMesh.AllAreas);
     }
 
-    /// <summary>Whether the living entity is seen from the camera: nothing but itself stands between.</summary>
-    private bool checkEntityCast(Entity target)
+    /// <summary>Whether the living creature is seen from the camera: nothing but itself stands between.</summary>
+    private bool checkEntityCast(Creature target)
     {
         if (!target.IsAlive())
         {
