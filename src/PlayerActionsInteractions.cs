@@ -487,25 +487,32 @@ public partial class PlayerActions
         }));
     }
 
+    /// <summary>
+    /// Opens the exchange with the items on the next frame, so the Interact press that opened it
+    /// does not also close it as the topmost dialog.
+    /// </summary>
+    private IEnumerator ShowExchange(List<WorldGroup.ItemAmountDescription> items, string title)
+    {
+        yield return null;
+        ItemExchangeDialogBox.Show(items, title);
+    }
+
     private IEnumerator ShowItemContainerDialog(ItemContainer container, string title)
     {
-        ItemExchangeDialogBox.Show(container.AvailableItems, title);
-        yield break;
+        return ShowExchange(container.AvailableItems, title);
     }
 
     private IEnumerator ShowDeadBodyDialog(PersistentDeadBody body)
     {
-        ItemExchangeDialogBox.Show(body.AvailableItems, string.Empty);
-        yield break;
+        return ShowExchange(body.AvailableItems, string.Empty);
     }
 
     private IEnumerator ShowStunnedDialog(Entity stunned)
     {
-        ItemExchangeDialogBox.Show(stunned.Items, stunned.Name);
-        yield break;
+        return ShowExchange(stunned.Items, stunned.Name);
     }
 
-    /// <summary>Opens the personal horse's bag: the bag menu and the exchange with its container.</summary>
+    /// <summary>Opens the personal horse's bag: the exchange with its container, with the bag menu in it.</summary>
     private IEnumerator ShowHorseBag(ItemContainer bag)
     {
         PersonalHorse.Instance.CurrentExchangeDialog = ItemExchangeDialogBox.Show(bag.AvailableItems, PersonalHorse.Instance.HorseName);

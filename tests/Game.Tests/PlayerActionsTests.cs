@@ -138,5 +138,122 @@ namespace Game.Tests
             Hold("Interact");
             Assert.Equal("$Extensions_CombatGoingOn".Localize(), lastMessage());
         }
+
+        [Fact]
+        public void AbilityButtonIsHeldAndReleasedToCallTheHorseOrRefusedWithTheReason()
+        {
+            var player = Player();
+            var horse = HorseTests.Horse(new Vector3(30f, 0f, 0f));
+            player.entity.KnownAbilities.Add(Make<CallHorseAbility>());
+
+            Tap("Ability", 200);
+            Assert.True(Vector3.Distance(horse.transform.position, player.transform.position) <= player.CallHorseStopDistance);
+
+            horse.transform.position = new Vector3(300f, 0f, 0f);
+            Tap("Ability");
+            Assert.Equal(player.entity.KnownAbilities[0].CantBeUsedReason(player.entity), InformationalScreen.Instance.Messages.Last().Text);
+            Assert.Equal(300f, horse.transform.position.x, 1);
+        }
+
+        [Fact]
+        public void AimedFireSpendsARoundAndAWornWeaponDegradesThenJamsWhenEmpty()
+        {
+            var player = Player();
+            var lower = Engine.CreateAsset("Old Rifle", go => go.AddComponent<RangedWeaponItem>()).GetComponent<RangedWeaponItem>();
+            lower.Description.Grade = RangedWeaponItem.WeaponDescription.EWeaponGrade.LowQuality;
+            var rifle = Make<RangedWeaponItem>("Rifle", player.transform);
+            rifle.Description.CurrentBullets = 2;
+            rifle.Description.BreakFreeUsesRange = new MinMaxInt { Min = 1, Max = 1 };
+            rifle.Description.BreakChance = 1f;
+            rifle.Description.LowerGradeWeapon = lower;
+            player.entity.ActiveItem = rifle;
+            player.EmptyWeaponSound = new[] { new GameObject("Click") };
+            player.EmptyWeaponSound[0].SetActive(false);
+
+            Tap("Fire");
+            Assert.Equal(2, rifle.Description.CurrentBullets);
+
+            Buttons.Press("Aim");
+            Tap("Fire");
+            var degraded = (RangedWeaponItem)player.entity.ActiveItem;
+            Assert.NotSame(rifle, degraded);
+            Assert.Equal(RangedWeaponItem.WeaponDescription.EWeaponGrade.LowQuality, degraded.Description.Grade);
+            Assert.Equal(1, degraded.Description.CurrentBullets);
+
+            degraded.Description.CurrentBullets = 0;
+            Tap("Fire");
+            Buttons.Release("Aim");
+            Assert.True(player.EmptyWeaponSound[0].activeSelf);
+        }
+
+        /// <summary>A character of the faction in front, facing away from the player.</summary>
+        private static Entity Character(Faction faction)
+        {
+            var target = InFront<Entity>("Guard");
+            target.Faction = faction;
+            target.gameObject.AddComponent<CharacterWeaponController>().Locomotion = target.gameObject.AddComponent<CharacterLocomotion>();
+            target.gameObject.AddComponent<AINavMeshHumanoid>().State = AINavMeshHumanoid.EState.None;
+            target.gameObject.AddComponent<AIHumanoidSenses>();
+            target.gameObject.AddComponent<Animator>();
+            return target;
+        }
+
+        private static Faction Hostile(PlayerActions player)
+        {
+            var enemy = new Faction();
+            player.entity.Faction.EnemyFactions = new[] { enemy };
+            CutsceneInteractionsDescription.HumanoidInteraction[] Interaction(bool kills)
+            {
+                var cutscene = Make<CutsceneSetup>(kills ? "Takedown" : "Choke");
+                cutscene.KillsVictim = kills;
+                return new[] { new CutsceneInteractionsDescription.HumanoidInteraction { Successful = new[] { cutscene }, Failed = new[] { cutscene } } };
+            }
+            player.CutsceneInteractions = new CutsceneInteractionsDescription { HumanoidInteractions = Interaction(true), StunHumanoidInteractions = Interaction(false), FaceToFaceHumanoidInteractions = Interaction(true), FaceToFaceStunHumanoidInteractions = Interaction(false) };
+            return enemy;
+        }
+
+        [Fact]
+        public void MeleeStrikesAFriendAndTakesDownAnUnawareEnemy()
+        {
+            var player = Player();
+            var friend = Character(player.entity.Faction);
+            Tap("Melee");
+            Assert.Equal(100f - player.MeleeDamage, friend.Health.Current, 1);
+
+            Object.DestroyImmediate(friend.gameObject);
+            var enemy = Character(Hostile(player));
+            var knife = Make<ItemBase>("Knife", enemy.transform);
+            enemy.ActiveItem = knife;
+            Tap("Melee", 150);
+            Assert.False(enemy.IsAlive());
+            Assert.Null(enemy.ActiveItem);
+        }
+
+        [Fact]
+        public void StunnedEnemyIsSearchedThenCapturedAndOnlyAFriendIsReleased()
+        {
+            var player = Player();
+            Resources.Register("UI/Item Exchange Dialog", Engine.CreateAsset("Item Exchange Dialog", go => go.AddComponent<ItemExchangeDialogBox>()));
+            var enemy = Character(Hostile(player));
+            enemy.GiveItem(Engine.CreateAsset("Coin", go => go.AddComponent<ItemBase>()).GetComponent<ItemBase>(), 3);
+            var humanoid = enemy.AINavMeshHumanoid;
+
+            Tap("Stun", 150);
+            Assert.True(enemy.IsAlive());
+            Assert.Equal(AINavMeshHumanoid.EState.Stunned, humanoid.State);
+
+            Tap("Interact");
+            Assert.Same(enemy.Items, Object.FindObjectOfType<ItemExchangeDialogBox>().OtherItems);
+            Object.FindObjectOfType<ItemExchangeDialogBox>().Close();
+
+            Hold("Interact");
+            Assert.Equal(AINavMeshHumanoid.EState.Captured, humanoid.State);
+            Tap("Interact");
+            Assert.Equal(AINavMeshHumanoid.EState.Captured, humanoid.State);
+
+            enemy.Faction = player.entity.Faction;
+            Tap("Interact");
+            Assert.Equal(AINavMeshHumanoid.EState.None, humanoid.State);
+        }
     }
 }
