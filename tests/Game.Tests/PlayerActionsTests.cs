@@ -255,5 +255,87 @@ namespace Game.Tests
             Tap("Interact");
             Assert.Equal(AINavMeshHumanoid.EState.None, humanoid.State);
         }
+
+        [Fact]
+        public void InteractOpensTheContainerGathersFromASourceAndSwitchesAPointInFront()
+        {
+            var player = Player();
+            Resources.Register("UI/Item Exchange Dialog", Engine.CreateAsset("Item Exchange Dialog", go => go.AddComponent<ItemExchangeDialogBox>()));
+            var chest = InFront<ItemContainer>("Chest");
+            Tap("Interact");
+            Assert.Same(chest.AvailableItems, Object.FindObjectOfType<ItemExchangeDialogBox>().OtherItems);
+            Object.FindObjectOfType<ItemExchangeDialogBox>().Close();
+            Object.DestroyImmediate(chest.gameObject);
+
+            var bush = InFront<ItemSource>("Bush");
+            bush.Item = Engine.CreateAsset("Berry", go => go.AddComponent<ItemBase>()).GetComponent<ItemBase>();
+            bush.Amount = 2;
+            Tap("Interact");
+            Assert.Equal(2, player.entity.CountItems(bush.Item));
+            Assert.False(bush.enabled);
+            Tap("Interact");
+            Assert.Equal(2, player.entity.CountItems(bush.Item));
+            Object.DestroyImmediate(bush.gameObject);
+
+            var lever = InFront<ConditionSwitchablePoint>("Lever");
+            Tap("Interact");
+            Assert.True(lever.Switched);
+            lever.Active = false;
+            Tap("Interact");
+            Assert.True(lever.Switched);
+        }
+
+        [Fact]
+        public void HoldingInteractOpensTheDoorByItsTrigger()
+        {
+            Player();
+            var door = InFront<Door>("Door");
+            Hold("Interact");
+            Assert.False(door.Opened);
+            door.Trigger = door.transform;
+            Hold("Interact");
+            Assert.True(door.Opened);
+        }
+
+        [Fact]
+        public void HoldingDragPullsTheBodyUntilReleasedThenWaitsTheCooldown()
+        {
+            var player = Player();
+            var body = InFront<DraggableBody>("Body");
+            body.Body = body.gameObject.AddComponent<Rigidbody>();
+            player.DragPoint = new GameObject("Hands").transform;
+            player.DragPoint.SetParent(player.transform, false);
+            player.DragPoint.localPosition = new Vector3(0f, 0f, 1f);
+
+            Buttons.Press("Drag Body");
+            Engine.Frames(30);
+            player.transform.position = new Vector3(5f, 0f, 0f);
+            Engine.Frame();
+            Assert.True(player.characterWeaponController.Dragging);
+            Assert.Equal(new Vector3(5f, 0f, 1f), body.transform.position);
+
+            Buttons.Release("Drag Body");
+            Engine.Frames(2);
+            Assert.False(player.characterWeaponController.Dragging);
+            player.transform.position = Vector3.zero;
+            Engine.Frame();
+            Assert.Equal(new Vector3(5f, 0f, 1f), body.transform.position);
+        }
+
+        [Fact]
+        public void JumpSpendsStaminaButNotWhenTooHeavy()
+        {
+            var player = Player();
+            var stamina = player.entity.Status.Find("Stamina");
+            Tap("Jump");
+            Assert.Equal(100f - player.JumpStamina, stamina.Current, 1);
+            Assert.False(player.InJump);
+
+            var stone = Engine.CreateAsset("Stone", go => go.AddComponent<ItemBase>()).GetComponent<ItemBase>();
+            stone.Weight = player.entity.MaxWeight + 1f;
+            player.entity.GiveItem(stone, 1);
+            Tap("Jump");
+            Assert.Equal(100f - player.JumpStamina, stamina.Current, 1);
+        }
     }
 }
