@@ -337,5 +337,96 @@ namespace Game.Tests
             Tap("Jump");
             Assert.Equal(100f - player.JumpStamina, stamina.Current, 1);
         }
+
+        [Fact]
+        public void HeldSlotButtonsOpenWheelsThatChooseTheAbilityOrUseAnItem()
+        {
+            var player = Player();
+            player.entity.KnownAbilities.Add(Make<Ability>("Burn"));
+            player.entity.KnownAbilities.Add(Make<Ability>("Call"));
+            Hold("Ability Slot");
+            SelectionWheelHandler.ActiveSelectionWheel.Select(1);
+            Assert.Equal(1, player.ActiveAbilitySlot);
+            Tap("Ability Slot");
+            Assert.Equal(0, player.ActiveAbilitySlot);
+
+            var herb = Engine.CreateAsset("Herb", go => go.AddComponent<StatusChangeItem>()).GetComponent<StatusChangeItem>();
+            herb.Name = "Herb";
+            herb.CanBeUsed = true;
+            player.entity.GiveItem(herb, 1);
+            Hold("Use Item Slot");
+            Assert.Equal(new[] { "Herb" }, SelectionWheelHandler.ActiveSelectionWheel.Choices);
+            Tap("Use Item Slot");
+            Assert.Null(SelectionWheelHandler.ActiveSelectionWheel);
+        }
+
+        [Fact]
+        public void WeaponSlotTapDrawsTheBowWhichGoesBackAfterTheAimTimeout()
+        {
+            var player = Player();
+            var bow = Make<BowItem>("Bow", player.transform);
+            bow.Slot = ItemBase.EItemSlot.Bow;
+            bow.Size = 2;
+            player.entity.SpareAttachPoints = new[] { new Entity.ItemAttachPoint { Item = bow, MaxItemSize = 2 } };
+            player.HideWeaponAfter = 1f;
+
+            Tap("Weapon Slot", 10);
+            Assert.Same(bow, player.entity.ActiveItem);
+            Assert.Null(player.entity.SpareAttachPoints[0].Item);
+
+            Engine.Frames(60);
+            Assert.Null(player.entity.ActiveItem);
+            Assert.Same(bow, player.entity.SpareAttachPoints[0].Item);
+        }
+
+        [Fact]
+        public void WalkingUpToAnAmmoBoxOrALandedArrowTakesWhatFits()
+        {
+            var player = Player();
+            var arrows = Engine.CreateAsset("Arrows", go => go.AddComponent<AmmoType>()).GetComponent<AmmoType>();
+            arrows.MaxCarried = 5;
+            var box = Make<AmmoContainer>("Quiver");
+            box.Ammo = new[] { new AmmoContainer.AmmoDescription { AmmoType = arrows, Amount = 4 } };
+            var arrow = Make<Projectile>("Arrow");
+            arrow.transform.position = new Vector3(1f, 1f, 0f);
+            arrow.AmmoType = arrows;
+            arrow.CanBePickedUp = true;
+            arrow.collided = true;
+            player.AmmoVisualizations = new[] { new PlayerActions.AmmoVisualization { AmmoTypes = new[] { arrows }, Visuals = new[] { new GameObject("Arrow 1"), new GameObject("Arrow 2") } } };
+
+            Engine.Frames(2);
+            Assert.True(box == null);
+            Assert.True(arrow == null);
+            Assert.Equal(5, player.characterWeaponController.TotalAmmo(arrows));
+            Assert.True(player.AmmoVisualizations[0].Visuals.All(v => v.activeSelf));
+
+            var full = Make<AmmoContainer>("Full Quiver");
+            full.Ammo = box.Ammo;
+            Engine.Frames(2);
+            Assert.True(full != null);
+        }
+
+        [Fact]
+        public void EnteringAGroupShowsItsBannerOnceAndTheSettlementSound()
+        {
+            var player = Player();
+            LocalizeManager.Instance.LoadCsv("\"Key\",\"English\"\n\"PlayerActions_EnteringArea\",\"Entering {0}\"\n");
+            var camp = Make<WorldGroup>("Raider Camp");
+            camp.Faction = new Faction { EnemyFactions = new[] { player.entity.Faction } };
+            camp.transform.position = new Vector3(200f, 0f, 0f);
+            Engine.Frame();
+            Assert.False(player.SettlementSnapshot.gameObject.activeSelf);
+
+            player.transform.position = new Vector3(190f, 0f, 0f);
+            Engine.Frames(5);
+            Assert.Same(camp, player.CurrentGroup);
+            Assert.True(player.SettlementSnapshot.gameObject.activeSelf);
+            Assert.True(player.SettlementSnapshot.Parameters.ContainsKey("Settlement Distance"));
+            Assert.Equal(new[] { "Entering Raider Camp" }, InformationalScreen.Instance.Messages.ConvertAll(m => m.Text));
+
+            player.transform.position = Vector3.zero;
+            Engine.Frame();
+            Assert.False(player.SettlementSnapshot.gameObject.activeSelf);
+        }
     }
 }
