@@ -80,6 +80,11 @@ public partial class PlayerActions
 
     public SlotToDynamicBone[] SlotsToDynamicBone = new SlotToDynamicBone[0];
 
+    /// <summary>What a tamed animal becomes, and the menu (closed until then) that names and paints it.</summary>
+    public PersonalHorse PersonalHorsePrefab;
+
+    public HorsePaintMenu HorsePaintMenu;
+
     public string DefaultSaveName = "Autosave";
 
     /// <summary>World hours that pass when the player rests.</summary>
@@ -524,15 +529,17 @@ public partial class PlayerActions
         yield break;
     }
 
-    /// <summary>Makes the animal the personal horse and opens the paint menu to name and paint it.</summary>
+    /// <summary>
+    /// Tames the animal: a personal horse made from PersonalHorsePrefab takes its place, and the
+    /// paint menu opens to name and paint it once the horse has started.
+    /// </summary>
     private IEnumerator ShowHorsePaint(AnimalController animal)
     {
-        HorsePaintMenu menu = FindObjectOfType<HorsePaintMenu>();
-        if (menu != null)
-        {
-            menu.Show();
-        }
-        yield break;
+        Instantiate(PersonalHorsePrefab, animal.cachedTransform.position, animal.cachedTransform.rotation);
+        Destroy(animal.gameObject);
+        yield return null;
+        HorsePaintMenu.gameObject.SetActive(true);
+        HorsePaintMenu.Show();
     }
 
     private IEnumerator OpenCloseDoor(Door door)

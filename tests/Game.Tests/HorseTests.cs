@@ -9,6 +9,13 @@ namespace Game.Tests
     {
         internal static PersonalHorse Horse(Vector3 position)
         {
+            var personal = Object.Instantiate(HorsePrefab(), position, Quaternion.identity).GetComponent<PersonalHorse>();
+            Engine.Frame();
+            return personal;
+        }
+
+        internal static GameObject HorsePrefab()
+        {
             if (Resources.Load("Prefabs/Horse Paints DB") == null)
             {
                 Resources.Register("Prefabs/Horse Paints DB", Engine.CreateAsset("Horse Paints DB", go =>
@@ -21,7 +28,7 @@ namespace Game.Tests
                     db.HorseColorPaint = new[] { new HorsePaintsDB.HorseColorPaintDesc { NormalMap = new Texture2D(), Sample = new Texture2D() } };
                 }));
             }
-            var prefab = Engine.CreateAsset("Horse", go =>
+            return Engine.CreateAsset("Horse", go =>
             {
                 go.AddComponent<Animator>();
                 var horse = go.AddComponent<PersonalHorse>();
@@ -35,9 +42,6 @@ namespace Game.Tests
                 horse.BodySkinRenderers[0].sharedMaterials = new[] { new Material() };
                 horse.MapIcon = new GameObject("Icon");
             });
-            var personal = Object.Instantiate(prefab, position, Quaternion.identity).GetComponent<PersonalHorse>();
-            Engine.Frame();
-            return personal;
         }
 
         [Fact]
@@ -183,7 +187,7 @@ namespace Game.Tests
             Assert.Equal("$CallHorseAbility_HorseKnocked".Localize(), ability.CantBeUsedReason(player.entity));
         }
 
-        private static HorsePaintMenu PaintMenu()
+        internal static HorsePaintMenu PaintMenu(bool open = true)
         {
             var menuObject = new GameObject("Horse Paint Menu");
             menuObject.SetActive(false);
@@ -223,7 +227,7 @@ namespace Game.Tests
                 Make<Text>("Label", go.transform);
                 go.AddComponent<FeaturesPaintControl_Categories>().Highlight = highlight;
             }).GetComponent<FeaturesPaintControl_Categories>();
-            menuObject.SetActive(true);
+            menuObject.SetActive(open);
             return menu;
         }
 

@@ -428,5 +428,24 @@ namespace Game.Tests
             Engine.Frame();
             Assert.False(player.SettlementSnapshot.gameObject.activeSelf);
         }
+
+        [Fact]
+        public void HoldingDragOnAWildHorseWithoutAPersonalOneTamesItAndOpensThePaintMenu()
+        {
+            var player = Player();
+            player.PersonalHorsePrefab = HorseTests.HorsePrefab().GetComponent<PersonalHorse>();
+            foreach (var material in HorsePaintsDB.Instance.HorseBodyPaints.SelectMany(paint => paint.Skin))
+            {
+                material.SetTexture("_NormalMap", new Texture2D());
+                material.SetTexture("_TextureSampleCamo", new Texture2D());
+            }
+            player.HorsePaintMenu = HorseTests.PaintMenu(false);
+            var wild = InFront<AnimalController>("Wild Horse");
+
+            Hold("Drag Body");
+            Assert.True(wild == null);
+            Assert.Equal(new Vector3(0f, 0f, 2f), PersonalHorse.Instance.transform.position);
+            Assert.True(player.HorsePaintMenu.Root.activeSelf);
+        }
     }
 }
