@@ -60,9 +60,24 @@ namespace Game.Tests
             player.entity.ActiveItem = rifle;
             player.entity.GiveItem(rounds, 3);
 
+            Buttons.Press("Reload");
+            Engine.Frame();
+            Buttons.Release("Reload");
+            Tap("Melee");
+            Assert.Equal(0, rifle.Description.CurrentBullets);
+
             Tap("Reload");
             Assert.Equal(3, rifle.Description.CurrentBullets);
             Assert.Equal(0, player.characterWeaponController.TotalAmmo(rounds));
+
+            rifle.Description.CurrentBullets = 0;
+            player.entity.GiveItem(rounds, 2);
+            player.entity.SpareAttachPoints = new[] { new Entity.ItemAttachPoint { Item = rifle } };
+            player.entity.ActiveItem = null;
+            player.ActiveWeaponSlot = 0;
+            Tap("Reload");
+            Assert.Same(rifle, player.entity.ActiveItem);
+            Assert.Equal(2, rifle.Description.CurrentBullets);
         }
 
         [Fact]
@@ -252,6 +267,13 @@ namespace Game.Tests
             Assert.Equal(AINavMeshHumanoid.EState.Captured, humanoid.State);
 
             enemy.Faction = player.entity.Faction;
+            Entity recruit = null;
+            FeaturesTribeControl.SquadController.CanAddToSquads = () => true;
+            FeaturesTribeControl.SquadController.AddToSquads = e => recruit = e;
+            Hold("Drag Body");
+            FeaturesTribeControl.SquadController.CanAddToSquads = null;
+            FeaturesTribeControl.SquadController.AddToSquads = null;
+            Assert.Same(enemy, recruit);
             Tap("Interact");
             Assert.Equal(AINavMeshHumanoid.EState.None, humanoid.State);
         }
@@ -446,6 +468,87 @@ namespace Game.Tests
             Assert.True(wild == null);
             Assert.Equal(new Vector3(0f, 0f, 2f), PersonalHorse.Instance.transform.position);
             Assert.True(player.HorsePaintMenu.Root.activeSelf);
+        }
+
+        [Fact]
+        public void InteractOpensAPrisonerWagonsLockOrTakesTheReinsNearASeatAndHoldingDragTakesAWagonApart()
+        {
+            var player = Player();
+            var old = InFront<WagonControllerEx>("Old Wagon");
+            old.DisassembleTime = 0.5f;
+            Hold("Drag Body");
+            Assert.True(old == null);
+
+            var group = Make<WorldGroup>("Convoy");
+            group.Faction = new Faction();
+            group.Prisoners = 1;
+            group.PrisonerPrefabs = new[] { Engine.CreateAsset("Prisoner", go => go.AddComponent<AINavMeshHumanoid>()).AddComponent<Entity>() };
+            var wagon = InFront<WagonControllerEx>("Wagon");
+            wagon.transform.SetParent(group.transform, true);
+            wagon.VisualPart = wagon.transform;
+            wagon.VisualWagonType = WagonControllerEx.EWagonType.Prisoners;
+            wagon.WagonPrisoners = 1;
+            wagon.JailKeyItem = Engine.CreateAsset("Jail Key", go => go.AddComponent<ItemBase>()).GetComponent<ItemBase>();
+            wagon.WagonLock = Make<WagonLockInteractableObject>("Lock", wagon.transform);
+            wagon.WagonLock.Wagon = wagon;
+            var seat = Make<WagonMountTriggers>("Left Seat", wagon.transform);
+            seat.transform.position = new Vector3(0f, 0f, 6f);
+            player.entity.GiveItem(wagon.JailKeyItem, 1);
+
+            Tap("Interact");
+            Assert.Equal(0, wagon.WagonPrisoners);
+            Assert.False(player.characterWeaponController.MountedWagon);
+
+            seat.transform.position = new Vector3(0f, 0f, 1f);
+            Tap("Interact");
+            Assert.Same(player.entity, wagon.Driver);
+            Assert.True(player.characterWeaponController.MountedWagon);
+        }
+
+        [Fact]
+        public void InteractFromBehindPullsAnEnemyRiderOffItsMount()
+        {
+            var player = Player();
+            var rider = Character(Hostile(player));
+            var controller = rider.GetComponent<CharacterWeaponController>();
+            controller.Mounted = true;
+            controller.ActiveMount = Make<AnimalController>("Mount");
+            controller.ActiveMount.MountedBy = controller;
+            Engine.Frame();
+            Assert.Same(rider.AINavMeshHumanoid, player.TrackedUnmountTarget);
+
+            Tap("Interact");
+            Assert.False(controller.Mounted);
+            Assert.Null(controller.ActiveMount);
+            Assert.Equal(AINavMeshHumanoid.EState.Stunned, rider.AINavMeshHumanoid.State);
+        }
+
+        [Fact]
+        public void ItemSelectorClosesTheOpenDialogsAndTheFeaturesButtonTogglesTheMenu()
+        {
+            Player();
+            var dialogs = new[] { Make<BaseDialogBox>(), Make<BaseDialogBox>() };
+            Tap("Item Selector");
+            Assert.All(dialogs, d => Assert.True(d == null));
+
+            var menu = Make<MenuFeatures>();
+            menu.gameObject.SetActive(false);
+            Tap("Features Menu");
+            Assert.True(MenuFeatures.Active);
+        }
+
+        [Fact]
+        public void TotemSelectorOpensOnceTheTutorialIsDoneAndTheTribeHasAGroup()
+        {
+            var player = Player();
+            Resources.Register("UI/Totem Animal Selector", Engine.CreateAsset("Totem Animal Selector", go => go.AddComponent<TotemAnimalSelector>()));
+            WorldState.Instance.InitialTutorialCompleted = true;
+            Engine.Frame();
+            Assert.Null(Object.FindObjectOfType<TotemAnimalSelector>());
+
+            Make<WorldGroup>("Camp").Faction = player.entity.Faction;
+            Engine.Frames(3);
+            Assert.Single(Object.FindObjectsOfType<TotemAnimalSelector>());
         }
     }
 }
