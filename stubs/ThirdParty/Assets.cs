@@ -1,6 +1,6 @@
 // Stand-ins for third-party Unity assets the game's scripts name: Odin Inspector (Sirenix), Roslyn C#
-// (RoslynCSharp), Rewired, I2 Localization, Final IK (RootMotion.FinalIK), A* Pathfinding, BNG,
-// Cinemachine, Ballistics, UnityFx.Outline, Unity.Linq, UIWidgets, LoopScrollRect and TheasTools.
+// (RoslynCSharp), I2 Localization, Final IK (RootMotion.FinalIK), A* Pathfinding, BNG,
+// UnityFx.Outline, Unity.Linq, UIWidgets, LoopScrollRect and TheasTools.
 // Called members only; plain code written from the callers, not the vendors' code.
 using System;
 using UnityEngine;

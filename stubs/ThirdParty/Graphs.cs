@@ -1,6 +1,7 @@
 // Stand-ins for Behavior Designer (BehaviorDesigner.Runtime), FlowCanvas, NodeCanvas and ParadoxNotion:
 // the task, node and blackboard bases the game's tasks and nodes derive from, with small hosts that
-// tick a task tree, read node ports and check conditions. Written from the callers, not the vendors' code.
+// tick a task tree, read node ports and check conditions. Also Cinemachine, Ballistics, Rewired input
+// and an FMOD emitter. Written from the callers, not the vendors' code.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
