@@ -1,7 +1,8 @@
 // The engine's part for a small scene built in code: a localized menu with tabs, a HUD part that
 // follows the gameplay settings, a character whose bones are scaled by preset, and a player who
-// calls their personal horse and burns an empty enemy settlement. It runs the lifecycle
-// (Awake/OnEnable/Start, then Update/LateUpdate frames) and prints what happens.
+// calls their personal horse with the ability button, picks up a knife with Interact and burns an
+// empty enemy settlement. It runs the lifecycle (Awake/OnEnable/Start, then Update/LateUpdate
+// frames) and prints what happens.
 using System;
 using UnityEngine;
 
@@ -67,7 +68,11 @@ public static class Program
         cameras.SetActive(true);
         var playerObject = new GameObject("Player");
         playerObject.AddComponent<UnityEngine.AI.NavMeshObstacle>();
-        playerObject.AddComponent<Entity>().Faction = new Faction();
+        var playerEntity = playerObject.AddComponent<Entity>();
+        playerEntity.Faction = new Faction();
+        playerEntity.RayCastPoints = new[] { new GameObject("Eyes").transform };
+        playerEntity.RayCastPoints[0].SetParent(playerObject.transform, false);
+        playerEntity.RayCastPoints[0].localPosition = new Vector3(0f, 1.6f, 0f);
         playerObject.AddComponent<CharacterWeaponController>().Locomotion = playerObject.AddComponent<CharacterLocomotion>();
         playerObject.AddComponent<RootMotion.FinalIK.GrounderBipedIK>();
         var player = playerObject.AddComponent<PlayerActions>();
@@ -94,11 +99,25 @@ public static class Program
         });
         var horse = UnityEngine.Object.Instantiate(horsePrefab, new Vector3(120f, 0f, 0f), Quaternion.identity).GetComponent<PersonalHorse>();
         var callHorse = new GameObject("Call Horse").AddComponent<CallHorseAbility>();
+        player.entity.KnownAbilities.Add(callHorse);
         Engine.Frame();
         Console.WriteLine($"Horse is {Vector3.Distance(horse.transform.position, playerObject.transform.position):F0} m away; call allowed: {callHorse.CanBeUsed(player.entity)}");
-        callHorse.EndUse(player.entity);
+        var buttons = Rewired.ReInput.players.GetPlayer(0);
+        buttons.Press("Ability");
+        Engine.Frames(5);
+        buttons.Release("Ability");
         Engine.Frames(60, 0.5f);
-        Console.WriteLine($"After the call the horse is {Vector3.Distance(horse.transform.position, playerObject.transform.position):F0} m away");
+        Console.WriteLine($"After pressing the ability button the horse is {Vector3.Distance(horse.transform.position, playerObject.transform.position):F0} m away");
+
+        var knife = new GameObject("Knife").AddComponent<ItemBase>();
+        knife.Name = "Knife";
+        knife.transform.position = playerObject.transform.position + new Vector3(0f, 0f, 2f);
+        knife.gameObject.AddComponent<BoxCollider>();
+        buttons.Press("Interact");
+        Engine.Frame();
+        buttons.Release("Interact");
+        Engine.Frames(60);
+        Console.WriteLine($"After pressing Interact in front of the knife the player carries: {string.Join(", ", player.entity.Items.ConvertAll(i => i.Item.Name + " x" + i.Amount))}");
 
         var enemy = new Faction();
         player.entity.Faction = new Faction { EnemyFactions = new[] { enemy } };
