@@ -279,7 +279,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void InteractOpensTheContainerGathersFromASourceAndSwitchesAPointInFront()
+        public void InteractOpensAContainerOrBodyGathersFromASourceSwitchesAPointAndIdlesAtABench()
         {
             var player = Player();
             Resources.Register("UI/Item Exchange Dialog", Engine.CreateAsset("Item Exchange Dialog", go => go.AddComponent<ItemExchangeDialogBox>()));
@@ -288,6 +288,13 @@ namespace Game.Tests
             Assert.Same(chest.AvailableItems, Object.FindObjectOfType<ItemExchangeDialogBox>().OtherItems);
             Object.FindObjectOfType<ItemExchangeDialogBox>().Close();
             Object.DestroyImmediate(chest.gameObject);
+
+            var body = InFront<PersistentDeadBody>("Body");
+            body.AvailableItems.Add(new WorldGroup.ItemAmountDescription { Item = Make<ItemBase>("Ring"), Amount = 1 });
+            Tap("Interact");
+            Assert.Same(body.AvailableItems, Object.FindObjectOfType<ItemExchangeDialogBox>().OtherItems);
+            Object.FindObjectOfType<ItemExchangeDialogBox>().Close();
+            Object.DestroyImmediate(body.gameObject);
 
             var bush = InFront<ItemSource>("Bush");
             bush.Item = Engine.CreateAsset("Berry", go => go.AddComponent<ItemBase>()).GetComponent<ItemBase>();
@@ -305,6 +312,17 @@ namespace Game.Tests
             lever.Active = false;
             Tap("Interact");
             Assert.True(lever.Switched);
+            Object.DestroyImmediate(lever.gameObject);
+
+            var bench = InFront<IdlePointOfInterest>("Bench");
+            var seat = new GameObject("Seat").transform;
+            seat.position = new Vector3(0.5f, 0f, 0f);
+            bench.AvailableActions = new[] { new IdlePointOfInterest.AvailableActionDescription { ReferenceTransform = seat, Duration = 2f } };
+            Tap("Interact", 10);
+            Assert.Equal(seat.position, player.transform.position);
+            Assert.True(player.IsInteracting());
+            Engine.Frames(100);
+            Assert.False(player.IsInteracting());
         }
 
         [Fact]
