@@ -330,15 +330,18 @@ public partial class PlayerActions
         InJump = false;
     }
 
-    /// <summary>Strikes toward the point: the target takes MeleeDamage (twice that when heavy) if it is still within reach.</summary>
+    /// <summary>
+    /// Turns to the point and strikes along the direction: the target takes MeleeDamage (twice
+    /// that when heavy) if it is still within reach.
+    /// </summary>
     private IEnumerator MeleeAttack(Transform target, Vector3 direction, Vector3 point, bool heavy)
     {
-        return Interaction(Strike(target, direction, heavy));
+        return Interaction(Strike(target, direction, point, heavy));
     }
 
-    private IEnumerator Strike(Transform target, Vector3 direction, bool heavy)
+    private IEnumerator Strike(Transform target, Vector3 direction, Vector3 point, bool heavy)
     {
-        cachedTransform.forward = direction.ToPlaneXZ().normalized;
+        cachedTransform.forward = (point - cachedTransform.position).ToPlaneXZ().normalized;
         playingMeleeEffect = 10;
         yield return new WaitForSeconds(MeleeTime * 0.5f);
         Entity victim = target != null ? target.GetComponent<Entity>() : null;
