@@ -24,6 +24,9 @@ namespace Game.Tests
             Engine.Frames(60);
         }
 
+        private static void ExchangeDialogResource() =>
+            Resources.Register("UI/Item Exchange Dialog", Engine.CreateAsset("Item Exchange Dialog", go => go.AddComponent<ItemExchangeDialogBox>()));
+
         /// <summary>An object with a collider two metres in front of the player's camera.</summary>
         private static T InFront<T>(string name) where T : Component
         {
@@ -124,7 +127,7 @@ namespace Game.Tests
             Player();
             var horse = HorseTests.Horse(new Vector3(0f, 0f, 2f));
             horse.gameObject.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
-            Resources.Register("UI/Item Exchange Dialog", Engine.CreateAsset("Item Exchange Dialog", go => go.AddComponent<ItemExchangeDialogBox>()));
+            ExchangeDialogResource();
 
             Hold("Drag Body");
             Assert.Same(horse.BondSettings.Bag.AvailableItems, horse.CurrentExchangeDialog.OtherItems);
@@ -248,7 +251,7 @@ namespace Game.Tests
         public void StunnedEnemyIsSearchedThenCapturedAndOnlyAFriendIsReleased()
         {
             var player = Player();
-            Resources.Register("UI/Item Exchange Dialog", Engine.CreateAsset("Item Exchange Dialog", go => go.AddComponent<ItemExchangeDialogBox>()));
+            ExchangeDialogResource();
             var enemy = Character(Hostile(player));
             enemy.GiveItem(Engine.CreateAsset("Coin", go => go.AddComponent<ItemBase>()).GetComponent<ItemBase>(), 3);
             var humanoid = enemy.AINavMeshHumanoid;
@@ -282,7 +285,7 @@ namespace Game.Tests
         public void InteractOpensAContainerOrBodyGathersFromASourceSwitchesAPointAndIdlesAtABench()
         {
             var player = Player();
-            Resources.Register("UI/Item Exchange Dialog", Engine.CreateAsset("Item Exchange Dialog", go => go.AddComponent<ItemExchangeDialogBox>()));
+            ExchangeDialogResource();
             var chest = InFront<ItemContainer>("Chest");
             Tap("Interact");
             Assert.Same(chest.AvailableItems, Object.FindObjectOfType<ItemExchangeDialogBox>().OtherItems);
