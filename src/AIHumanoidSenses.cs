@@ -31,7 +31,7 @@ public class AIHumanoidSenses : MonoBehaviour
         get
         {
             Entity entity = GetComponent<Entity>();
-            return entity != null && entity.Faction != null ? entity.Faction.EnemyFactions : new Faction[0];
+            return entity != null && entity.Faction != null ? entity.Faction.EnemyFactions : System.Array.Empty<Faction>();
         }
     }
 

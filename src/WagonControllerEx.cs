@@ -33,11 +33,14 @@ public class WagonControllerEx : MonoBehaviour
     public WagonMountTriggers GetNearestMountTrigger(Vector3 position)
     {
         WagonMountTriggers nearest = null;
+        float nearestDistance = float.MaxValue;
         foreach (WagonMountTriggers trigger in GetComponentsInChildren<WagonMountTriggers>())
         {
-            if (nearest == null || Vector3.Distance(trigger.cachedTransform.position, position) < Vector3.Distance(nearest.cachedTransform.position, position))
+            float distance = Vector3.Distance(trigger.cachedTransform.position, position);
+            if (distance < nearestDistance)
             {
                 nearest = trigger;
+                nearestDistance = distance;
             }
         }
         return nearest;

@@ -38,8 +38,9 @@ namespace UnityEngine
         }
         public static Object Instantiate(Object original) => Instantiate(original, null);
         public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent);
-        public static T FindObjectOfType<T>() where T : Object => Engine.SceneObjects().SelectMany(g => g.GetComponents<Component>()).OfType<T>().FirstOrDefault();
-        public static T[] FindObjectsOfType<T>() where T : Object => Engine.SceneObjects().SelectMany(g => g.GetComponents<Component>()).OfType<T>().ToArray();
+        private static IEnumerable<T> SceneComponents<T>() where T : Object => Engine.SceneObjects().SelectMany(g => g.GetComponents<Component>()).OfType<T>();
+        public static T FindObjectOfType<T>() where T : Object => SceneComponents<T>().FirstOrDefault();
+        public static T[] FindObjectsOfType<T>() where T : Object => SceneComponents<T>().ToArray();
     }
 
     public class GameObject : Object
