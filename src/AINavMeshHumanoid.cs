@@ -38,11 +38,18 @@ public class AINavMeshHumanoid : MonoBehaviour
         get { return GetComponent<CharacterLocomotion>(); }
     }
 
-    /// <summary>Stops moving and stays in the given state until it is set again.</summary>
+    /// <summary>
+    /// Stops moving and stays in the given state until it is set again. A stunned humanoid drops
+    /// the item it holds.
+    /// </summary>
     public void EnterRestMode(EState state)
     {
         State = state;
         Crouch = false;
+        if (state == EState.Stunned && characterWeaponController != null)
+        {
+            characterWeaponController.HideOrDropActiveItem(true);
+        }
     }
 
     /// <summary>Makes the humanoid from the prefab with its behaviour tree running the given tree.</summary>

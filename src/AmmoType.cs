@@ -6,6 +6,11 @@ public class AmmoType : ItemBase
     /// <summary>The most rounds of this type a character carries.</summary>
     public int MaxCarried = 30;
 
+    /// <summary>What a fired round flies as, and how fast it leaves the weapon.</summary>
+    public Projectile Projectile;
+
+    public float Speed = 40f;
+
     public override string GetDescription(bool shortDescriptionOnly, ItemBase compareTo)
     {
         return base.GetDescription(shortDescriptionOnly, compareTo);

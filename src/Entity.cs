@@ -32,7 +32,7 @@ public class Entity : Creature
 
     public Faction Faction;
 
-    /// <summary>What the entity carries: one entry per kind of item, each holding an item made from its prefab.</summary>
+    /// <summary>What the entity carries: one entry per kind of item (ItemBase.IsKindOf), each holding an item made from its prefab.</summary>
     public List<WorldGroup.ItemAmountDescription> Items = new List<WorldGroup.ItemAmountDescription>();
 
     /// <summary>The world group (or other owner) that spawned this entity.</summary>
@@ -67,7 +67,7 @@ public class Entity : Creature
     /// <summary>Adds the amount of the prefab's item to what is carried and returns the carried item.</summary>
     public ItemBase GiveItem(ItemBase prefab, int amount)
     {
-        WorldGroup.ItemAmountDescription carried = Items.Find(i => i.Item.Prefab == prefab.Prefab);
+        WorldGroup.ItemAmountDescription carried = Items.Find(i => i.Item.IsKindOf(prefab));
         if (carried == null)
         {
             ItemBase item = Instantiate(prefab, cachedTransform);
@@ -100,7 +100,7 @@ public class Entity : Creature
         int count = 0;
         foreach (WorldGroup.ItemAmountDescription carried in Items)
         {
-            if (carried.Item.Prefab == prefab.Prefab)
+            if (carried.Item.IsKindOf(prefab))
             {
                 count += carried.Amount;
             }
@@ -111,7 +111,7 @@ public class Entity : Creature
     /// <summary>Takes up to the amount of the prefab's item away and returns how many were missing.</summary>
     public int ConsumeItems(ItemBase prefab, int amount)
     {
-        WorldGroup.ItemAmountDescription carried = Items.Find(i => i.Item.Prefab == prefab.Prefab);
+        WorldGroup.ItemAmountDescription carried = Items.Find(i => i.Item.IsKindOf(prefab));
         if (carried == null)
         {
             return amount;

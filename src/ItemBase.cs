@@ -30,6 +30,7 @@ public class ItemBase : SavedBehaviour
 
     private bool owned;
 
+    [SerializeField]
     private ItemBase prefab;
 
     /// <summary>The prefab this item was made from; a prefab is its own.</summary>
@@ -37,6 +38,15 @@ public class ItemBase : SavedBehaviour
     {
         get { return prefab != null ? prefab : this; }
         set { prefab = value; }
+    }
+
+    /// <summary>
+    /// Whether the item is of the other's kind: made from the same prefab, or of the same name, as
+    /// an item placed in the world or made from a prefab there knows no prefab of its own.
+    /// </summary>
+    public bool IsKindOf(ItemBase other)
+    {
+        return Prefab == other.Prefab || (!string.IsNullOrEmpty(Name) && Name == other.Name);
     }
 
     public virtual string GetDescription(bool shortDescriptionOnly, ItemBase compareTo)

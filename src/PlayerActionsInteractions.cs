@@ -294,9 +294,14 @@ public partial class PlayerActions
         {
             MenuFeatures.Close();
         }
-        else if (MenuFeatures.Instance != null)
+        else
         {
-            MenuFeatures.Instance.gameObject.SetActive(true);
+            // A menu hidden since the start has never been enabled, so it is found in the scene.
+            MenuFeatures menu = MenuFeatures.Instance != null ? MenuFeatures.Instance : FindObjectOfType<MenuFeatures>(true);
+            if (menu != null)
+            {
+                menu.gameObject.SetActive(true);
+            }
         }
         yield break;
     }
@@ -405,9 +410,14 @@ public partial class PlayerActions
         humanoid.EnterRestMode(AINavMeshHumanoid.EState.Stunned);
     }
 
+    /// <summary>Captures the humanoid: EntityCaptured is raised for it.</summary>
     private IEnumerator CaptureHumanoid(AINavMeshHumanoid humanoid)
     {
-        return Interaction(Act(() => humanoid.EnterRestMode(AINavMeshHumanoid.EState.Captured)));
+        return Interaction(Act(() =>
+        {
+            humanoid.EnterRestMode(AINavMeshHumanoid.EState.Captured);
+            GameplayEvents.EntityCaptured.Trigger(new GameplayEvents.EntityCapturedEvent { Entity = humanoid.Entity });
+        }));
     }
 
     private IEnumerator ReleaseHumanoid(AINavMeshHumanoid humanoid)
@@ -499,15 +509,15 @@ public partial class PlayerActions
     /// Opens the exchange with the items on the next frame, so the Interact press that opened it
     /// does not also close it as the topmost dialog.
     /// </summary>
-    private IEnumerator ShowExchange(List<WorldGroup.ItemAmountDescription> items, string title)
+    private IEnumerator ShowExchange(List<WorldGroup.ItemAmountDescription> items, string title, float weightLimit = 0f)
     {
         yield return null;
-        ItemExchangeDialogBox.Show(items, title);
+        ItemExchangeDialogBox.Show(items, title, weightLimit);
     }
 
     private IEnumerator ShowItemContainerDialog(ItemContainer container, string title)
     {
-        return ShowExchange(container.AvailableItems, title);
+        return ShowExchange(container.AvailableItems, title, container.ContainerMaxWeight);
     }
 
     private IEnumerator ShowDeadBodyDialog(PersistentDeadBody body)
@@ -520,10 +530,10 @@ public partial class PlayerActions
         return ShowExchange(stunned.Items, stunned.Name);
     }
 
-    /// <summary>Opens the personal horse's bag: the exchange with its container, with the bag menu in it.</summary>
+    /// <summary>Opens the personal horse's bag: the exchange with its container up to the bag's weight, with the bag menu in it.</summary>
     private IEnumerator ShowHorseBag(ItemContainer bag)
     {
-        PersonalHorse.Instance.CurrentExchangeDialog = ItemExchangeDialogBox.Show(bag.AvailableItems, PersonalHorse.Instance.HorseName);
+        PersonalHorse.Instance.CurrentExchangeDialog = ItemExchangeDialogBox.Show(bag.AvailableItems, PersonalHorse.Instance.HorseName, PersonalHorse.Instance.BondSettings.Bag.ContainerMaxWeight);
         HorseBagMenu menu = PersonalHorse.Instance.CurrentExchangeDialog.GetComponentInChildren<HorseBagMenu>(true);
         if (menu != null)
         {

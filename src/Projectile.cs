@@ -19,6 +19,9 @@ public class Projectile : MonoBehaviour
 
     public AmmoType AmmoType;
 
+    /// <summary>The damage a hit deals; a projectile that only stuns deals none.</summary>
+    public float Damage;
+
     private void OnEnable()
     {
         AllProjectiles.Add(this);
@@ -54,8 +57,15 @@ public class Projectile : MonoBehaviour
         cachedTransform.position += step;
     }
 
+    /// <summary>The creature struck takes Damage on the emitter's behalf; then the projectile lies still.</summary>
     protected virtual void OnCollide(Transform hit, Vector3 point)
     {
+        Creature creature = hit.GetComponentInParent<Creature>();
+        if (creature != null && Damage > 0f)
+        {
+            RaycastHit creatureHit = default(RaycastHit);
+            creature.TakeHit(EntityEmitter, Damage, point - Velocity.normalized, Velocity.normalized, ref creatureHit);
+        }
         collided = true;
         Velocity = Vector3.zero;
     }

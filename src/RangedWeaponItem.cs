@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 /// <summary>
 /// A firearm or bow. Its description holds how far the AI should shoot with it and which ammo
@@ -58,7 +59,10 @@ public class RangedWeaponItem : WeaponItem
 
     public WeaponDescription Description = new WeaponDescription();
 
-    /// <summary>Fires a loaded round: it strikes as the weapon does, and an empty weapon does nothing.</summary>
+    /// <summary>
+    /// Fires a loaded round: a projectile of its ammo leaves the weapon along the owner's facing (the
+    /// owner faces where it aims), on the owner's behalf. An empty weapon does nothing.
+    /// </summary>
     public override void Use(Entity owner, bool aiming)
     {
         if (Description.CurrentBullets <= 0)
@@ -66,6 +70,14 @@ public class RangedWeaponItem : WeaponItem
             return;
         }
         Description.CurrentBullets--;
-        base.Use(owner, aiming);
+        AmmoType ammo = Description.AmmoType;
+        if (ammo != null && ammo.Projectile != null)
+        {
+            Vector3 direction = owner.cachedTransform.forward;
+            Projectile projectile = Instantiate(ammo.Projectile, cachedTransform.position, Quaternion.LookRotation(direction));
+            projectile.EntityEmitter = owner;
+            projectile.AmmoType = ammo;
+            projectile.Velocity = direction * ammo.Speed;
+        }
     }
 }

@@ -36,6 +36,9 @@ public class TimeManager : MonoBehaviour
 
     private readonly List<TimeScaleRequest> requests = new List<TimeScaleRequest>();
 
+    /// <summary>The last day DayChanged was fired for (or the clock started in).</summary>
+    private int lastDay;
+
     public int CurrentDay
     {
         get { return Mathf.FloorToInt(CurrentWorldHour / 24f); }
@@ -58,14 +61,24 @@ public class TimeManager : MonoBehaviour
         requests.Remove(request);
     }
 
+    private void Awake()
+    {
+        lastDay = CurrentDay;
+    }
+
+    /// <summary>
+    /// Each new day fires DayChanged once, however the hour got there (time passing, resting). A
+    /// clock set back (a loaded world) fires nothing.
+    /// </summary>
     private void Update()
     {
-        int day = CurrentDay;
         CurrentWorldHour += Time.deltaTime * WorldHoursPerSecond;
-        if (CurrentDay != day)
+        while (lastDay < CurrentDay)
         {
-            GameplayEvents.DayChanged.Trigger(new GameplayEvents.DayChangedEvent { Day = CurrentDay });
+            lastDay++;
+            GameplayEvents.DayChanged.Trigger(new GameplayEvents.DayChangedEvent { Day = lastDay });
         }
+        lastDay = CurrentDay;
 
         float target = 1f;
         float fadeTime = 0f;

@@ -38,9 +38,9 @@ namespace UnityEngine
         }
         public static Object Instantiate(Object original) => Instantiate(original, null);
         public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent);
-        private static IEnumerable<T> SceneComponents<T>() where T : Object => Engine.SceneObjects().SelectMany(g => g.GetComponents<Component>()).OfType<T>();
-        public static T FindObjectOfType<T>() where T : Object => SceneComponents<T>().FirstOrDefault();
-        public static T[] FindObjectsOfType<T>() where T : Object => SceneComponents<T>().ToArray();
+        private static IEnumerable<T> SceneComponents<T>(bool includeInactive) where T : Object => Engine.SceneObjects().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.GetComponents<Component>()).OfType<T>();
+        public static T FindObjectOfType<T>(bool includeInactive = false) where T : Object => SceneComponents<T>(includeInactive).FirstOrDefault();
+        public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object => SceneComponents<T>(includeInactive).ToArray();
     }
 
     public class GameObject : Object

@@ -8,7 +8,7 @@ namespace Game.Tests
     {
         private static Entity Unit(string name) => Engine.CreateAsset(name, go => go.AddComponent<Entity>()).GetComponent<Entity>();
 
-        private static BossDefinition Boss(int maxEscort = 1, int rewardSP = 0)
+        internal static BossDefinition Boss(int maxEscort = 1, int rewardSP = 0)
         {
             var go = new GameObject("Boss");
             go.SetActive(false);

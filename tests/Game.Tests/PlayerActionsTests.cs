@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -25,7 +26,24 @@ namespace Game.Tests
         }
 
         private static void ExchangeDialogResource() =>
-            Resources.Register("UI/Item Exchange Dialog", Engine.CreateAsset("Item Exchange Dialog", go => go.AddComponent<ItemExchangeDialogBox>()));
+            Resources.Register("UI/Item Exchange Dialog", Engine.CreateAsset("Item Exchange Dialog", go =>
+            {
+                var dialog = go.AddComponent<ItemExchangeDialogBox>();
+                dialog.WeightText = go.AddComponent<Text>();
+                dialog.OtherItemsRoot = Make<Image>("Other", go.transform).transform;
+                dialog.PlayerItemsRoot = Make<Image>("Player", go.transform).transform;
+                dialog.ItemTemplate = Make<Button>("Row", go.transform);
+                Make<Text>("Label", dialog.ItemTemplate.transform);
+                dialog.ItemTemplate.gameObject.SetActive(false);
+            }));
+
+        /// <summary>Presses the exchange dialog's row of the item, on the other side or the player's.</summary>
+        private static void PressRow(bool other, string item)
+        {
+            var dialog = Object.FindObjectOfType<ItemExchangeDialogBox>();
+            (other ? dialog.OtherItemsRoot : dialog.PlayerItemsRoot).Find(item).GetComponent<Button>().Press();
+            Engine.Frame();
+        }
 
         /// <summary>An object with a collider two metres in front of the player's camera.</summary>
         private static T InFront<T>(string name) where T : Component
@@ -36,11 +54,22 @@ namespace Game.Tests
             return target;
         }
 
+        /// <summary>A named item prefab, and a copy of it dropped two metres in front of the player.</summary>
+        private static ItemBase Prefab(string name) => Engine.CreateAsset(name, go => go.AddComponent<ItemBase>().Name = name).GetComponent<ItemBase>();
+
+        private static ItemBase Drop(ItemBase prefab)
+        {
+            var item = Object.Instantiate(prefab, new Vector3(0f, 0f, 2f), Quaternion.identity);
+            item.gameObject.AddComponent<BoxCollider>();
+            return item;
+        }
+
         [Fact]
-        public void InteractPicksUpTheItemInFrontButFirstClosesAnOpenDialog()
+        public void InteractPicksUpItemsOfOneKindIntoOneStackButFirstClosesAnOpenDialogAndLeavesAnOwnedOne()
         {
             var player = Player();
-            var knife = InFront<ItemBase>("Knife");
+            var prefab = Prefab("Knife");
+            var knife = Drop(prefab);
             var dialog = Make<BaseDialogBox>();
 
             Tap("Interact");
@@ -49,7 +78,124 @@ namespace Game.Tests
 
             Tap("Interact");
             Assert.True(knife == null);
-            Assert.Equal(1, player.entity.Items.Single().Amount);
+            Drop(prefab);
+            Tap("Interact");
+            Assert.Equal(2, player.entity.Items.Single().Amount);
+            Assert.Equal(2, player.entity.CountItems(prefab));
+
+            var owned = Drop(prefab);
+            owned.MarkAsOwned();
+            Tap("Interact");
+            Assert.True(owned != null);
+            Assert.Equal(2, player.entity.CountItems(prefab));
+        }
+
+        [Fact]
+        public void ExchangeRowsMoveItemsBetweenTheChestAndThePlayerWithinTheChestsWeight()
+        {
+            var player = Player();
+            ExchangeDialogResource();
+            var chest = InFront<ItemContainer>("Chest");
+            chest.ContainerMaxWeight = 10f;
+            ItemBase rope = Prefab("Rope"), lamp = Prefab("Lamp"), anvil = Prefab("Anvil");
+            rope.Weight = 1f;
+            lamp.Weight = 3f;
+            anvil.Weight = 20f;
+            chest.AvailableItems.Add(new WorldGroup.ItemAmountDescription { Item = rope, Amount = 2 });
+            chest.AvailableItems.Add(new WorldGroup.ItemAmountDescription { Item = lamp, Amount = 1 });
+            player.entity.GiveItem(anvil, 1);
+            Tap("Interact");
+            var weight = Object.FindObjectOfType<ItemExchangeDialogBox>().WeightText;
+            Assert.Equal("5/10", weight.text);
+
+            PressRow(true, "Rope");
+            Assert.Equal(2, player.entity.CountItems(rope));
+            Assert.Equal("3/10", weight.text);
+            PressRow(false, "Rope");
+            Assert.Equal(0, player.entity.CountItems(rope));
+            Assert.Equal("5/10", weight.text);
+            PressRow(true, "Lamp");
+            PressRow(false, "Anvil");
+            Assert.Equal(new[] { "Rope" }, chest.AvailableItems.Select(i => i.Item.Name));
+            Assert.Equal(new[] { 1, 1 }, new[] { lamp, anvil }.Select(player.entity.CountItems));
+        }
+
+        /// <summary>Aims and pulls the trigger once.</summary>
+        private static void Fire(int frames = 60)
+        {
+            Buttons.Press("Aim");
+            Tap("Fire", frames);
+            Buttons.Release("Aim");
+        }
+
+        /// <summary>A weapon in the player's hands whose rounds fly as a T, with the rounds loaded.</summary>
+        private static RangedWeaponItem Gun<T>(PlayerActions player, int loaded = 0) where T : Projectile
+        {
+            var round = Engine.CreateAsset(typeof(T).Name, go => go.AddComponent<T>()).GetComponent<T>();
+            var ammo = Engine.CreateAsset("Rounds", go => go.AddComponent<AmmoType>()).GetComponent<AmmoType>();
+            ammo.Projectile = round;
+            var gun = Make<BowItem>("Gun", player.transform);
+            gun.Description.AmmoType = ammo;
+            gun.Description.MaxBullets = 1;
+            gun.Description.CurrentBullets = loaded;
+            player.entity.ActiveItem = gun;
+            return gun;
+        }
+
+        [Fact]
+        public void ABowShootsItsArrowsIntoATargetWhereTheyArePickedUpAgain()
+        {
+            var player = Player();
+            var bow = Gun<Projectile>(player, 1);
+            var arrows = bow.Description.AmmoType;
+            arrows.Projectile.CanBePickedUp = true;
+            arrows.Projectile.Damage = 10f;
+            player.entity.GiveItem(arrows, 1);
+            var target = InFront<Entity>("Target");
+            target.transform.position = new Vector3(0f, 0f, 20f);
+
+            Fire(120);
+            Fire(120);
+            Assert.Equal(2, Projectile.AllProjectiles.Count(p => p.collided && p.transform.position.z > 19f));
+            Assert.Equal(80f, target.Health.Current, 1);
+            Assert.Equal(0, player.characterWeaponController.TotalAmmo(arrows));
+            Fire();
+            Assert.Equal(2, Projectile.AllProjectiles.Count);
+
+            player.transform.position = new Vector3(0f, 0f, 18f);
+            Engine.Frames(60);
+            Assert.Empty(Projectile.AllProjectiles);
+            Assert.Equal(2, bow.Description.CurrentBullets + player.characterWeaponController.TotalAmmo(arrows));
+        }
+
+        [Fact]
+        public void AStunDartOrAStunGrenadeLeavesTheGuardsItReachesStunnedAndUnarmed()
+        {
+            var player = Player();
+            Entity Guard(float x)
+            {
+                var guard = Make<Entity>("Guard");
+                guard.transform.position = new Vector3(x, 0f, 10f);
+                guard.gameObject.AddComponent<AINavMeshHumanoid>();
+                guard.gameObject.AddComponent<CharacterWeaponController>();
+                guard.ActiveItem = Make<ItemBase>("Spear", guard.transform);
+                return guard;
+            }
+            var shot = Guard(0f);
+            var head = Make<BoxCollider>("Head", shot.transform);
+            shot.ImportantBones = new[] { new Creature.ImportantBone { Transform = head.transform, Collider = head, DamageScale = 2f } };
+            Gun<StunProjectile>(player, 1);
+            Fire();
+            Assert.Equal(AINavMeshHumanoid.EState.Stunned, shot.AINavMeshHumanoid.State);
+            Assert.Null(shot.ActiveItem);
+
+            Object.DestroyImmediate(shot.gameObject);
+            Make<BoxCollider>("Crate").transform.position = new Vector3(0f, 0f, 10f);
+            var near = Guard(3f);
+            Gun<StunExplosiveProjectile>(player, 1);
+            Fire();
+            Assert.Equal(AINavMeshHumanoid.EState.Stunned, near.AINavMeshHumanoid.State);
+            Assert.Null(near.ActiveItem);
         }
 
         [Fact]
@@ -134,12 +280,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void HoldingInteractAtASavePointFindsItThenSavesAndRestingPassesTime()
+        public void HoldingInteractAtASavePointFindsItThenSavesAndRestingPastMidnightTurnsTheDayOnce()
         {
             var player = Player();
             var savePoint = InFront<WorldSavePoint>("Save Point");
-            float hour = TimeManager.Instance.CurrentWorldHour;
-            string saved = null;
             System.Func<string> lastMessage = () => InformationalScreen.Instance.Messages.LastOrDefault()?.Text;
 
             Hold("Interact");
@@ -149,8 +293,14 @@ namespace Game.Tests
             Hold("Interact");
             Assert.Equal("$PlayerActions_GameSaved".Localize(player.DefaultSaveName), lastMessage());
 
+            TimeManager.Instance.CurrentWorldHour = 20f;
+            int days = 0;
+            System.Action<GameplayEvents.DayChangedEvent> onDay = e => days++;
+            GameplayEvents.DayChanged.Subscribe(onDay);
             Hold("Drag Body");
-            Assert.True(TimeManager.Instance.CurrentWorldHour >= hour + player.RestHours);
+            GameplayEvents.DayChanged.Unsubscribe(onDay);
+            Assert.True(TimeManager.Instance.CurrentWorldHour >= 20f + player.RestHours);
+            Assert.Equal(1, days);
 
             Make<AIHumanoidSenses>().SeenEnemy = player.entity;
             Hold("Interact");
@@ -248,11 +398,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void StunnedEnemyIsSearchedThenCapturedAndOnlyAFriendIsReleased()
+        public void StunnedEnemyIsSearchedThenCapturedForTheBossRewardAndOnlyAFriendIsReleased()
         {
             var player = Player();
             ExchangeDialogResource();
             var enemy = Character(Hostile(player));
+            var boss = BossTests.Boss(rewardSP: 5);
+            boss.Created = true;
+            boss.gameObject.SetActive(true);
+            boss.Escort.Add(enemy);
             enemy.GiveItem(Engine.CreateAsset("Coin", go => go.AddComponent<ItemBase>()).GetComponent<ItemBase>(), 3);
             var humanoid = enemy.AINavMeshHumanoid;
 
@@ -266,6 +420,7 @@ namespace Game.Tests
 
             Hold("Interact");
             Assert.Equal(AINavMeshHumanoid.EState.Captured, humanoid.State);
+            Assert.Equal(5, WorldState.Instance.SP);
             Tap("Interact");
             Assert.Equal(AINavMeshHumanoid.EState.Captured, humanoid.State);
 
@@ -499,6 +654,9 @@ namespace Game.Tests
             old.DisassembleTime = 0.5f;
             Hold("Drag Body");
             Assert.True(old == null);
+            var key = Prefab("Jail Key");
+            Drop(key);
+            Tap("Interact");
 
             var group = Make<WorldGroup>("Convoy");
             group.Faction = new Faction();
@@ -509,15 +667,15 @@ namespace Game.Tests
             wagon.VisualPart = wagon.transform;
             wagon.VisualWagonType = WagonControllerEx.EWagonType.Prisoners;
             wagon.WagonPrisoners = 1;
-            wagon.JailKeyItem = Engine.CreateAsset("Jail Key", go => go.AddComponent<ItemBase>()).GetComponent<ItemBase>();
+            wagon.JailKeyItem = key;
             wagon.WagonLock = Make<WagonLockInteractableObject>("Lock", wagon.transform);
             wagon.WagonLock.Wagon = wagon;
             var seat = Make<WagonMountTriggers>("Left Seat", wagon.transform);
             seat.transform.position = new Vector3(0f, 0f, 6f);
-            player.entity.GiveItem(wagon.JailKeyItem, 1);
 
             Tap("Interact");
             Assert.Equal(0, wagon.WagonPrisoners);
+            Assert.Equal(AINavMeshHumanoid.EState.None, group.GetComponentInChildren<AINavMeshHumanoid>().State);
             Assert.False(player.characterWeaponController.MountedWagon);
 
             seat.transform.position = new Vector3(0f, 0f, 1f);
@@ -545,15 +703,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ItemSelectorClosesTheOpenDialogsAndTheFeaturesButtonTogglesTheMenu()
+        public void ItemSelectorClosesTheOpenDialogsAndTheFeaturesButtonOpensTheMenuHiddenSinceTheStart()
         {
             Player();
             var dialogs = new[] { Make<BaseDialogBox>(), Make<BaseDialogBox>() };
             Tap("Item Selector");
             Assert.All(dialogs, d => Assert.True(d == null));
 
-            var menu = Make<MenuFeatures>();
-            menu.gameObject.SetActive(false);
+            var hidden = new GameObject("Features Menu");
+            hidden.SetActive(false);
+            hidden.AddComponent<MenuFeatures>();
             Tap("Features Menu");
             Assert.True(MenuFeatures.Active);
         }
