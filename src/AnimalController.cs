@@ -64,6 +64,16 @@ public class AnimalController : Creature
         height = cachedTransform.position.y;
     }
 
+    /// <summary>A ridden animal moves as one with its rider.</summary>
+    public override void OnLateUpdate()
+    {
+        base.OnLateUpdate();
+        if (MountedBy != null)
+        {
+            cachedTransform.position = MountedBy.transform.position;
+        }
+    }
+
     public override void OnDestroy()
     {
         base.OnDestroy();

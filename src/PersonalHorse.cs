@@ -289,9 +289,42 @@ public class PersonalHorse : AnimalController
         }
     }
 
+    public override void OnEnable()
+    {
+        base.OnEnable();
+        GameplayEvents.EntityKilled.Subscribe(EntityKilled);
+    }
+
+    public override void OnDisable()
+    {
+        base.OnDisable();
+        GameplayEvents.EntityKilled.Unsubscribe(EntityKilled);
+    }
+
+    /// <summary>A kill made by the player counts for the bond (OnKill).</summary>
+    private void EntityKilled(GameplayEvents.EntityKilledEvent e)
+    {
+        if (PlayerActions.Instance != null && e.Killer == PlayerActions.Instance.entity)
+        {
+            OnKill();
+        }
+    }
+
     public override void OnLateUpdate()
     {
+        Vector3 before = cachedTransform.position;
         base.OnLateUpdate();
+        // While ridden, the way covered adds up in HorseSqrDistancePassed (in metres); each
+        // DistanceToPass of it counts for the bond (OnDistancePassed).
+        if (MountedBy != null)
+        {
+            HorseSqrDistancePassed += (cachedTransform.position - before).magnitude;
+            if (HorseSqrDistancePassed >= BondSettings.DistanceToPass)
+            {
+                HorseSqrDistancePassed -= BondSettings.DistanceToPass;
+                OnDistancePassed();
+            }
+        }
         if(health.Current >= 1f)
         {
             // Regenerates 0.33 per second, for example about 0.0055 in a frame at 60 fps. Because
@@ -383,7 +416,7 @@ public class PersonalHorse : AnimalController
         public int KillOnHorseSP = 50;
         public int DistancePassedSP = 30;
         /// <summary>
-        /// The distance value stored with DistancePassedSP. OnDistancePassed itself adds
+        /// The distance ridden for each DistancePassedSP. OnDistancePassed itself adds
         /// DistancePassedSP (30 by default) whenever it is called while the horse is mounted.
         /// </summary>
         public float DistanceToPass = 300f;

@@ -667,6 +667,10 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
         // interactable-object step further down, so one press can start more than one coroutine.
         if (PlayerInputManager.Instance.Interact)
         {
+            if (characterWeaponController.Mounted || characterWeaponController.MountedWagon)
+            {
+                StartCoroutine(Dismount());
+            }
             if (TrackedUnmountTarget != null)
             {
                 StartCoroutine(UnmountHumanoid(TrackedUnmountTarget));

@@ -107,6 +107,9 @@ public partial class PlayerActions
 
     public bool InJump;
 
+    /// <summary>How far beside the horse or wagon the player stands after getting off.</summary>
+    public float DismountDistance = 1.5f;
+
     /// <summary>Set for a hit to spawn blood there on the next frame.</summary>
     public Transform spawnBloodHitAt;
 
@@ -143,6 +146,8 @@ public partial class PlayerActions
     private float dragCooldown;
 
     private Rigidbody draggingBody;
+
+    private WagonControllerEx drivenWagon;
 
     private Transform draggingTarget;
 
@@ -448,7 +453,7 @@ public partial class PlayerActions
         action();
     }
 
-    /// <summary>Gets on the animal: the player rides it from its saddle.</summary>
+    /// <summary>Gets on the animal: the player rides it from its saddle. The personal horse's map icon hides meanwhile.</summary>
     private IEnumerator Mount(AnimalController animal)
     {
         return Interaction(Act(() =>
@@ -457,6 +462,10 @@ public partial class PlayerActions
             characterWeaponController.ActiveMount = animal;
             characterWeaponController.Mounted = true;
             cachedTransform.position = animal.cachedTransform.position;
+            if (animal is PersonalHorse)
+            {
+                ((PersonalHorse)animal).DisableMapIcon();
+            }
         }));
     }
 
@@ -466,8 +475,39 @@ public partial class PlayerActions
         return Interaction(Act(() =>
         {
             wagon.Driver = entity;
+            drivenWagon = wagon;
             characterWeaponController.MountedWagon = true;
             cachedTransform.position = wagon.transform.position;
+        }));
+    }
+
+    /// <summary>Gets off the animal or the wagon to stand DismountDistance beside it; the personal horse's map icon shows again.</summary>
+    private IEnumerator Dismount()
+    {
+        return Interaction(Act(() =>
+        {
+            AnimalController mount = characterWeaponController.ActiveMount;
+            Transform ridden = mount != null ? mount.cachedTransform : drivenWagon != null ? drivenWagon.transform : null;
+            if (mount != null)
+            {
+                mount.MountedBy = null;
+                if (mount is PersonalHorse)
+                {
+                    ((PersonalHorse)mount).EnableMapIcon();
+                }
+            }
+            if (drivenWagon != null)
+            {
+                drivenWagon.Driver = null;
+            }
+            drivenWagon = null;
+            characterWeaponController.ActiveMount = null;
+            characterWeaponController.Mounted = false;
+            characterWeaponController.MountedWagon = false;
+            if (ridden != null)
+            {
+                cachedTransform.position = ridden.position + ridden.right * DismountDistance;
+            }
         }));
     }
 
@@ -551,6 +591,8 @@ public partial class PlayerActions
         Instantiate(PersonalHorsePrefab, animal.cachedTransform.position, animal.cachedTransform.rotation);
         Destroy(animal.gameObject);
         yield return null;
+        // Confirming or dismissing closes the menu, so that play goes on.
+        HorsePaintMenu.OnConfirm = HorsePaintMenu.OnDismiss = () => HorsePaintMenu.gameObject.SetActive(false);
         HorsePaintMenu.gameObject.SetActive(true);
         HorsePaintMenu.Show();
     }

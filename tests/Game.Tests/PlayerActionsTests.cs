@@ -120,12 +120,13 @@ namespace Game.Tests
             Assert.Equal(new[] { 1, 1 }, new[] { lamp, anvil }.Select(player.entity.CountItems));
         }
 
-        /// <summary>Aims and pulls the trigger once.</summary>
+        /// <summary>Aims and pulls the trigger once, then lowers the weapon.</summary>
         private static void Fire(int frames = 60)
         {
             Buttons.Press("Aim");
             Tap("Fire", frames);
             Buttons.Release("Aim");
+            Engine.Frames(10);
         }
 
         /// <summary>A weapon in the player's hands whose rounds fly as a T, with the rounds loaded.</summary>
@@ -644,6 +645,63 @@ namespace Game.Tests
             Assert.True(wild == null);
             Assert.Equal(new Vector3(0f, 0f, 2f), PersonalHorse.Instance.transform.position);
             Assert.True(player.HorsePaintMenu.Root.activeSelf);
+
+            const string callHorse = "Prefabs/Gameplay/Abilities/Call Horse Ability";
+            Resources.Register(callHorse, Engine.CreateAsset("Call Horse Ability", go => go.AddComponent<CallHorseAbility>().ResourcePath = callHorse));
+            foreach (var name in new[] { "As", "Ash" })
+            {
+                player.HorsePaintMenu.NamePanel.text = name;
+                Engine.Frames(8, 0.25f);
+                player.HorsePaintMenu.OnConfirmClick.Press();
+                Assert.Equal(name == "As", HorsePaintMenu.IsActive);
+            }
+            player.transform.position = new Vector3(30f, 0f, 0f);
+            Tap("Ability", 200);
+            Assert.True(Vector3.Distance(PersonalHorse.Instance.transform.position, player.transform.position) <= player.CallHorseStopDistance);
+        }
+
+        [Fact]
+        public void RidingThePersonalHorseHidesItsIconAndKillsAndDistanceRiddenGrowTheBond()
+        {
+            var player = Player();
+            var horse = HorseTests.Horse(new Vector3(0f, 0f, 2f));
+            horse.gameObject.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+            horse.Mount.MountCutscenes = new[] { new GameObject("Mount Cutscene") };
+            player.transform.rotation = Quaternion.LookRotation(Vector3.right);
+            var bow = Gun<Projectile>(player, 1);
+            bow.transform.localPosition = new Vector3(0f, 1.5f, 0f);
+            bow.Description.AmmoType.Projectile.Damage = 100f;
+            Entity Bandit(float z)
+            {
+                var bandit = Make<Entity>("Bandit");
+                bandit.transform.position = new Vector3(20f, 0f, z);
+                bandit.gameObject.AddComponent<BoxCollider>().size = new Vector3(1f, 4f, 1f);
+                return bandit;
+            }
+            var onFoot = Bandit(0f);
+            Fire();
+            Assert.False(onFoot.IsAlive());
+            Assert.Equal(0, horse.BondLevel);
+
+            Tap("Interact");
+            Assert.Same(horse, player.characterWeaponController.ActiveMount);
+            Assert.False(horse.MapIcon.activeSelf);
+            var ridden = Bandit(2f);
+            bow.Description.CurrentBullets = 1;
+            Fire();
+            Assert.False(ridden.IsAlive());
+            for (int metres = 10; metres <= 330; metres += 10)
+            {
+                player.transform.position = new Vector3(0f, 0f, 2f + metres);
+                Engine.Frame();
+            }
+            Assert.Equal(horse.BondSettings.KillOnHorseSP + horse.BondSettings.DistancePassedSP, horse.BondLevel);
+
+            Tap("Interact");
+            Assert.False(player.characterWeaponController.Mounted);
+            Assert.Null(horse.MountedBy);
+            Assert.True(horse.MapIcon.activeSelf);
+            Assert.Equal(1.5f, Vector3.Distance(player.transform.position, horse.transform.position), 2);
         }
 
         [Fact]
