@@ -1,8 +1,8 @@
 // The engine's part for a small scene built in code: a localized menu with tabs, a HUD part that
 // follows the gameplay settings, a character whose bones are scaled by preset, and a player who
 // calls their personal horse with the ability button, picks up a knife with Interact and burns an
-// empty enemy settlement. It runs the lifecycle (Awake/OnEnable/Start, then Update/LateUpdate
-// frames) and prints what happens.
+// empty enemy settlement, then saves at a save point and loads the save. It runs the lifecycle
+// (Awake/OnEnable/Start, then Update/LateUpdate frames) and prints what happens.
 using System;
 using UnityEngine;
 
@@ -121,7 +121,12 @@ public static class Program
 
         var enemy = new Faction();
         player.entity.Faction = new Faction { EnemyFactions = new[] { enemy } };
-        player.BurnedSettlementPrefab = Engine.CreateAsset("Burned Settlement", go => go.AddComponent<BurnedWorldGroup>().BurnStages = new BurnedWorldGroup.BurnStageDesc[0]).GetComponent<BurnedWorldGroup>();
+        player.BurnedSettlementPrefab = Engine.CreateAsset("Burned Settlement", go =>
+        {
+            go.AddComponent<BurnedWorldGroup>().BurnStages = new BurnedWorldGroup.BurnStageDesc[0];
+            go.AddComponent<GeneratedPrefab>().PrefabPath = "Prefabs/Burned Settlement";
+        }).GetComponent<BurnedWorldGroup>();
+        Resources.Register("Prefabs/Burned Settlement", player.BurnedSettlementPrefab.gameObject);
         var settlement = new GameObject("Old Camp").AddComponent<WorldGroup>();
         settlement.Faction = enemy;
         settlement.transform.position = new Vector3(300f, 0f, 0f);
@@ -134,5 +139,24 @@ public static class Program
         burn.EndUse(player.entity);
         Engine.Frames(12, 0.5f);
         Console.WriteLine($"Settlement still standing: {settlement != null}; burned groups: {BurnedWorldGroup.AllBurnedGroups.Count}");
+        // Saving at a save point writes the world to the data folder; loading it makes the
+        // burned settlement again and sets the clock back to the hour of the save.
+        Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-example-data");
+        playerObject.transform.position = Vector3.zero;
+        var savePoint = new GameObject("Save Point").AddComponent<WorldSavePoint>();
+        savePoint.transform.position = new Vector3(0f, 0f, 2f);
+        savePoint.gameObject.AddComponent<BoxCollider>();
+        for (int hold = 0; hold < 2; hold++)
+        {
+            buttons.Press("Interact");
+            Engine.Frames(30);
+            buttons.Release("Interact");
+            Engine.Frames(60);
+        }
+        Console.WriteLine($"Saves after holding Interact at the save point: {string.Join(", ", SaveGameManager.SaveNames())} (world hour {TimeManager.Instance.CurrentWorldHour:F1})");
+        TimeManager.Instance.CurrentWorldHour += 48f;
+        SaveGameManager.Instance.Load(player.DefaultSaveName);
+        Engine.Frames(5);
+        Console.WriteLine($"After loading it: world hour {TimeManager.Instance.CurrentWorldHour:F1}, burned groups: {BurnedWorldGroup.AllBurnedGroups.Count}, still loading: {WorldState.LoadingWorldState}");
     }
 }

@@ -1,7 +1,6 @@
 /*
  * Exposes the enabled loading-screen component through the static Instance, which is cleared on
- * disable, so it is null while no loading screen is active. Enabling it announces that the
- * loading screen appears (LoadingScreenWillAppear).
+ * disable, so it is null while no loading screen is active.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,7 +17,6 @@ public class LoadingScreen_MenuHandler : MonoBehaviour
     void OnEnable()
     {
         LoadingScreen_MenuHandler.Instance = this;
-        GameplayEvents.LoadingScreenWillAppear.Trigger(new GameplayEvents.LoadingScreenWillAppearEvent());
     }
 
     void OnDisable()

@@ -625,8 +625,8 @@ public partial class PlayerActions
 
     /// <summary>
     /// Rests and saves the game, unless saving is not allowed now (the reason is shown). With
-    /// modifyWorld, RestHours of world time pass first. The world's saved objects get the save
-    /// hooks, and onSaved is called with the save name.
+    /// modifyWorld, RestHours of world time pass first. The world is saved under the save name
+    /// between the save hooks of its saved objects, and onSaved is called with the save name.
     /// </summary>
     private IEnumerator RestAndSave(string saveName, Transform restAt, bool modifyWorld, Action<string> onSaved)
     {
@@ -655,6 +655,7 @@ public partial class PlayerActions
         {
             behaviour.OnWillSave(saved);
         }
+        SaveGameManager.Save(saveName);
         foreach (ResourceBasedBehaviour behaviour in saved)
         {
             behaviour.OnGameWasSaved();

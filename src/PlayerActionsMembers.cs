@@ -99,7 +99,7 @@ public partial class PlayerActions : MonoBehaviour
 
     /// <summary>
     /// Burns the world group: the fire plays for burnTime, then the group is replaced by a burned
-    /// settlement that starts ageing from today.
+    /// settlement that starts ageing from today, kept (and saved) with the world's dynamic objects.
     /// </summary>
     public IEnumerator BurnSettlement(WorldGroup worldGroup, float burnTime, ParticleSystem[] particleSystems)
     {
@@ -114,6 +114,7 @@ public partial class PlayerActions : MonoBehaviour
             particles.Stop();
         }
         BurnedWorldGroup burned = Instantiate(BurnedSettlementPrefab, worldGroup.Center, worldGroup.cachedTransform.rotation);
+        burned.cachedTransform.SetParent(DynamicObjectsRoot.Instance.Transform, true);
         burned.name = worldGroup.name;
         burned.CreationDay = TimeManager.Instance.CurrentDay;
         Destroy(worldGroup.gameObject);

@@ -3,6 +3,6 @@ using UnityEngine;
 /// <summary>
 /// A place where the player can rest (and save the game).
 /// </summary>
-public class RestPoint : MonoBehaviour
+public class RestPoint : SavedBehaviour
 {
 }

@@ -10,10 +10,6 @@ public class WorldSavePoint : RestPoint
 
     public GameObject DiscoveredVisual;
 
-    public virtual void Awake()
-    {
-    }
-
     public void UpdateDiscoveredStatus()
     {
         if (DiscoveredVisual != null)

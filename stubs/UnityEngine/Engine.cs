@@ -14,7 +14,12 @@ namespace UnityEngine
         public static void LogError(object o) => Engine.Log(o?.ToString());
     }
 
-    public static class Application { public static bool isPlaying = true; }
+    public static class Application
+    {
+        public static bool isPlaying = true;
+        /// <summary>The game's data folder: .NET's local application data; a test or the example points it at a folder of its own.</summary>
+        public static string persistentDataPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game");
+    }
     public static class Screen { public static int width = 1920, height = 1080; }
     public static class Input { public static void ResetInputAxes() { } }
 

@@ -12,7 +12,11 @@ namespace UnityEngine
     public class Object
     {
         private static int nextId;
+        private static readonly Dictionary<int, WeakReference<Object>> byId = new Dictionary<int, WeakReference<Object>>();
         private readonly int id = ++nextId;
+        protected Object() => byId[id] = new WeakReference<Object>(this);
+        /// <summary>The live object with the instance id, or null.</summary>
+        internal static Object FindById(int id) => byId.TryGetValue(id, out var w) && w.TryGetTarget(out var o) && o ? o : null;
         internal bool destroyed;
         public string name { get; set; } = string.Empty;
         public int GetInstanceID() => id;
@@ -423,7 +427,7 @@ namespace UnityEngine
             foreach (var child in src.transform.children) CopyTree(child.gameObject, map).transform.SetParent(g.transform, false);
             return g;
         }
-        private static IEnumerable<FieldInfo> Serialized(Type t)
+        internal static IEnumerable<FieldInfo> Serialized(Type t)
         {
             for (; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -462,4 +466,69 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
+
+    /// <summary>
+    /// JSON of the serialized fields (the ones Instantiate copies), written and read by .NET's
+    /// System.Text.Json. As in the engine, a reference to an engine object is written as its
+    /// {"instanceID"}, found again only while that object lives; FromJsonOverwrite sets only the
+    /// fields the JSON holds.
+    /// </summary>
+    public static class JsonUtility
+    {
+        public static string ToJson(object obj) => WriteFields(obj).ToJsonString();
+        public static T FromJson<T>(string json) { var o = (T)Activator.CreateInstance(typeof(T), true); FromJsonOverwrite(json, o); return o; }
+        public static void FromJsonOverwrite(string json, object obj) => ReadFields(System.Text.Json.Nodes.JsonNode.Parse(json).AsObject(), obj);
+
+        private static Type ElementType(Type t) => t.IsArray ? t.GetElementType() : t.GetInterfaces().FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IList<>))?.GetGenericArguments()[0];
+        private static bool IsData(Type t) => (t.IsSerializable || t.IsValueType) && !t.IsPrimitive && !t.IsEnum && t != typeof(string);
+
+        private static System.Text.Json.Nodes.JsonNode Write(object v)
+        {
+            switch (v)
+            {
+                case null: return null;
+                case Object o: return new System.Text.Json.Nodes.JsonObject { ["instanceID"] = o ? o.GetInstanceID() : 0 };
+                case string str: return str;
+                case Enum e: return Convert.ToInt32(e);
+                case IList list when ElementType(v.GetType()) != null: return new System.Text.Json.Nodes.JsonArray(list.Cast<object>().Select(Write).ToArray());
+            }
+            return IsData(v.GetType()) ? WriteFields(v) : System.Text.Json.Nodes.JsonValue.Create(Convert.ToDouble(v));
+        }
+
+        private static System.Text.Json.Nodes.JsonObject WriteFields(object v)
+        {
+            var json = new System.Text.Json.Nodes.JsonObject();
+            foreach (var f in Cloner.Serialized(v.GetType()))
+                if (f.FieldType.IsPrimitive || f.FieldType.IsEnum || f.FieldType == typeof(string) || typeof(Object).IsAssignableFrom(f.FieldType) || ElementType(f.FieldType) != null || IsData(f.FieldType))
+                    json[f.Name] = Write(f.GetValue(v));
+            return json;
+        }
+
+        private static void ReadFields(System.Text.Json.Nodes.JsonObject json, object obj)
+        {
+            foreach (var f in Cloner.Serialized(obj.GetType()))
+                if (json.TryGetPropertyValue(f.Name, out var node)) f.SetValue(obj, Read(node, f.FieldType));
+        }
+
+        private static object Read(System.Text.Json.Nodes.JsonNode node, Type t)
+        {
+            if (node == null) return null;
+            if (typeof(Object).IsAssignableFrom(t)) return Object.FindById((int)node["instanceID"]);
+            if (t == typeof(string)) return (string)node;
+            if (t.IsEnum) return Enum.ToObject(t, (int)node);
+            if (t.IsPrimitive) return Convert.ChangeType(node.GetValue<double>(), t);
+            var element = ElementType(t);
+            if (element != null)
+            {
+                var items = node.AsArray().Select(n => Read(n, element)).ToArray();
+                if (t.IsArray) { var a = Array.CreateInstance(element, items.Length); Array.Copy(items, a, items.Length); return a; }
+                var list = (IList)Activator.CreateInstance(t, true);
+                foreach (var item in items) list.Add(item);
+                return list;
+            }
+            var o = Activator.CreateInstance(t, true);
+            ReadFields(node.AsObject(), o);
+            return o;
+        }
+    }
 }

@@ -47,7 +47,7 @@ namespace Game.Tests
             Assert.False(control.AllButtons[0].Selected);
             Assert.Equal(5f, TimeManager.Instance.CurrentTimeScale);
 
-            Make<LoadingScreen_MenuHandler>();
+            GameplayEvents.LoadingScreenWillAppear.Trigger(new GameplayEvents.LoadingScreenWillAppearEvent());
             Engine.Frames(30);
             Assert.Equal(1f, TimeManager.Instance.CurrentTimeScale);
             Assert.True(control.AllButtons[0].Selected);

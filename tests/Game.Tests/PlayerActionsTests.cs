@@ -308,6 +308,89 @@ namespace Game.Tests
             Assert.Equal("$Extensions_CombatGoingOn".Localize(), lastMessage());
         }
 
+        /// <summary>A prefab made by make, registered under its path, that the save can make again.</summary>
+        private static T SavedPrefab<T>(string path, System.Func<T> make) where T : Component
+        {
+            T prefab = null;
+            Engine.CreateAsset(path, _ => prefab = make());
+            prefab.gameObject.AddComponent<GeneratedPrefab>().PrefabPath = path;
+            prefab.gameObject.SetActive(true);
+            Resources.Register(path, prefab.gameObject);
+            return prefab;
+        }
+
+        [Fact]
+        public void SavingAtASavePointKeepsTheWorldAndItsMainMenuEntryLoadsItBack()
+        {
+            var player = Player();
+            var root = DynamicObjectsRoot.Instance.Transform;
+            TimeManager.Instance.CurrentWorldHour = 30f;
+            var bossPrefab = SavedPrefab("Boss", () => BossTests.Boss());
+            var fang = Object.Instantiate(bossPrefab, root);
+            fang.Created = true;
+            fang.Leader = Object.Instantiate(SavedPrefab("Leader", () => Make<Entity>("Leader")));
+            fang.Escort.Add(Object.Instantiate(SavedPrefab("Escort", () => Make<Entity>("Escort"))));
+            Object.Instantiate(bossPrefab, root);
+            player.BurnedSettlementPrefab = SavedPrefab("Burned", () =>
+            {
+                var burned = Make<BurnedWorldGroup>("Burned");
+                burned.BurnStages = new[] { 0, 9 }.Select(day => new BurnedWorldGroup.BurnStageDesc { Day = day, Visual = Make<Image>("Stage", burned.transform).gameObject }).ToArray();
+                return burned;
+            });
+            var camp = Make<WorldGroup>("Camp");
+            camp.Faction = player.entity.Faction;
+            player.StartCoroutine(player.BurnSettlement(camp, 0f, new ParticleSystem[0]));
+            var point = Object.Instantiate(SavedPrefab("Save Point", () =>
+            {
+                var manual = Make<WorldSavePoint_Manual>("Save Point");
+                manual.Settings = new WorldSavePoint_Manual.SettingsDescription();
+                manual.gameObject.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+                return manual;
+            }), root);
+            point.transform.position = new Vector3(0f, 0f, 2f);
+            point.CreatedAt = 1f;
+            Hold("Drag Body");
+            Hold("Drag Body");
+            string[] unitIds = { fang.Leader.SceneId, fang.Escort[0].SceneId };
+            var hit = new RaycastHit();
+            fang.Escort[0].TakeHit(null, 500f, Vector3.zero, Vector3.forward, ref hit, true);
+            TimeManager.Instance.CurrentWorldHour += 72f;
+            Engine.Frames(100);
+
+            var menu = new GameObject("Main Menu");
+            menu.SetActive(false);
+            var template = menu.AddComponent<MainMenuHandler>().WorldTemplate = Make<MainMenuWorldHandler>("World", menu.transform);
+            template.Name = Make<Text>("Name", template.transform);
+            template.Button = Make<Button>("Load", template.transform);
+            template.DeleteButton = Make<Button>("Delete", template.transform);
+            template.gameObject.SetActive(false);
+            menu.SetActive(true);
+            var entry = menu.transform.Find(player.DefaultSaveName).GetComponent<MainMenuWorldHandler>();
+            Assert.Equal(player.DefaultSaveName, entry.Name.text);
+            entry.Button.Press();
+            Engine.Frames(150);
+
+            Assert.False(menu.activeSelf || WorldState.LoadingWorldState);
+            var loaded = Object.FindObjectsOfType<BossDefinition>();
+            Assert.Equal(2, loaded.Length);
+            var boss = loaded.Single(b => b.Created);
+            Assert.Equal(unitIds, new[] { boss.Leader, boss.Escort.Single() }.Select(e => e.SceneId));
+            Assert.True(boss.Escort[0].IsAlive());
+            Assert.Equal(unitIds, Entity.AllEntities.Where(e => e != player.entity).Select(e => e.SceneId).OrderBy(id => id != unitIds[0]));
+            Assert.True(BurnedWorldGroup.AllBurnedGroups.Single().BurnStages[0].Visual.activeSelf);
+            Assert.Equal(38f, TimeManager.Instance.CurrentWorldHour, 0);
+            Assert.Empty(WorldSavePoint_Manual.AllManualWorldSavePoints);
+
+            menu.SetActive(true);
+            Engine.Frame();
+            menu.transform.Find(player.DefaultSaveName).GetComponent<MainMenuWorldHandler>().DeleteButton.Press();
+            Engine.Frame();
+            Assert.Empty(SaveGameManager.SaveNames());
+            Assert.Null(menu.transform.Find(player.DefaultSaveName));
+            SaveGameManager.Instance.Load(player.DefaultSaveName);
+            Assert.Equal("$SaveGame_NotFound".Localize(player.DefaultSaveName), InformationalScreen.Instance.Messages.Last().Text);
+        }
+
         [Fact]
         public void AbilityButtonIsHeldAndReleasedToCallTheHorseOrRefusedWithTheReason()
         {

@@ -10,6 +10,11 @@ namespace Game.Tests
         {
             Engine.Reset();
             LocalizeManager.Instance = new LocalizeManager();
+            Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-data");
+            if (System.IO.Directory.Exists(Application.persistentDataPath))
+            {
+                System.IO.Directory.Delete(Application.persistentDataPath, true);
+            }
         }
 
         public void Dispose() => Engine.Reset();
