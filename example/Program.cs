@@ -12,14 +12,14 @@ public static class Program
     {
         Engine.Log = Console.WriteLine;
         Engine.Load();
-        LocalizeManager.Instance.LoadCsv("\"Key\",\"English\"\n\"Menu_WorldMap\",\"World map\"\n\"Menu_Tribe\",\"Tribe\"\n");
+        LocalizeManager.Instance.LoadCsv("\"Key\",\"English\"\n\"Menu.WorldMap\",\"World map\"\n\"Menu.Tribe\",\"Tribe\"\n");
 
         var menu = new GameObject("Menu");
         menu.SetActive(false);
         var tabs = menu.AddComponent<UIWidgets.Tabs>();
         tabs.TabObjects = new[] { new UIWidgets.Tab { Name = "World Map" }, new UIWidgets.Tab { Name = "Tribe" } };
         var router = menu.AddComponent<LocalizationRouter>();
-        router.LocalizationPrefix = "$Menu_";
+        router.LocalizationPrefix = "Menu.";
         router.Tab = tabs;
         menu.SetActive(true);
         Console.WriteLine("Menu tabs: " + string.Join(", ", tabs.ButtonNames));

@@ -17,8 +17,8 @@ public class BaseExternalScript : MonoBehaviour
     public class DynamicVariableBase
     {
         /// <summary>
-        /// The constructor does not set this, and Value dereferences it, so Owner must be assigned
-        /// before the first access or that access throws.
+        /// The constructor does not set this: the ExternalScript hosting the script sets it before
+        /// the script runs, as Value dereferences it.
         /// </summary>
         public ExternalScript Owner;
     }

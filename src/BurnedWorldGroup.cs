@@ -1,7 +1,7 @@
 /*
- * Ages a burned settlement. Each time the distance-based manager enables it, and at each new day
- * while it is enabled, the days since CreationDay are compared with each stage's Day, the matching
- * visual is shown, and the group is destroyed once the last stage's day has passed. Registration with that manager and with the
+ * Ages a burned settlement. Each time the distance-based manager enables it, the days since
+ * CreationDay are compared with each stage's Day, the matching visual is shown, and the group is
+ * destroyed once the last stage's day has passed. Registration with that manager and with the
  * static AllBurnedGroups list happens after a fresh start or after loading, and OnDestroy takes
  * the group off the list.
  */
@@ -71,7 +71,6 @@ public class BurnedWorldGroup : SavedBehaviour
 
 	public void OnDayChanged(GameplayEvents.DayChangedEvent e)
 	{
-		CheckStage();
 	}
 
 	public override void OnLodManagerEnable()

@@ -125,7 +125,7 @@ public class FakeBillboardBatchRenderer : MonoBehaviour
         processingThread = new Thread(_ =>
         {
             var previousFrameIndex = -1;
-            while (processingThread != null)
+            while (processingThread == Thread.CurrentThread)
             {
                 if (previousFrameIndex == currentFrame)
                 {
@@ -168,7 +168,7 @@ public class FakeBillboardBatchRenderer : MonoBehaviour
 
     private void OnDisable()
     {
-        // Thread.Abort is not supported on this runtime: clearing the field ends the loop.
+        // Thread.Abort is not supported on this runtime: a worker ends once it is no longer processingThread.
         processingThread = null;
     }
 

@@ -2,11 +2,18 @@ using System.Text;
 using UnityEngine;
 
 /// <summary>
-/// The in-game head-up display. MouseNeeded is set by open UI that needs the mouse cursor.
+/// The in-game head-up display. MouseNeeded is set each frame by open UI that needs the mouse cursor.
 /// </summary>
 public class HUD : MonoBehaviour
 {
     public static bool MouseNeeded;
+
+    /// <summary>The mouse cursor shows while UI asked for it since the last frame; the request is then cleared.</summary>
+    private void Update()
+    {
+        Cursor.visible = MouseNeeded;
+        MouseNeeded = false;
+    }
 
     /// <summary>
     /// The objectives of a condition group as text, a line per condition: its prologue and, with

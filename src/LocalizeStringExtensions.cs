@@ -1,8 +1,9 @@
 public static class LocalizeStringExtensions
 {
     /// <summary>
-    /// A text starting with '$' is a term key: it becomes the term's text in the current language
-    /// (the key itself without '$' where no term is found). The arguments fill {0}, {1}, ...
+    /// The text is a term key, which a leading '$' marks: it becomes the term's text in the current
+    /// language, or stays as it is (without the '$') where no term is found. The arguments fill {0},
+    /// {1}, ...
     /// </summary>
     public static string Localize(this string text, params object[] args)
     {
@@ -10,10 +11,8 @@ public static class LocalizeStringExtensions
         {
             return string.Empty;
         }
-        if (text[0] == '$')
-        {
-            text = LocalizeManager.Instance.GetTerm(text.Substring(1)) ?? text.Substring(1);
-        }
+        string key = text[0] == '$' ? text.Substring(1) : text;
+        text = LocalizeManager.Instance.GetTerm(key) ?? key;
         return args != null && args.Length > 0 ? string.Format(text, args) : text;
     }
 

@@ -14,12 +14,25 @@ public class WorldMap : MonoBehaviour
         Instance = this;
     }
 
-    /// <summary>While the map is shown, every enabled icon follows it.</summary>
+    /// <summary>
+    /// While the map is shown, every enabled icon follows it, lit while the mouse pointer is over it
+    /// (the first icon its ray through the map camera meets) and with no extra scale.
+    /// </summary>
     private void LateUpdate()
     {
+        WorldMapIcon hovered = null;
+        RaycastHit hit;
+        Ray pointer = TargetCamera.ScreenPointToRay(Input.mousePosition);
+        if (Physics.Raycast(pointer.origin, pointer.direction, out hit, TargetCamera.farClipPlane, ~0))
+        {
+            hovered = hit.transform.GetComponentInParent<WorldMapIcon>();
+        }
         for (int i = 0; i < WorldMapIcon.AllIcons.Count; i++)
         {
-            WorldMapIcon.AllIcons[i].UpdateWithMap();
+            WorldMapIcon icon = WorldMapIcon.AllIcons[i];
+            icon.Hover = icon == hovered;
+            icon.ExtraScale = 0f;
+            icon.UpdateWithMap();
         }
     }
 }

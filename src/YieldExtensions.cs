@@ -13,8 +13,6 @@ public static class YieldExtensions
         }
     }
 
-    public static IEnumerator WaitForEndOfFrame()
-    {
-        yield return null;
-    }
+    /// <summary>Waits until the end of the frame; one instruction serves every wait.</summary>
+    public static readonly UnityEngine.WaitForEndOfFrame WaitForEndOfFrame = new UnityEngine.WaitForEndOfFrame();
 }

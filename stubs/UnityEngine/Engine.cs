@@ -21,7 +21,13 @@ namespace UnityEngine
         public static string persistentDataPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game");
     }
     public static class Screen { public static int width = 1920, height = 1080; }
-    public static class Input { public static void ResetInputAxes() { } }
+    public static class Input
+    {
+        /// <summary>Where the mouse pointer is on the screen, in pixels; a test or the example moves it.</summary>
+        public static Vector3 mousePosition;
+        public static void ResetInputAxes() { }
+    }
+    public static class Cursor { public static bool visible; }
 
     /// <summary>Resources: assets registered by path (the project's asset folders are not here).</summary>
     public static class Resources

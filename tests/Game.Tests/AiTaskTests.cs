@@ -83,42 +83,37 @@ namespace Game.Tests
             Assert.Equal(TaskStatus.Failure, task.Tick(shooter.gameObject));
         }
 
+        /// <summary>Each frame a coin more, and autumn in the shared season where there is one.</summary>
         private class TraderScript : BaseExternalScript
         {
             private readonly DynamicVariable<int> gold = new DynamicVariable<int>("Gold");
             private readonly StaticVariable<string> season = new StaticVariable<string>("Season");
 
-            public void Bind(ExternalScript owner)
+            private void Update()
             {
-                gold.Owner = owner;
-                season.Owner = owner;
+                gold.Value = gold + 1;
+                season.Value = "Autumn";
             }
 
-            public int Gold { get => gold; set => gold.Value = value; }
-
-            public string Season { get => season; set => season.Value = value; }
+            public string Season => season;
         }
 
         [Fact]
-        public void ScriptVariablesWriteTheirOwnBlackboardOrTheSharedOneWhereTheVariableExists()
+        public void HostedScriptVariablesWriteTheirOwnBlackboardOrTheSharedOneWhereTheVariableExists()
         {
             var owner = Make<ExternalScript>();
             var script = owner.gameObject.AddComponent<TraderScript>();
-            script.Bind(owner);
-            Assert.Equal(0, script.Gold);
-            script.Gold = 5;
-            Assert.Equal(5, owner.DynamicBlackboard.GetValue<int>("Gold"));
-            Assert.Equal(5, script.Gold);
-
-            script.Season = "Winter";
+            Engine.Frames(2);
+            Assert.Equal(2, owner.DynamicBlackboard.GetValue<int>("Gold"));
             Assert.Null(script.Season);
             Assert.False(owner.StaticBlackboard.variables.ContainsKey("Season"));
+
             var other = Make<ExternalScript>();
             other.StaticBlackboard.SetValue("Season", "Summer");
             try
             {
                 Assert.Equal("Summer", script.Season);
-                script.Season = "Autumn";
+                Engine.Frame();
                 Assert.Equal("Autumn", other.StaticBlackboard.GetValue<string>("Season"));
                 Assert.Equal(0, other.DynamicBlackboard.GetValue<int>("Gold"));
             }

@@ -85,7 +85,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void InputFieldBoxHandsTheTypedTextToItsButtonAndReleasesTheTimeScale()
+        public void InputFieldBoxShowsTheCursorHandsTheTypedTextToItsButtonAndReleasesTheTimeScale()
         {
             Resources.Register("UI/Input Field Box", Engine.CreateAsset("Input Field Box", go =>
             {
@@ -96,7 +96,10 @@ namespace Game.Tests
                 box.RightButton = LabelledButton(go, "Right");
             }));
             string typed = null;
+            Make<HUD>();
             var dialog = InputFieldHandler.Show("Name your horse", rightButton: "OK", onRightButton: text => typed = text);
+            Engine.Frames(2);
+            Assert.True(Cursor.visible);
             Assert.False(dialog.LeftButton.gameObject.activeSelf);
             Assert.Equal(1, InputFieldHandler.Instances);
 
@@ -106,6 +109,7 @@ namespace Game.Tests
 
             Assert.Equal("Ash", typed);
             Assert.Equal(0, InputFieldHandler.Instances);
+            Assert.False(Cursor.visible);
             Assert.Equal(1f, TimeManager.Instance.CurrentTimeScale, 2);
         }
     }

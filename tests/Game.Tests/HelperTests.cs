@@ -38,7 +38,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BillboardsInsideTheCameraViewAreDrawnInOneBatchUntilDisabled()
+        public void BillboardsInsideTheCameraViewAreDrawnInOneBatchByOneWorkerUntilDisabled()
         {
             var cameraObject = new GameObject("Camera");
             cameraObject.SetActive(false);
@@ -60,6 +60,10 @@ namespace Game.Tests
                 System.Threading.Thread.Sleep(2);
                 Engine.Frame();
             }
+            var worker = (System.Threading.Thread)typeof(FakeBillboardBatchRenderer).GetField("processingThread", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(batch);
+            billboards.SetActive(false);
+            billboards.SetActive(true);
+            Assert.True(worker.Join(2000));
             billboards.SetActive(false);
 
             Assert.Contains((mesh.Mesh, 0, mesh.Materials[0], 2), Graphics.DrawCalls);

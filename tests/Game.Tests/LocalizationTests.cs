@@ -30,16 +30,16 @@ namespace Game.Tests
         [Fact]
         public void RouterNamesTabsFromLocalizedTerms()
         {
-            LocalizeManager.Instance.LoadCsv("\"Key\",\"English\"\n\"Menu_WorldMap\",\"World map\"\n");
+            LocalizeManager.Instance.LoadCsv("\"Key\",\"English\"\n\"Tabs.MyItems\",\"My things\"\n");
             var go = new GameObject("Tabs");
             go.SetActive(false);
             var tabs = go.AddComponent<UIWidgets.Tabs>();
-            tabs.TabObjects = new[] { new UIWidgets.Tab { Name = "World Map" }, new UIWidgets.Tab { Name = "Tribe" } };
+            tabs.TabObjects = new[] { new UIWidgets.Tab { Name = "My Items" }, new UIWidgets.Tab { Name = "Tribe" } };
             var router = go.AddComponent<LocalizationRouter>();
-            router.LocalizationPrefix = "$Menu_";
+            router.LocalizationPrefix = "Tabs.";
             router.Tab = tabs;
             go.SetActive(true);
-            Assert.Equal(new[] { "World map", "Menu_Tribe" }, tabs.ButtonNames);
+            Assert.Equal(new[] { "My things", "Tabs.Tribe" }, tabs.ButtonNames);
         }
 
         [Fact]

@@ -148,7 +148,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void MapIconsAreRaisedAboveTheMapAndShownNearThePlayerOrWhenAlwaysVisible()
+        public void MapIconsAreRaisedAboveTheMapShownNearThePlayerOrWhenAlwaysVisibleKeepTheirScaleAndLightUpUnderThePointer()
         {
             Player();
             Make<WorldMap>().TargetCamera = Make<Camera>();
@@ -163,7 +163,11 @@ namespace Game.Tests
             near.WorldGroupReference.SettlementSetupOverride.Limitations.PreferredUnits.Max = 5;
             near.NameLabel = Make<TextMeshPro>();
             near.CountLabel = Make<TextMeshPro>();
-            Engine.Frame();
+            near.gameObject.AddComponent<BoxCollider>();
+            WorldMap.Instance.TargetCamera.transform.position = new Vector3(100f, 50f, 0f);
+            WorldMap.Instance.TargetCamera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+            Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+            Engine.Frames(2);
 
             Assert.True(near.iconRenderer.enabled);
             Assert.False(far.iconRenderer.enabled);
@@ -172,6 +176,12 @@ namespace Game.Tests
             Assert.Equal(new Vector3(1.6f, 0f, 1.6f), near.transform.localScale);
             Assert.Equal("CAMP", near.NameLabel.text);
             Assert.Equal("0/5", near.CountLabel.text);
+            var block = new MaterialPropertyBlock();
+            int multiplier = Shader.PropertyToID("_ColorMultiplier");
+            near.iconRenderer.GetPropertyBlock(block);
+            Assert.Equal(3, block.GetInt(multiplier));
+            always.iconRenderer.GetPropertyBlock(block);
+            Assert.Equal(1, block.GetInt(multiplier));
         }
 
         [Fact]

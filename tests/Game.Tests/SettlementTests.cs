@@ -18,28 +18,35 @@ namespace Game.Tests
             return group;
         }
 
-        private static void PassToDay(int day)
+        /// <summary>The viewer goes far away, the day comes, and the viewer comes back.</summary>
+        private static void ComeBackOnDay(int day)
         {
-            TimeManager.Instance.CurrentWorldHour = day * 24f - 0.01f;
+            MainCameraAccessor.CameraMainTransform.position = new Vector3(500f, 0f, 0f);
+            Engine.Frame();
+            TimeManager.Instance.CurrentWorldHour = day * 24f;
+            MainCameraAccessor.CameraMainTransform.position = Vector3.zero;
             Engine.Frame();
         }
 
         [Fact]
-        public void BurnedSettlementMovesToTheNextStageEachDayAndIsDestroyedAfterTheLast()
+        public void BurnedSettlementShowsTheStageOfItsDayWhenTheViewerComesBackAndIsDestroyedAfterTheLast()
         {
+            Player();
             var renderer = Make<DetailRenderer>();
-            TimeManager.Instance.WorldHoursPerSecond = 1f;
             var group = BurnedGroup(2, 5);
-            Engine.Frame();
+            Engine.Frames(2);
             Assert.True(group.BurnStages[0].Visual.activeSelf);
             Assert.Contains(group, BurnedWorldGroup.AllBurnedGroups);
 
-            PassToDay(3);
+            TimeManager.Instance.CurrentWorldHour = 3 * 24f;
+            Engine.Frame();
+            Assert.True(group.BurnStages[0].Visual.activeSelf);
+            ComeBackOnDay(3);
             Assert.False(group.BurnStages[0].Visual.activeSelf);
             Assert.True(group.BurnStages[1].Visual.activeSelf);
             Assert.True(renderer.DetailUpdates >= 2);
 
-            PassToDay(6);
+            ComeBackOnDay(6);
             Engine.Frame();
             Assert.True(group == null);
             Assert.DoesNotContain(group, BurnedWorldGroup.AllBurnedGroups);
