@@ -32,4 +32,21 @@ public class CollectItems : MonoBehaviour
     public string Prologue;
 
     public string Epilogue;
+
+    /// <summary>How many of the items to collect the entity holds, each counted up to its amount.</summary>
+    public int Collected(Entity entity)
+    {
+        int collected = 0;
+        foreach (ItemToCollect item in ItemsToCollect)
+        {
+            collected += Mathf.Min(entity.CountItems(item.Item), item.Amount);
+        }
+        return collected;
+    }
+
+    /// <summary>Met while the entity holds every item's amount.</summary>
+    public bool IsMet(Entity entity)
+    {
+        return System.Array.TrueForAll(ItemsToCollect, item => entity.CountItems(item.Item) >= item.Amount);
+    }
 }

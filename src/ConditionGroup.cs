@@ -18,6 +18,11 @@ public class ConditionGroup : MonoBehaviour
         public string Epilogue;
         /// <summary>Shows the epilogue as a dialog; null shows it as text.</summary>
         public EpilogueAsDialog EpilogueDialog;
+
+        /// <summary>Whether the condition is met (or forced complete), and its progress, as last seen.</summary>
+        public bool Met;
+
+        public int Progress;
     }
 
     public static List<ConditionGroup> AllConditionGroups = new List<ConditionGroup>();
@@ -31,6 +36,9 @@ public class ConditionGroup : MonoBehaviour
 
     public List<ConditionDescription> WinConditions = new List<ConditionDescription>();
 
+    /// <summary>Set once every required win condition has been met.</summary>
+    public bool Completed;
+
     private void OnEnable()
     {
         AllConditionGroups.Add(this);
@@ -39,5 +47,39 @@ public class ConditionGroup : MonoBehaviour
     private void OnDisable()
     {
         AllConditionGroups.Remove(this);
+    }
+
+    /// <summary>
+    /// Follows the player's progress on each win condition (a collect-items one counts the items
+    /// the player holds): a change raises ConditionGroupUpdated, and once every required condition
+    /// is met ConditionGroupCompleted is raised, once.
+    /// </summary>
+    private void Update()
+    {
+        if (PlayerActions.Instance == null || Completed)
+        {
+            return;
+        }
+        Entity player = PlayerActions.Instance.entity;
+        bool updated = false;
+        bool completed = true;
+        foreach (ConditionDescription condition in WinConditions)
+        {
+            CollectItems collect = condition.Condition as CollectItems;
+            int progress = collect != null ? collect.Collected(player) : 0;
+            updated |= progress != condition.Progress;
+            condition.Progress = progress;
+            condition.Met = condition.ForceComplete || (collect != null && collect.IsMet(player));
+            completed &= condition.Met || !condition.Required;
+        }
+        if (updated)
+        {
+            GameplayEvents.ConditionGroupUpdated.Trigger(new GameplayEvents.ConditionGroupUpdatedEvent());
+        }
+        if (completed)
+        {
+            Completed = true;
+            GameplayEvents.ConditionGroupCompleted.Trigger(new GameplayEvents.ConditionGroupCompletedEvent());
+        }
     }
 }

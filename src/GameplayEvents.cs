@@ -45,9 +45,9 @@ public static class GameplayEvents
     public class ConditionGroupCompletedEvent { }
     public class ConditionGroupUpdatedEvent { }
     public class ConditionGroupSelectedEvent { }
-    public class EntityInterrogationFinishedEvent { }
+    public class EntityInterrogationFinishedEvent { public Entity Entity; }
     public class ItemCraftedEvent { }
-    public class EntityPickedUpItemEvent { }
+    public class EntityPickedUpItemEvent { public Entity Entity; public ItemBase Item; }
     public class EntityKilledEvent { public Entity Entity; public UnityEngine.Component Killer; }
     public class EntityStunnedEvent { public Entity Entity; public Entity Source; }
     public class EntityCapturedEvent { public Entity Entity; }

@@ -18,7 +18,7 @@ public class HUD : MonoBehaviour
     /// <summary>
     /// The objectives of a condition group as text, a line per condition: its prologue and, with
     /// listItems, a line per item to collect with how many the entity holds. Completed conditions
-    /// are left out unless showCompleted, optional ones unless showOptional.
+    /// (met or forced complete) are left out unless showCompleted, optional ones unless showOptional.
     /// </summary>
     public static string FillConditionGroupDescription(ConditionGroup group, Entity entity, bool listItems, bool showCompleted, bool showOptional)
     {
@@ -26,7 +26,7 @@ public class HUD : MonoBehaviour
         foreach (ConditionGroup.ConditionDescription condition in group.WinConditions)
         {
             CollectItems collect = condition.Condition as CollectItems;
-            if (collect == null || (condition.ForceComplete && !showCompleted) || (!condition.Required && !showOptional))
+            if (collect == null || ((condition.ForceComplete || condition.Met) && !showCompleted) || (!condition.Required && !showOptional))
             {
                 continue;
             }

@@ -394,7 +394,8 @@ public partial class PlayerActions
 
     /// <summary>
     /// A stun from behind: a target that noticed the player long enough fails it (its failure
-    /// cutscene plays), otherwise the success cutscene plays and the humanoid is stunned.
+    /// cutscene plays), otherwise the success cutscene plays and the humanoid is stunned. Either way
+    /// EntityInterrogationFinished is raised for it at the end.
     /// </summary>
     private IEnumerator Interrogate(AINavMeshHumanoid humanoid, bool longLasting, CutsceneSetup success, CutsceneSetup failure, int startActor, Animator[] actors)
     {
@@ -409,10 +410,13 @@ public partial class PlayerActions
             {
                 yield return Cutscene(failure, startActor, actors);
             }
-            yield break;
         }
-        yield return Cutscene(success, startActor, actors);
-        humanoid.EnterRestMode(AINavMeshHumanoid.EState.Stunned);
+        else
+        {
+            yield return Cutscene(success, startActor, actors);
+            humanoid.EnterRestMode(AINavMeshHumanoid.EState.Stunned);
+        }
+        GameplayEvents.EntityInterrogationFinished.Trigger(new GameplayEvents.EntityInterrogationFinishedEvent { Entity = humanoid.Entity });
     }
 
     /// <summary>Captures the humanoid: EntityCaptured is raised for it.</summary>
@@ -511,12 +515,13 @@ public partial class PlayerActions
         }));
     }
 
-    /// <summary>Takes the item lying in the world, with a message when showMessage is set.</summary>
+    /// <summary>Takes the item lying in the world (EntityPickedUpItem is raised), with a message when showMessage is set.</summary>
     private IEnumerator PickUpItem(ItemBase item, bool showMessage)
     {
         return Interaction(Act(() =>
         {
             entity.GiveItem(item, 1);
+            GameplayEvents.EntityPickedUpItem.Trigger(new GameplayEvents.EntityPickedUpItemEvent { Entity = entity, Item = item });
             if (showMessage)
             {
                 InformationalScreen.Instance.AddSmallMessage("$PlayerActions_PickedUp".Localize(new object[] { 1, item.Name }), 2f, 0.5f, false);
@@ -531,12 +536,13 @@ public partial class PlayerActions
         yield break;
     }
 
-    /// <summary>Gathers the source's item; a source with no uses left is disabled.</summary>
+    /// <summary>Gathers the source's item (EntityPickedUpItem is raised); a source with no uses left is disabled.</summary>
     private IEnumerator PickUpItemSource(ItemSource source)
     {
         return Interaction(Act(() =>
         {
             entity.GiveItem(source.Item, source.Amount);
+            GameplayEvents.EntityPickedUpItem.Trigger(new GameplayEvents.EntityPickedUpItemEvent { Entity = entity, Item = source.Item });
             InformationalScreen.Instance.AddSmallMessage("$PlayerActions_PickedUp".Localize(new object[] { source.Amount, source.Item.Name }), 2f, 0.5f, false);
             if (--source.Uses <= 0)
             {

@@ -52,7 +52,7 @@ namespace Game.Tests
             Assert.True(collect.transform.parent == DynamicObjectsRoot.Instance.Transform);
         }
 
-        private static FeaturesControlCurrentObjective ObjectivePanel()
+        internal static FeaturesControlCurrentObjective ObjectivePanel()
         {
             var panelObject = new GameObject("Current Objective");
             panelObject.SetActive(false);

@@ -91,6 +91,49 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PickingUpWhatTheTrackedObjectiveAsksShowsOnThePanelUntilTheObjectiveIsMet()
+        {
+            var player = Player();
+            ItemBase wood = Prefab("Wood"), stone = Prefab("Stone");
+            var objective = Make<ConditionGroup>("Objective");
+            var collect = Make<CollectItems>("Collect");
+            collect.Prologue = "Build a shelter";
+            collect.ItemsToCollect = new[] { new CollectItems.ItemToCollect { Item = wood, Amount = 3 }, new CollectItems.ItemToCollect { Item = stone, Amount = 2 } };
+            objective.WinConditions.Add(new ConditionGroup.ConditionDescription { Condition = collect });
+            var panel = ObjectiveTests.ObjectivePanel();
+            Assert.False(panel.Root.gameObject.activeSelf);
+            objective.AllowTracking = true;
+            int completed = 0;
+            System.Action<GameplayEvents.ConditionGroupCompletedEvent> onCompleted = e => completed++;
+            GameplayEvents.ConditionGroupCompleted.Subscribe(onCompleted);
+            void PickUp(ItemBase prefab)
+            {
+                Drop(prefab);
+                int had = player.entity.CountItems(prefab);
+                Buttons.Press("Interact");
+                for (int frame = 0; frame < 100 && player.entity.CountItems(prefab) == had; frame++)
+                {
+                    Engine.Frame();
+                    Buttons.Release("Interact");
+                }
+                Engine.Frame();
+            }
+
+            PickUp(wood);
+            PickUp(wood);
+            Assert.Contains("Wood 2/3", panel.Content.text);
+            Assert.Equal(0, completed);
+            foreach (var item in new[] { wood, stone, stone })
+            {
+                PickUp(item);
+            }
+            Engine.Frames(5);
+            GameplayEvents.ConditionGroupCompleted.Unsubscribe(onCompleted);
+            Assert.Equal(1, completed);
+            Assert.DoesNotContain("Wood", panel.Content.text);
+        }
+
+        [Fact]
         public void ExchangeRowsMoveItemsBetweenTheChestAndThePlayerWithinTheChestsWeight()
         {
             var player = Player();
@@ -494,7 +537,12 @@ namespace Game.Tests
             enemy.GiveItem(Engine.CreateAsset("Coin", go => go.AddComponent<ItemBase>()).GetComponent<ItemBase>(), 3);
             var humanoid = enemy.AINavMeshHumanoid;
 
+            Entity interrogated = null;
+            System.Action<GameplayEvents.EntityInterrogationFinishedEvent> onFinished = e => interrogated = e.Entity;
+            GameplayEvents.EntityInterrogationFinished.Subscribe(onFinished);
             Tap("Stun", 150);
+            GameplayEvents.EntityInterrogationFinished.Unsubscribe(onFinished);
+            Assert.Same(enemy, interrogated);
             Assert.True(enemy.IsAlive());
             Assert.Equal(AINavMeshHumanoid.EState.Stunned, humanoid.State);
 
