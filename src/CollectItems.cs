@@ -44,9 +44,14 @@ public class CollectItems : MonoBehaviour
         return collected;
     }
 
-    /// <summary>Met while the entity holds every item's amount.</summary>
-    public bool IsMet(Entity entity)
+    /// <summary>All the amounts to collect: the condition is met once that many are Collected.</summary>
+    public int AmountToCollect()
     {
-        return System.Array.TrueForAll(ItemsToCollect, item => entity.CountItems(item.Item) >= item.Amount);
+        int amount = 0;
+        foreach (ItemToCollect item in ItemsToCollect)
+        {
+            amount += item.Amount;
+        }
+        return amount;
     }
 }

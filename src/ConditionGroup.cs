@@ -69,7 +69,7 @@ public class ConditionGroup : MonoBehaviour
             int progress = collect != null ? collect.Collected(player) : 0;
             updated |= progress != condition.Progress;
             condition.Progress = progress;
-            condition.Met = condition.ForceComplete || (collect != null && collect.IsMet(player));
+            condition.Met = condition.ForceComplete || (collect != null && progress == collect.AmountToCollect());
             completed &= condition.Met || !condition.Required;
         }
         if (updated)

@@ -82,12 +82,7 @@ public class Entity : Creature
 
     public float CalculateItemsWeight()
     {
-        float weight = 0f;
-        foreach (WorldGroup.ItemAmountDescription carried in Items)
-        {
-            weight += carried.Item.Weight * carried.Amount;
-        }
-        return weight;
+        return WorldGroup.ItemAmountDescription.Weight(Items);
     }
 
     public bool hasAnyItem()

@@ -77,7 +77,7 @@ public class ItemExchangeDialogBox : BaseDialogBox
     /// <summary>Puts the player's row on the other side, into its row of that kind, unless that goes past the weight limit.</summary>
     private void Put(WorldGroup.ItemAmountDescription row)
     {
-        if (OverridedWeight > 0f && Weight(OtherItems) + row.Item.Weight * row.Amount > OverridedWeight)
+        if (OverridedWeight > 0f && WorldGroup.ItemAmountDescription.Weight(OtherItems) + row.Item.Weight * row.Amount > OverridedWeight)
         {
             return;
         }
@@ -93,16 +93,6 @@ public class ItemExchangeDialogBox : BaseDialogBox
             OtherItems.Add(row);
         }
         UpdateRows();
-    }
-
-    private static float Weight(List<WorldGroup.ItemAmountDescription> items)
-    {
-        float weight = 0f;
-        foreach (WorldGroup.ItemAmountDescription item in items)
-        {
-            weight += item.Item.Weight * item.Amount;
-        }
-        return weight;
     }
 
     private void UpdateRows()
@@ -135,7 +125,7 @@ public class ItemExchangeDialogBox : BaseDialogBox
         if (weightInformationDirty)
         {
             weightInformationDirty = false;
-            WeightText.text = Weight(OtherItems).ToString("0") + (OverridedWeight > 0f ? "/" + OverridedWeight.ToString("0") : string.Empty);
+            WeightText.text = WorldGroup.ItemAmountDescription.Weight(OtherItems).ToString("0") + (OverridedWeight > 0f ? "/" + OverridedWeight.ToString("0") : string.Empty);
         }
     }
 }

@@ -13,6 +13,17 @@ public class WorldGroup : SavedBehaviour
     {
         public ItemBase Item;
         public int Amount;
+
+        /// <summary>The weight of all the items listed, each at its amount.</summary>
+        public static float Weight(List<ItemAmountDescription> items)
+        {
+            float weight = 0f;
+            foreach (ItemAmountDescription item in items)
+            {
+                weight += item.Item.Weight * item.Amount;
+            }
+            return weight;
+        }
     }
 
     /// <summary>The group's people.</summary>
