@@ -21,7 +21,7 @@ public class BossManager : SavedBehaviour
 			if (instance == null)
 			{
 				var prefab = Resources.Load<GameObject>("Prefabs/Boss Manager");
-				instance = prefab.GetComponent<BossManager>();
+				instance = Instantiate(prefab).GetComponent<BossManager>();
 				instance.transform.SetParent(DynamicObjectsRoot.Instance.Transform);
 			}
             return instance;

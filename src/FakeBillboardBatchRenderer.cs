@@ -199,6 +199,7 @@ public class FakeBillboardBatchRenderer : MonoBehaviour
                 processingBuffer = 0;
                 renderingBuffer = 1;
             }
+            frameDataIsReady = false;
             currentFrame++;
         }
 

@@ -28,7 +28,7 @@ public static class GameplayExtensions
     {
         // Any single open state blocks play; the features menu blocks only when allowFeaturesMenu
         // is false, because && binds tighter than ||.
-        return WorldState.Instance.PlayerDied || MoviePlayer.ActivePlayer != null || NodeCanvas.DialogueTrees.UI.Examples.DialogueUGUI.DialogueActive || WorldState.LoadingWorldState || LoadingScreen.IsActive || MainMenuHandler.Instance != null || BugReporterUI.Active || SimpleChat.Active() || BaseBoxHandler.Instances > 0 || Mailbox_Compose.IsActive || FeaturesPaintControl.IsActive || HorsePaintMenu.IsActive || MenuFeatures.Active && !allowFeaturesMenu || PlayerActions.Instance != null && PlayerActions.Instance.ProcessUnstuck;
+        return WorldState.Instance != null && WorldState.Instance.PlayerDied || MoviePlayer.ActivePlayer != null || NodeCanvas.DialogueTrees.UI.Examples.DialogueUGUI.DialogueActive || WorldState.LoadingWorldState || LoadingScreen.IsActive || MainMenuHandler.Instance != null || BugReporterUI.Active || SimpleChat.Active() || BaseBoxHandler.Instances > 0 || Mailbox_Compose.IsActive || FeaturesPaintControl.IsActive || HorsePaintMenu.IsActive || MenuFeatures.Active && !allowFeaturesMenu || PlayerActions.Instance != null && PlayerActions.Instance.ProcessUnstuck;
     }
 
     public static bool MapCheatMode() => false;

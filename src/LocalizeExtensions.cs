@@ -91,9 +91,9 @@ public static class LocalizeExtensions
                     continue;
             }
         }
-        // Text without a final newline still keeps its fields, a just-closed quoted one included, as
-        // the last row.
-        if (quoteState == 2)
+        // Text without a final newline still keeps its fields, a just-closed quoted or unquoted one
+        // included, as the last row.
+        if (quoteState == 2 || unquotedStarted)
             fields.Add(field);
         if (fields.Count > 0)
             rows.Add(fields.ToArray());

@@ -51,13 +51,19 @@ public class LocalizeFont : MonoBehaviour
 		public void SetFont(TMP_FontAsset f)
 		{
 			foreach (var text in Value)
-				text.font = f;
+			{
+				if (text != null)
+					text.font = f;
+			}
 		}
 
 		public void SetDefault()
 		{
 			foreach (var text in Value)
-				text.font = Key;
+			{
+				if (text != null)
+					text.font = Key;
+			}
 		}
 	}
 

@@ -94,10 +94,10 @@ public class MapTimeControl : MonoBehaviour
 			};
 			mapControlButton.EnterExit.onPointerExit += delegate
 			{
-				// A selected button keeps its Selected sprite when the pointer leaves it.
-				if (mapControlButton.Interactable && !mapControlButton.Selected)
+				// A selected button gets its Selected sprite back when the pointer leaves it.
+				if (mapControlButton.Interactable)
 				{
-					mapControlButton.MainBG.sprite = Default;
+					mapControlButton.MainBG.sprite = mapControlButton.Selected ? Selected : Default;
 				}
 			};
 		}

@@ -896,8 +896,8 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
                 }
             }
         }
-        // Opening the item selector closes every auto-closable dialog, working from the top of the
-        // stack.
+        // Opening the item selector closes the auto-closable dialogs from the top of the stack down,
+        // stopping at the first one that cannot be closed.
         if (PlayerInputManager.Instance.ShowItemSelector)
         {
             BaseDialogBox.RemoveAllEmptyDialogs();
@@ -907,6 +907,10 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
                 if (baseDialogBox != null && baseDialogBox.CanBeAutoClosed())
                 {
                     baseDialogBox.Close();
+                }
+                else
+                {
+                    break;
                 }
             }
         }

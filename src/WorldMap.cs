@@ -16,7 +16,7 @@ public class WorldMap : MonoBehaviour
 
     /// <summary>
     /// While the map is shown, every enabled icon follows it, lit while the mouse pointer is over it
-    /// (the first icon its ray through the map camera meets) and with no extra scale.
+    /// (the first icon its ray through the map camera meets).
     /// </summary>
     private void LateUpdate()
     {
@@ -31,7 +31,6 @@ public class WorldMap : MonoBehaviour
         {
             WorldMapIcon icon = WorldMapIcon.AllIcons[i];
             icon.Hover = icon == hovered;
-            icon.ExtraScale = 0f;
             icon.UpdateWithMap();
         }
     }

@@ -199,6 +199,6 @@ public class WorldMapIcon : MonoBehaviour
 		}
 		// Both values are reset here, so a hover or an extra scale lasts only one update.
 		Hover = false;
-		ExtraScale = 1f;
+		ExtraScale = 0f;
 	}
 }

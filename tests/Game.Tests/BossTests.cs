@@ -50,6 +50,11 @@ namespace Game.Tests
             Assert.Equal("Red Fang", boss.Leader.Name);
             Assert.Single(boss.Escort);
             Assert.Equal(new Vector3(1000f, 0f, 0f), boss.cachedTransform.position);
+
+            Resources.Register("Prefabs/Boss Manager", Engine.CreateAsset("Boss Manager", go => go.AddComponent<BossManager>()));
+            var manager = BossManager.Instance;
+            Assert.Same(Object.FindObjectOfType<BossManager>(), manager);
+            Assert.Same(DynamicObjectsRoot.Instance.Transform, manager.transform.parent);
         }
 
         [Fact]

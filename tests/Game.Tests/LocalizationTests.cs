@@ -25,6 +25,7 @@ namespace Game.Tests
             List<string[]> rows = LocalizeExtensions.SpecialParserForSolbeRa("a,b\nc,\"d\"\n\"e\",");
             Assert.Equal(new[] { "a", "b\nc", "d" }, rows[0]);
             Assert.Equal(new[] { "e" }, rows[1]);
+            Assert.Equal(new[] { "a", "b" }, LocalizeExtensions.SpecialParserForSolbeRa("a,b")[0]);
         }
 
         [Fact]

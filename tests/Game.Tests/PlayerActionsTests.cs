@@ -282,6 +282,10 @@ namespace Game.Tests
             Tap("Interact");
             Assert.True(knife != null);
             Assert.Empty(player.entity.Items);
+
+            WorldState.Instance = null;
+            Make<MainMenuHandler>();
+            Assert.True(GameplayExtensions.GameplayNotAllowed());
         }
 
         [Fact]

@@ -41,8 +41,8 @@ namespace FlowCanvas.Nodes
 				dialogBoxHandler.SetupHeader(valueInput2.value, valueInput3.value);
 				dialogBoxHandler.SetupText(valueInput4.value);
 				dialogBoxHandler.SetupQuestion(valueInput5.value);
-				string[] value = valueInput6.value;
-				// An empty Buttons array adds no buttons, so Closed cannot fire through one.
+				string[] value = valueInput6.value ?? new string[0];
+				// An empty or unconnected Buttons array adds no buttons, so Closed cannot fire through one.
 				for (int i = 0; i < value.Length; i++)
 				{
 					Button button;
