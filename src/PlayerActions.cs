@@ -71,13 +71,13 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
         }
         // Set only when the player is inside the nearest group with a margin of 1. It decides
         // whether the settlement snapshot is switched off after this block.
-        bool flag = false;
+        bool insideGroup = false;
         WorldGroup worldGroup = WorldGroup.WorldGroup_FindNearest(null, cachedTransform.position, true, 0, entity.Faction);
         if (worldGroup != null)
         {
             if (worldGroup.ContainsPoint(cachedTransform.position, 1f))
             {
-                flag = true;
+                insideGroup = true;
                 if (!SettlementSnapshot.gameObject.activeSelf)
                 {
                     SettlementSnapshot.gameObject.SetActive(true);
@@ -120,16 +120,16 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
                     }
                     else
                     {
-                        InformationalScreen.Instance.AddMessage("$PlayerActions_EnteringArea".Localize(new object[] { worldGroup.name }), InformationalScreen_InGame.EMessageSize.CenterUp, 5f, 0.5f, false);
+                        InformationalScreen.Instance.AddMessage("$PlayerActions_EnteringArea".Localize(worldGroup.name), InformationalScreen_InGame.EMessageSize.CenterUp, 5f, 0.5f, false);
                     }
                     lastEnteredGroupName = worldGroup.name;
                     // Records the entry position, plus the override's name when there is one and
                     // an empty string otherwise.
-                    Statistics.Add("player:EnteredWorldGroup", cachedTransform.position, (!(worldGroup.SettlementSetupOverride != null)) ? string.Empty : worldGroup.SettlementSetupOverride.name, 0, Array.Empty<string>());
+                    Statistics.Add("player:EnteredWorldGroup", cachedTransform.position, worldGroup.SettlementSetupOverride != null ? worldGroup.SettlementSetupOverride.name : string.Empty, 0, Array.Empty<string>());
                 }
             }
         }
-        if (!flag && SettlementSnapshot.gameObject.activeSelf)
+        if (!insideGroup && SettlementSnapshot.gameObject.activeSelf)
         {
             SettlementSnapshot.gameObject.SetActive(false);
         }
@@ -139,16 +139,16 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
         // deltaTime 0.02.
         if (stamina != null)
         {
-            float num = characterWeaponController.Locomotion.StaminaConsumption;
-            if (num > 0f)
+            float staminaChange = characterWeaponController.Locomotion.StaminaConsumption;
+            if (staminaChange > 0f)
             {
-                num *= staminaGain.Base;
+                staminaChange *= staminaGain.Base;
             }
             else
             {
-                num *= staminaLose.Base;
+                staminaChange *= staminaLose.Base;
             }
-            stamina.Current += num * Time.deltaTime;
+            stamina.Current += staminaChange * Time.deltaTime;
         }
         // A per-frame countdown that stops at zero. Whatever sets it decides how many frames the
         // melee effect lasts.
@@ -205,8 +205,8 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
         // more and above 5.
         if (!characterMovementController.Sneak)
         {
-            float num2 = entity.CalculateItemsWeight();
-            if (PlayerInputManager.Instance.JumpOrClimb && entity.MaxWeight >= num2 && stamina.GetPercentage() >= 0.01f && stamina.Current > 5f)
+            float itemsWeight = entity.CalculateItemsWeight();
+            if (PlayerInputManager.Instance.JumpOrClimb && entity.MaxWeight >= itemsWeight && stamina.GetPercentage() >= 0.01f && stamina.Current > 5f)
             {
                 StartCoroutine(Jump());
             }
@@ -225,9 +225,9 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
         if (!interacting && !InCutscene && !characterWeaponController.Aiming)
         {
             // The look-at scan runs only on foot (no horse or wagon) and with aiming below half.
-            bool flag2 = !characterWeaponController.Mounted && !characterWeaponController.MountedWagon && characterWeaponController.CurrentAiming < 0.5f;
+            bool scanLookAt = !characterWeaponController.Mounted && !characterWeaponController.MountedWagon && characterWeaponController.CurrentAiming < 0.5f;
             bool flag3 = true;
-            if (flag2)
+            if (scanLookAt)
             {
                 if (flag3)
                 {
@@ -237,32 +237,31 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
                     // origin is pushed forward by 0.11 plus 1.05 times the main camera's near
                     // clip, so with a near clip of 0.3 the cast begins 0.425 ahead and does not
                     // hit geometry behind the near plane.
-                    float num3 = 0.1f;
+                    float sphereRadius = 0.1f;
                     Ray ray = MainCameraAccessor.UICamera.ScreenPointToRay(new Vector3(Screen.width / 2, Screen.height / 2, 0f));
-                    ray.origin += ray.direction * (num3 * 1.1f + MainCameraAccessor.CameraMain.nearClipPlane * 1.05f);
-                    bool flag4 = false;
-                    RaycastHit raycastHit = default(RaycastHit);
-                    float num4 = float.MaxValue;
-                    AINavMeshHumanoid aINavMeshHumanoid = null;
-                    float num5 = float.MaxValue;
+                    ray.origin += ray.direction * (sphereRadius * 1.1f + MainCameraAccessor.CameraMain.nearClipPlane * 1.05f);
+                    bool lookHitFound = false;
+                    RaycastHit lookHit = default(RaycastHit);
+                    float lookHitDistance = float.MaxValue;
+                    AINavMeshHumanoid hostileRider = null;
+                    float hostileRiderDistance = float.MaxValue;
                     // Hits are written into the interactionHits buffer, so any hits beyond its
                     // length are dropped, and the cast reaches 16 units. SphereCastNonAlloc does
-                    // not sort hits, which is why the loop keeps its own closest distance in num4.
-                    int num6 = Physics.SphereCastNonAlloc(ray, num3, interactionHits, 16f, LookingAtMask);
-                    for (int i = 0; i < num6; i++)
+                    // not sort hits, which is why the loop keeps its own closest distance in lookHitDistance.
+                    int hitCount = Physics.SphereCastNonAlloc(ray, sphereRadius, interactionHits, 16f, LookingAtMask);
+                    for (int i = 0; i < hitCount; i++)
                     {
-                        RaycastHit raycastHit2 = interactionHits[i];
+                        RaycastHit hit = interactionHits[i];
                         // Distance is measured from the player's centre, not the camera. A hit
                         // must be within CheckDistance and closer than the best so far to become
                         // the look target.
-                        Vector3 vector = raycastHit2.point - entity.Center;
-                        float magnitude = vector.magnitude;
-                        if (magnitude < CheckDistance && magnitude < num4)
+                        float distance = (hit.point - entity.Center).magnitude;
+                        if (distance < CheckDistance && distance < lookHitDistance)
                         {
-                            ItemBase component = raycastHit2.transform.GetComponent<ItemBase>();
+                            ItemBase item = hit.transform.GetComponent<ItemBase>();
                             // Items that already have an owner are skipped entirely. The continue
                             // also skips the hostile-rider checks below for that hit.
-                            if (component != null && component.HasOwner())
+                            if (item != null && item.HasOwner())
                             {
                                 continue;
                             }
@@ -273,58 +272,58 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
                             for (int j = 0; j < entity.RayCastPoints.Length; j++)
                             {
                                 Vector3 position = entity.RayCastPoints[j].position;
-                                if (Physics.Linecast(position, raycastHit2.point, out RaycastHit raycastHit3, LookingAtMask))
+                                if (Physics.Linecast(position, hit.point, out RaycastHit blocker, LookingAtMask))
                                 {
-                                    if (raycastHit2.transform == raycastHit3.transform)
+                                    if (hit.transform == blocker.transform)
                                     {
-                                        num4 = magnitude;
-                                        raycastHit = raycastHit2;
-                                        flag4 = true;
+                                        lookHitDistance = distance;
+                                        lookHit = hit;
+                                        lookHitFound = true;
                                         break;
                                     }
                                 }
                                 else
                                 {
-                                    num4 = magnitude;
-                                    raycastHit = raycastHit2;
-                                    flag4 = true;
+                                    lookHitDistance = distance;
+                                    lookHit = hit;
+                                    lookHitFound = true;
                                     break;
                                 }
                             }
                         }
                         // Separately from the look target, this tracks the closest hostile rider
-                        // among all hits, with its own distance in num5 and no CheckDistance
+                        // among all hits, with its own distance in hostileRiderDistance and no CheckDistance
                         // limit. The rider is found either through a mounted animal's rider or as
                         // a mounted humanoid hit directly, and it feeds the unmount check.
-                        AnimalController component2 = raycastHit2.transform.GetComponent<AnimalController>();
-                        if (component2 != null && component2.MountedBy is CharacterWeaponController && magnitude < num5)
+                        AnimalController animal = hit.transform.GetComponent<AnimalController>();
+                        if (animal != null && animal.MountedBy is CharacterWeaponController && distance < hostileRiderDistance)
                         {
-                            CharacterWeaponController characterWeaponController = component2.MountedBy as CharacterWeaponController;
-                            if (characterWeaponController != null && characterWeaponController.entity != null && characterWeaponController.entity.AINavMeshHumanoid != null && entity.Faction.EnemyFactions.Has(characterWeaponController.entity.Faction))
+                            CharacterWeaponController rider = animal.MountedBy as CharacterWeaponController;
+                            if (rider != null && rider.entity != null && rider.entity.AINavMeshHumanoid != null && entity.Faction.EnemyFactions.Has(rider.entity.Faction))
                             {
-                                num5 = magnitude;
-                                aINavMeshHumanoid = characterWeaponController.entity.AINavMeshHumanoid;
+                                hostileRiderDistance = distance;
+                                hostileRider = rider.entity.AINavMeshHumanoid;
                             }
                         }
                         else
                         {
-                            AINavMeshHumanoid component3 = raycastHit2.transform.GetComponent<AINavMeshHumanoid>();
-                            if (component3 != null && component3.Entity != null && entity.Faction.EnemyFactions.Has(component3.Entity.Faction) && component3.characterWeaponController.Mounted && magnitude < num5)
+                            AINavMeshHumanoid humanoid = hit.transform.GetComponent<AINavMeshHumanoid>();
+                            if (humanoid != null && humanoid.Entity != null && entity.Faction.EnemyFactions.Has(humanoid.Entity.Faction) && humanoid.characterWeaponController.Mounted && distance < hostileRiderDistance)
                             {
-                                num5 = magnitude;
-                                aINavMeshHumanoid = component3;
+                                hostileRiderDistance = distance;
+                                hostileRider = humanoid;
                             }
                         }
                     }
-                    if (flag4)
+                    if (lookHitFound)
                     {
-                        LookingAt = raycastHit.transform.gameObject;
-                        CharacterWeaponController componentInParent = LookingAt.GetComponent<CharacterWeaponController>();
+                        LookingAt = lookHit.transform.gameObject;
+                        CharacterWeaponController character = LookingAt.GetComponent<CharacterWeaponController>();
                         // Slot order is fixed and the filters below index it: 0 item, 1 container,
                         // 2 source, 3 animal, 4 rest point, 5 dead body, 6 wagon, 7 door, 8 idle
-                        // point of interest, 9 switchable point. Reordering the array breaks every
+                        // point of interest, 9 switchable point. Reordering the slots breaks every
                         // later index.
-                        Component[] array = new Component[]
+                        Component[] slots = new Component[]
                         {
                             LookingAt.GetComponent<ItemBase>(),
                             LookingAt.GetComponentInParent<ItemContainer>(),
@@ -340,11 +339,11 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
                         // A hit on an AnimalReference is redirected to its parent animal, both in
                         // slot 3 and in LookingAt. Later interact and mount code then acts on the
                         // animal itself.
-                        AnimalReference componentInParent2 = LookingAt.GetComponentInParent<AnimalReference>();
-                        if (componentInParent2 != null && componentInParent2.Parent != null)
+                        AnimalReference animalReference = LookingAt.GetComponentInParent<AnimalReference>();
+                        if (animalReference != null && animalReference.Parent != null)
                         {
-                            array[3] = componentInParent2.Parent;
-                            LookingAt = componentInParent2.Parent.gameObject;
+                            slots[3] = animalReference.Parent;
+                            LookingAt = animalReference.Parent.gameObject;
                         }
                         // Disabled interactable and draggable components count as absent.
                         NearestInteractableObject = LookingAt.GetComponentInParent<InteractableObject>();
@@ -360,76 +359,75 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
                         // A character riding a horse or wagon is never a look target. A walking
                         // one is also dropped when CheckNavmeshOrRaycast returns true for the path
                         // from the player.
-                        if (componentInParent != null)
+                        if (character != null)
                         {
-                            if (componentInParent.Mounted || componentInParent.MountedWagon)
+                            if (character.Mounted || character.MountedWagon)
                             {
                                 LookingAt = null;
-                                componentInParent = null;
+                                character = null;
                             }
                             else
                             {
-                                bool flag5 = CheckNavmeshOrRaycast(cachedTransform.position, componentInParent.cachedTransform.position);
-                                if (flag5)
+                                if (CheckNavmeshOrRaycast(cachedTransform.position, character.cachedTransform.position))
                                 {
                                     LookingAt = null;
-                                    componentInParent = null;
+                                    character = null;
                                 }
                             }
                         }
-                        if (array[0] is ItemBase && (array[0] as ItemBase).HasOwner())
+                        if (slots[0] is ItemBase && (slots[0] as ItemBase).HasOwner())
                         {
-                            array[0] = null;
+                            slots[0] = null;
                         }
                         // An enabled container suppresses the wagon and animal slots, so a
                         // container on a wagon or animal takes precedence. A disabled container is
                         // dropped and leaves those slots alone.
-                        if (array[1] is ItemContainer)
+                        if (slots[1] is ItemContainer)
                         {
-                            if (!(array[1] as ItemContainer).enabled)
+                            if (!(slots[1] as ItemContainer).enabled)
                             {
-                                array[1] = null;
+                                slots[1] = null;
                             }
                             else
                             {
-                                array[6] = null;
-                                array[3] = null;
+                                slots[6] = null;
+                                slots[3] = null;
                             }
                         }
-                        if (array[2] is ItemSource && !(array[2] as ItemSource).enabled)
+                        if (slots[2] is ItemSource && !(slots[2] as ItemSource).enabled)
                         {
-                            array[2] = null;
+                            slots[2] = null;
                         }
-                        if (array[3] is AnimalController)
+                        if (slots[3] is AnimalController)
                         {
-                            AnimalController animalController = array[3] as AnimalController;
+                            AnimalController animalController = slots[3] as AnimalController;
                             // An animal counts only when nobody rides it and its State is None.
                             if (animalController.MountedBy != null || animalController.State != AnimalController.EState.None)
                             {
-                                array[3] = null;
+                                slots[3] = null;
                             }
                         }
-                        if (array[4] is RestPoint)
+                        if (slots[4] is RestPoint)
                         {
                             // A rest point inside a group of another faction is dropped. One with
                             // no parent group stays.
-                            WorldGroup componentInParent3 = array[4].GetComponentInParent<WorldGroup>();
-                            if (componentInParent3 != null && componentInParent3.Faction != entity.Faction)
+                            WorldGroup restPointGroup = slots[4].GetComponentInParent<WorldGroup>();
+                            if (restPointGroup != null && restPointGroup.Faction != entity.Faction)
                             {
-                                array[4] = null;
+                                slots[4] = null;
                             }
                         }
-                        if (array[5] is PersistentDeadBody)
+                        if (slots[5] is PersistentDeadBody)
                         {
-                            PersistentDeadBody persistentDeadBody = array[5] as PersistentDeadBody;
+                            PersistentDeadBody persistentDeadBody = slots[5] as PersistentDeadBody;
                             if (!persistentDeadBody.enabled || persistentDeadBody.AvailableItems.Count == 0)
                             {
-                                array[5] = null;
+                                slots[5] = null;
                             }
                         }
-                        if (array[6] is WagonControllerEx)
+                        if (slots[6] is WagonControllerEx)
                         {
-                            WagonControllerEx wagonControllerEx = array[6] as WagonControllerEx;
+                            WagonControllerEx wagonControllerEx = slots[6] as WagonControllerEx;
                             // An enabled lock on a prisoner wagon becomes the interactable object,
                             // so Interact targets the lock. The wagon slot itself is left in
                             // place.
@@ -438,70 +436,69 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
                                 NearestInteractableObject = wagonControllerEx.WagonLock;
                             }
                         }
-                        if (array[7] is Door)
+                        if (slots[7] is Door)
                         {
-                            Door door = array[7] as Door;
+                            Door door = slots[7] as Door;
                             // A door counts only when the hit was on its Trigger transform, not on
                             // other parts of the door.
                             if (LookingAt.transform != door.Trigger)
                             {
-                                array[7] = null;
+                                slots[7] = null;
                             }
                         }
-                        if (array[8] is IdlePointOfInterest)
+                        if (slots[8] is IdlePointOfInterest)
                         {
-                            IdlePointOfInterest idlePointOfInterest = array[8] as IdlePointOfInterest;
+                            IdlePointOfInterest idlePointOfInterest = slots[8] as IdlePointOfInterest;
                             // A point of interest with no actions is dropped. Otherwise the player
                             // must be within the radius of at least one action's reference
                             // transform; squared values are compared, so a radius of 2 means a
                             // squared distance of 4 or less.
                             if (idlePointOfInterest.AvailableActions.Length == 0)
                             {
-                                array[8] = null;
+                                slots[8] = null;
                             }
                             else
                             {
-                                bool flag6 = false;
+                                bool inActionRadius = false;
                                 for (int k = 0; k < idlePointOfInterest.AvailableActions.Length; k++)
                                 {
                                     IdlePointOfInterest.AvailableActionDescription availableActionDescription = idlePointOfInterest.AvailableActions[k];
                                     if (availableActionDescription.ReferenceTransform != null)
                                     {
-                                        Vector3 vector2 = availableActionDescription.ReferenceTransform.position - cachedTransform.position;
-                                        float sqrMagnitude = vector2.sqrMagnitude;
+                                        float sqrMagnitude = (availableActionDescription.ReferenceTransform.position - cachedTransform.position).sqrMagnitude;
                                         if (sqrMagnitude <= availableActionDescription.ReferenceTransformRadius * availableActionDescription.ReferenceTransformRadius)
                                         {
-                                            flag6 = true;
+                                            inActionRadius = true;
                                             break;
                                         }
                                     }
                                 }
-                                if (!flag6)
+                                if (!inActionRadius)
                                 {
-                                    array[8] = null;
+                                    slots[8] = null;
                                 }
                             }
                         }
-                        if (array[9] is ConditionSwitchablePoint)
+                        if (slots[9] is ConditionSwitchablePoint)
                         {
-                            ConditionSwitchablePoint conditionSwitchablePoint = array[9] as ConditionSwitchablePoint;
+                            ConditionSwitchablePoint conditionSwitchablePoint = slots[9] as ConditionSwitchablePoint;
                             // A switchable point needs to be Active and usable by the player, and
                             // the player must be within its ActivationRadius.
                             if (!conditionSwitchablePoint.Active || !conditionSwitchablePoint.CanBeUsedByPlayer || Vector3.Distance(conditionSwitchablePoint.cachedTransform.position, cachedTransform.position) > conditionSwitchablePoint.ActivationRadius)
                             {
-                                array[9] = null;
+                                slots[9] = null;
                             }
                         }
                         // LookingAt survives only if a character or at least one slot survived the
                         // filters.
-                        bool flag7 = componentInParent != null;
-                        if (!flag7)
+                        bool anyTarget = character != null;
+                        if (!anyTarget)
                         {
-                            for (int l = 0; l < array.Length; l++)
+                            for (int l = 0; l < slots.Length; l++)
                             {
-                                if (array[l] != null)
+                                if (slots[l] != null)
                                 {
-                                    flag7 = true;
+                                    anyTarget = true;
                                     break;
                                 }
                             }
@@ -509,17 +506,17 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
                         // Otherwise it falls back to the first AI auto door in AllDoors whose
                         // AutoOpenRadius contains the player. This is the first one in list order,
                         // not the nearest.
-                        if (!flag7)
+                        if (!anyTarget)
                         {
                             LookingAt = null;
-                            foreach (Door door2 in Door.AllDoors)
+                            foreach (Door autoDoor in Door.AllDoors)
                             {
-                                if (door2.DoorType == Door.EDoorType.AiAutoDoor)
+                                if (autoDoor.DoorType == Door.EDoorType.AiAutoDoor)
                                 {
-                                    float sqrMagnitude2 = (door2.cachedTransform.position - cachedTransform.position).sqrMagnitude;
-                                    if (sqrMagnitude2 <= door2.AutoOpenRadius * door2.AutoOpenRadius)
+                                    float sqrDistance = (autoDoor.cachedTransform.position - cachedTransform.position).sqrMagnitude;
+                                    if (sqrDistance <= autoDoor.AutoOpenRadius * autoDoor.AutoOpenRadius)
                                     {
-                                        LookingAt = door2.gameObject;
+                                        LookingAt = autoDoor.gameObject;
                                         break;
                                     }
                                 }
@@ -531,18 +528,18 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
                     // also be behind the rider: the dot of the rider's forward with the flattened
                     // direction to the player must be below -0.3. Straight behind gives -1 and
                     // accepts; directly to the side gives 0 and rejects.
-                    if (LookingAt == null && aINavMeshHumanoid != null && !characterWeaponController.Mounted && !characterWeaponController.MountedWagon && Vector3.Distance(aINavMeshHumanoid.cachedTransform.position, cachedTransform.position) <= CheckDistance * 1.5f)
+                    if (LookingAt == null && hostileRider != null && !characterWeaponController.Mounted && !characterWeaponController.MountedWagon && Vector3.Distance(hostileRider.cachedTransform.position, cachedTransform.position) <= CheckDistance * 1.5f)
                     {
-                        Vector3 rhs = aINavMeshHumanoid.cachedTransform.forward;
-                        Vector3 vector3 = (cachedTransform.position - aINavMeshHumanoid.cachedTransform.position).ToPlaneXZ();
-                        if (Vector3.Dot(rhs, vector3.normalized) < -0.3f)
+                        Vector3 riderForward = hostileRider.cachedTransform.forward;
+                        Vector3 toPlayer = (cachedTransform.position - hostileRider.cachedTransform.position).ToPlaneXZ();
+                        if (Vector3.Dot(riderForward, toPlayer.normalized) < -0.3f)
                         {
-                            TrackedUnmountTarget = aINavMeshHumanoid;
+                            TrackedUnmountTarget = hostileRider;
                         }
                     }
                 }
             }
-            bool flag11 = false;
+            bool enemyAware = false;
             // The player counts as enemy-aware if any hostile senses is gaining or has seen any
             // enemy, not only the player, or sits within 24 units of the player's centre (576 is
             // 24 squared).
@@ -550,117 +547,106 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
             {
                 if (aihumanoidSenses.EnemyFactions.Has(entity.Faction) && (aihumanoidSenses.GainingEnemy != null || aihumanoidSenses.SeenEnemy != null || (aihumanoidSenses.cachedTransform.position - entity.Center).sqrMagnitude <= 576f))
                 {
-                    flag11 = true;
+                    enemyAware = true;
                     break;
                 }
             }
-            characterMovementController.Locomotion.SetEnemyAware(flag11);
-            if (flag3)
+            characterMovementController.Locomotion.SetEnemyAware(enemyAware);
+            // Finds the nearest landed projectile that can be picked up. With none found,
+            // projectileDistance stays at float.MaxValue, whose square root of about 1.8e19 fails the
+            // distance test before projectile is used.
+            Projectile projectile = null;
+            float projectileDistance = float.MaxValue;
+            for (int i = 0; i < Projectile.AllProjectiles.Count; i++)
             {
-                // Finds the nearest landed projectile that can be picked up. With none found,
-                // num19 stays at float.MaxValue, whose square root of about 1.8e19 fails the
-                // distance test before projectile is used.
-                Projectile projectile = null;
-                float num19 = float.MaxValue;
-                for (int num20 = 0; num20 < Projectile.AllProjectiles.Count; num20++)
+                Projectile candidate = Projectile.AllProjectiles[i];
+                if (candidate.CanBePickedUp && candidate.collided)
                 {
-                    Projectile projectile2 = Projectile.AllProjectiles[num20];
-                    if (projectile2.CanBePickedUp && projectile2.collided)
+                    float sqrDistance = (candidate.cachedTransform.position - entity.Center).sqrMagnitude;
+                    if (sqrDistance < projectileDistance)
                     {
-                        float sqrMagnitude7 = (projectile2.cachedTransform.position - entity.Center).sqrMagnitude;
-                        if (sqrMagnitude7 < num19)
-                        {
-                            projectile = projectile2;
-                            num19 = sqrMagnitude7;
-                        }
-                    }
-                }
-                num19 = Mathf.Sqrt(num19);
-                // Only one projectile is collected per frame, as a single round. It is destroyed
-                // immediately, so the next frame finds the next nearest.
-                if (num19 <= CheckDistance && characterWeaponController.CanAddAmmo(projectile.AmmoType) > 0)
-                {
-                    int num21 = 1;
-                    characterWeaponController.AddAmmo(projectile.AmmoType, num21);
-                    InformationalScreen.Instance.AddSmallMessage("$PlayerActions_PickedUp".Localize(new object[] { num21, projectile.AmmoType.Name }), 2f, 0.5f, false);
-                    UnityEngine.Object.DestroyImmediate(projectile.gameObject);
-                }
-            }
-            bool flag12 = true;
-            if (flag12)
-            {
-                // A container within CheckDistance, compared squared, is taken only if at least
-                // one of its ammo types has room.
-                for (int num22 = 0; num22 < AmmoContainer.AllAmmoContainers.Count; num22++)
-                {
-                    AmmoContainer ammoContainer = AmmoContainer.AllAmmoContainers[num22];
-                    float sqrMagnitude8 = (ammoContainer.cachedTransform.position - entity.Center).sqrMagnitude;
-                    if (sqrMagnitude8 < CheckDistance * CheckDistance)
-                    {
-                        bool flag13 = false;
-                        for (int num23 = 0; num23 < ammoContainer.Ammo.Length; num23++)
-                        {
-                            if (characterWeaponController.CanAddAmmo(ammoContainer.Ammo[num23].AmmoType) > 0)
-                            {
-                                flag13 = true;
-                                break;
-                            }
-                        }
-                        if (flag13)
-                        {
-                            for (int num24 = 0; num24 < ammoContainer.Ammo.Length; num24++)
-                            {
-                                // AddAmmo's return is treated as the amount that did not fit. For
-                                // example, Amount 10 with 3 returned reports 7 picked up. A
-                                // message is shown for every entry, even one that added nothing.
-                                int num25 = ammoContainer.Ammo[num24].Amount - characterWeaponController.AddAmmo(ammoContainer.Ammo[num24].AmmoType, ammoContainer.Ammo[num24].Amount);
-                                InformationalScreen.Instance.AddSmallMessage("$PlayerActions_PickedUp".Localize(new object[] { num25, ammoContainer.Ammo[num24].AmmoType.Name }), 2f, 0.5f, false);
-                            }
-                            // The container is destroyed whole after its entries are processed.
-                            UnityEngine.Object.Destroy(ammoContainer.gameObject);
-                        }
+                        projectile = candidate;
+                        projectileDistance = sqrDistance;
                     }
                 }
             }
-            bool flag15 = true;
-            if (flag15)
+            projectileDistance = Mathf.Sqrt(projectileDistance);
+            // Only one projectile is collected per frame, as a single round. It is destroyed
+            // immediately, so the next frame finds the next nearest.
+            if (projectileDistance <= CheckDistance && characterWeaponController.CanAddAmmo(projectile.AmmoType) > 0)
             {
-                // Holstering: once HideWeaponAfter seconds have passed since the last aim, the
-                // active item goes to the first spare attach point whose MaxItemSize equals the
-                // item's size. If the player aimed recently with empty hands, the weapon is drawn
-                // again from ActiveWeaponSlot.
-                if (Time.time - lastAiming >= HideWeaponAfter)
+                int amount = 1;
+                characterWeaponController.AddAmmo(projectile.AmmoType, amount);
+                InformationalScreen.Instance.AddSmallMessage("$PlayerActions_PickedUp".Localize(amount, projectile.AmmoType.Name), 2f, 0.5f, false);
+                UnityEngine.Object.DestroyImmediate(projectile.gameObject);
+            }
+            // A container within CheckDistance, compared squared, is taken only if at least
+            // one of its ammo types has room.
+            for (int i = 0; i < AmmoContainer.AllAmmoContainers.Count; i++)
+            {
+                AmmoContainer ammoContainer = AmmoContainer.AllAmmoContainers[i];
+                float sqrDistance = (ammoContainer.cachedTransform.position - entity.Center).sqrMagnitude;
+                if (sqrDistance < CheckDistance * CheckDistance)
                 {
-                    if (entity.ActiveItem != null)
+                    bool hasRoom = false;
+                    for (int j = 0; j < ammoContainer.Ammo.Length; j++)
                     {
-                        for (int num28 = 0; num28 < entity.SpareAttachPoints.Length; num28++)
+                        if (characterWeaponController.CanAddAmmo(ammoContainer.Ammo[j].AmmoType) > 0)
                         {
-                            if (entity.ActiveItem.Size == entity.SpareAttachPoints[num28].MaxItemSize)
-                            {
-                                SwitchToSpareItem(num28);
-                                break;
-                            }
+                            hasRoom = true;
+                            break;
+                        }
+                    }
+                    if (hasRoom)
+                    {
+                        for (int j = 0; j < ammoContainer.Ammo.Length; j++)
+                        {
+                            // AddAmmo's return is treated as the amount that did not fit. For
+                            // example, Amount 10 with 3 returned reports 7 picked up. A
+                            // message is shown for every entry, even one that added nothing.
+                            int pickedUp = ammoContainer.Ammo[j].Amount - characterWeaponController.AddAmmo(ammoContainer.Ammo[j].AmmoType, ammoContainer.Ammo[j].Amount);
+                            InformationalScreen.Instance.AddSmallMessage("$PlayerActions_PickedUp".Localize(pickedUp, ammoContainer.Ammo[j].AmmoType.Name), 2f, 0.5f, false);
+                        }
+                        // The container is destroyed whole after its entries are processed.
+                        UnityEngine.Object.Destroy(ammoContainer.gameObject);
+                    }
+                }
+            }
+            // Holstering: once HideWeaponAfter seconds have passed since the last aim, the
+            // active item goes to the first spare attach point whose MaxItemSize equals the
+            // item's size. If the player aimed recently with empty hands, the weapon is drawn
+            // again from ActiveWeaponSlot.
+            if (Time.time - lastAiming >= HideWeaponAfter)
+            {
+                if (entity.ActiveItem != null)
+                {
+                    for (int i = 0; i < entity.SpareAttachPoints.Length; i++)
+                    {
+                        if (entity.ActiveItem.Size == entity.SpareAttachPoints[i].MaxItemSize)
+                        {
+                            SwitchToSpareItem(i);
+                            break;
                         }
                     }
                 }
-                else if (ActiveWeaponSlot != -1 && entity.ActiveItem == null && entity.SpareAttachPoints[ActiveWeaponSlot].Item != null)
-                {
-                    SwitchToSpareItem(ActiveWeaponSlot);
-                }
+            }
+            else if (ActiveWeaponSlot != -1 && entity.ActiveItem == null && entity.SpareAttachPoints[ActiveWeaponSlot].Item != null)
+            {
+                SwitchToSpareItem(ActiveWeaponSlot);
             }
         }
         // Holding Interact on a stunned humanoid starts a capture. LookingAt can point at a
         // character only if it passed the targeting filters this frame.
         if (PlayerInputManager.Instance.InteractHold)
         {
-            Entity entity3 = null;
+            Entity captive = null;
             if (LookingAt != null)
             {
-                entity3 = LookingAt.GetComponent<Entity>();
+                captive = LookingAt.GetComponent<Entity>();
             }
-            if (entity3 != null && entity3 != null && entity3.AINavMeshHumanoid != null && entity3.AINavMeshHumanoid.State == AINavMeshHumanoid.EState.Stunned)
+            if (captive != null && captive.AINavMeshHumanoid != null && captive.AINavMeshHumanoid.State == AINavMeshHumanoid.EState.Stunned)
             {
-                StartCoroutine(CaptureHumanoid(entity3.AINavMeshHumanoid));
+                StartCoroutine(CaptureHumanoid(captive.AINavMeshHumanoid));
             }
         }
         // The same Interact press is also handled by the dialog and interaction chain and by the
@@ -675,40 +661,40 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
             {
                 StartCoroutine(UnmountHumanoid(TrackedUnmountTarget));
             }
-            Entity entity4 = null;
-            AnimalController animalController4 = null;
+            Entity lookedAtEntity = null;
+            AnimalController lookedAtAnimal = null;
             if (LookingAt != null)
             {
-                entity4 = LookingAt.GetComponent<Entity>();
-                animalController4 = LookingAt.GetComponent<AnimalController>();
+                lookedAtEntity = LookingAt.GetComponent<Entity>();
+                lookedAtAnimal = LookingAt.GetComponent<AnimalController>();
             }
-            if (entity4 != null)
+            if (lookedAtEntity != null)
             {
                 // A stunned humanoid carrying items opens the stunned dialog. A captured humanoid
                 // that is not hostile is released instead.
-                if (entity4 != null && entity4.AINavMeshHumanoid != null && entity4.AINavMeshHumanoid.State == AINavMeshHumanoid.EState.Stunned && entity4.hasAnyItem())
+                if (lookedAtEntity.AINavMeshHumanoid != null && lookedAtEntity.AINavMeshHumanoid.State == AINavMeshHumanoid.EState.Stunned && lookedAtEntity.hasAnyItem())
                 {
-                    StartCoroutine(ShowStunnedDialog(entity4));
+                    StartCoroutine(ShowStunnedDialog(lookedAtEntity));
                 }
-                else if (entity4 != null && !this.entity.Faction.EnemyFactions.Has(entity4.Faction) && entity4.AINavMeshHumanoid != null && entity4.AINavMeshHumanoid.State == AINavMeshHumanoid.EState.Captured)
+                else if (!this.entity.Faction.EnemyFactions.Has(lookedAtEntity.Faction) && lookedAtEntity.AINavMeshHumanoid != null && lookedAtEntity.AINavMeshHumanoid.State == AINavMeshHumanoid.EState.Captured)
                 {
-                    StartCoroutine(ReleaseHumanoid(entity4.AINavMeshHumanoid));
+                    StartCoroutine(ReleaseHumanoid(lookedAtEntity.AINavMeshHumanoid));
                 }
             }
-            else if (animalController4 != null && animalController4.Mount.MountCutscenes != null && animalController4.Mount.MountCutscenes.Length > 0)
+            else if (lookedAtAnimal != null && lookedAtAnimal.Mount.MountCutscenes != null && lookedAtAnimal.Mount.MountCutscenes.Length > 0)
             {
-                PersonalHorse personalHorse = animalController4 as PersonalHorse;
+                PersonalHorse personalHorse = lookedAtAnimal as PersonalHorse;
                 if (personalHorse != null)
                 {
                     if (!personalHorse.GetIsKnocked())
                     {
                         CallHorseAbilityUsed = false;
-                        StartCoroutine(Mount(animalController4));
+                        StartCoroutine(Mount(lookedAtAnimal));
                     }
                 }
                 else
                 {
-                    StartCoroutine(Mount(animalController4));
+                    StartCoroutine(Mount(lookedAtAnimal));
                 }
             }
         }
@@ -717,146 +703,144 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
         {
             // The attack direction defaults to the flattened camera forward. While the player
             // moves faster than 0.1, it becomes the camera rotation applied to the velocity.
-            // vector5 is the point 4 units ahead along that direction, and both are passed to
+            // attackPoint is the point 4 units ahead along that direction, and both are passed to
             // MeleeAttack.
-            Vector3 vector4 = MainCameraAccessor.CameraMainTransform.forward.ToPlaneXZ().normalized;
+            Vector3 attackDirection = MainCameraAccessor.CameraMainTransform.forward.ToPlaneXZ().normalized;
             if (characterMovementController.velocity.magnitude > 0.1f)
             {
-                vector4 = MainCameraAccessor.CameraMainTransform.rotation * characterMovementController.velocity;
+                attackDirection = MainCameraAccessor.CameraMainTransform.rotation * characterMovementController.velocity;
             }
-            Vector3 vector5 = cachedTransform.position + vector4.ToPlaneXZ().normalized * 4f;
-            Transform y = null;
+            Vector3 attackPoint = cachedTransform.position + attackDirection.ToPlaneXZ().normalized * 4f;
+            Transform meleeTarget = null;
             if (LookingAt != null)
             {
-                Vector3 vector6 = LookingAt.transform.position - cachedTransform.position;
-                if (y == null || vector6.magnitude < Vector3.Distance(cachedTransform.position, y.position))
+                if (meleeTarget == null || (LookingAt.transform.position - cachedTransform.position).magnitude < Vector3.Distance(cachedTransform.position, meleeTarget.position))
                 {
-                    Entity component4 = LookingAt.GetComponent<Entity>();
-                    AnimalController component5 = LookingAt.GetComponent<AnimalController>();
-                    bool flag16 = false;
+                    Entity targetEntity = LookingAt.GetComponent<Entity>();
+                    AnimalController targetAnimal = LookingAt.GetComponent<AnimalController>();
+                    bool reAim = false;
                     // When the looked-at entity or animal passes its cast check, the attack
                     // direction is re-aimed from the camera toward that target.
                     // isValidEntityTarget can still make an entity the target without that re-aim.
-                    if (component4 != null && checkEntityCast(component4))
+                    if (targetEntity != null && checkEntityCast(targetEntity))
                     {
-                        y = component4.cachedTransform;
-                        flag16 = true;
+                        meleeTarget = targetEntity.cachedTransform;
+                        reAim = true;
                     }
-                    if (component5 != null && checkAnimalCast(component5))
+                    if (targetAnimal != null && checkAnimalCast(targetAnimal))
                     {
-                        y = component5.cachedTransform;
-                        flag16 = true;
+                        meleeTarget = targetAnimal.cachedTransform;
+                        reAim = true;
                     }
-                    if (flag16)
+                    if (reAim)
                     {
-                        vector4 = (y.position - MainCameraAccessor.CameraMainTransform.position).ToPlaneXZ().normalized;
-                        vector5 = cachedTransform.position + vector4.ToPlaneXZ().normalized * 4f;
+                        attackDirection = (meleeTarget.position - MainCameraAccessor.CameraMainTransform.position).ToPlaneXZ().normalized;
+                        attackPoint = cachedTransform.position + attackDirection.ToPlaneXZ().normalized * 4f;
                     }
-                    if (component4 != null && isValidEntityTarget(component4))
+                    if (targetEntity != null && isValidEntityTarget(targetEntity))
                     {
-                        y = component4.cachedTransform;
+                        meleeTarget = targetEntity.cachedTransform;
                     }
                 }
             }
-            if (y != null && Vector3.Distance(y.position, cachedTransform.position) < CheckDistance)
+            if (meleeTarget != null && Vector3.Distance(meleeTarget.position, cachedTransform.position) < CheckDistance)
             {
-                TrackedMeleeTarget = y;
+                TrackedMeleeTarget = meleeTarget;
                 bool melee = PlayerInputManager.Instance.Melee;
                 bool stun = PlayerInputManager.Instance.Stun;
-                Entity component6 = TrackedMeleeTarget.GetComponent<Entity>();
+                Entity meleeEntity = TrackedMeleeTarget.GetComponent<Entity>();
                 bool longLasting = false;
-                if (component6 != null)
+                if (meleeEntity != null)
                 {
                     // Detection time is the longer of EnemyAwareFor and, when the player is the
                     // seen enemy, SeenEnemyFor. Beyond EnemySafeKillStunTime it counts as
                     // long-lasting. With a safe time of 2, being aware for 0.5 gives a detect
                     // value of 0.25, and 3 gives 1 with longLasting true. A reacting target is
                     // raised to at least 0.1.
-                    AIHumanoidSenses component7 = component6.GetComponent<AIHumanoidSenses>();
-                    if (component7 != null)
+                    AIHumanoidSenses senses = meleeEntity.GetComponent<AIHumanoidSenses>();
+                    if (senses != null)
                     {
-                        float num29 = component7.EnemyAwareFor();
-                        if (component7.ValidSeenEnemy() == entity)
+                        float detectedFor = senses.EnemyAwareFor();
+                        if (senses.ValidSeenEnemy() == entity)
                         {
-                            float num30 = component7.SeenEnemyFor();
-                            if (num30 > num29)
+                            float seenFor = senses.SeenEnemyFor();
+                            if (seenFor > detectedFor)
                             {
-                                num29 = num30;
+                                detectedFor = seenFor;
                             }
                         }
-                        longLasting = (num29 > EnemySafeKillStunTime);
-                        TrackedKillOrStunDetectValue = Mathf.Clamp01(num29 / EnemySafeKillStunTime);
-                        if (component6.AINavMeshHumanoid.locomotion.IsInReaction)
+                        longLasting = (detectedFor > EnemySafeKillStunTime);
+                        TrackedKillOrStunDetectValue = Mathf.Clamp01(detectedFor / EnemySafeKillStunTime);
+                        if (meleeEntity.AINavMeshHumanoid.locomotion.IsInReaction)
                         {
                             TrackedKillOrStunDetectValue = Mathf.Max(TrackedKillOrStunDetectValue, 0.1f);
                         }
                     }
                 }
-                CutsceneSetup cutsceneSetup = null;
-                CutsceneSetup cutsceneSetup2 = null;
-                CutsceneSetup cutsceneSetup3 = null;
-                CutsceneSetup cutsceneSetup4 = null;
-                Animator cachedAnimator = this.cachedAnimator;
-                Animator animator = null;
+                CutsceneSetup killCutscene = null;
+                CutsceneSetup killFailedCutscene = null;
+                CutsceneSetup stunCutscene = null;
+                CutsceneSetup stunFailedCutscene = null;
+                Animator targetAnimator = null;
                 // Cutscenes are chosen only when the target is the looked-at object, has AI, and
                 // either stun is pressed or its State is None, and only for hostile factions.
-                if (component6 != null && component6.gameObject == LookingAt && component6.AINavMeshHumanoid != null && (stun || component6.AINavMeshHumanoid.State == AINavMeshHumanoid.EState.None))
+                if (meleeEntity != null && meleeEntity.gameObject == LookingAt && meleeEntity.AINavMeshHumanoid != null && (stun || meleeEntity.AINavMeshHumanoid.State == AINavMeshHumanoid.EState.None))
                 {
-                    animator = component6.GetComponent<Animator>();
-                    if (component6 != null && this.entity.Faction.EnemyFactions.Has(component6.Faction))
+                    targetAnimator = meleeEntity.GetComponent<Animator>();
+                    if (this.entity.Faction.EnemyFactions.Has(meleeEntity.Faction))
                     {
-                        Vector3 rhs2 = component6.cachedTransform.forward;
-                        Vector3 normalized3 = (cachedTransform.position - component6.cachedTransform.position).normalized;
+                        Vector3 targetForward = meleeEntity.cachedTransform.forward;
+                        Vector3 toPlayer = (cachedTransform.position - meleeEntity.cachedTransform.position).normalized;
                         // A positive dot means the target faces the player, so face-to-face sets
                         // are used; otherwise the from-behind sets. Each of the four picks draws
                         // its own random interaction, so the success and failure cutscenes may
                         // come from different interactions.
-                        if (Vector3.Dot(rhs2, normalized3) > 0f)
+                        if (Vector3.Dot(targetForward, toPlayer) > 0f)
                         {
-                            cutsceneSetup = CutsceneInteractions.FaceToFaceHumanoidInteractions.RandomElement<CutsceneInteractionsDescription.HumanoidInteraction>().Successful.RandomElement<CutsceneSetup>();
-                            cutsceneSetup2 = CutsceneInteractions.FaceToFaceHumanoidInteractions.RandomElement<CutsceneInteractionsDescription.HumanoidInteraction>().Failed.RandomElement<CutsceneSetup>();
-                            cutsceneSetup3 = CutsceneInteractions.FaceToFaceStunHumanoidInteractions.RandomElement<CutsceneInteractionsDescription.HumanoidInteraction>().Successful.RandomElement<CutsceneSetup>();
-                            cutsceneSetup4 = CutsceneInteractions.FaceToFaceStunHumanoidInteractions.RandomElement<CutsceneInteractionsDescription.HumanoidInteraction>().Failed.RandomElement<CutsceneSetup>();
+                            killCutscene = CutsceneInteractions.FaceToFaceHumanoidInteractions.RandomElement().Successful.RandomElement();
+                            killFailedCutscene = CutsceneInteractions.FaceToFaceHumanoidInteractions.RandomElement().Failed.RandomElement();
+                            stunCutscene = CutsceneInteractions.FaceToFaceStunHumanoidInteractions.RandomElement().Successful.RandomElement();
+                            stunFailedCutscene = CutsceneInteractions.FaceToFaceStunHumanoidInteractions.RandomElement().Failed.RandomElement();
                         }
                         else
                         {
-                            cutsceneSetup = CutsceneInteractions.HumanoidInteractions.RandomElement<CutsceneInteractionsDescription.HumanoidInteraction>().Successful.RandomElement<CutsceneSetup>();
-                            cutsceneSetup2 = CutsceneInteractions.HumanoidInteractions.RandomElement<CutsceneInteractionsDescription.HumanoidInteraction>().Failed.RandomElement<CutsceneSetup>();
-                            cutsceneSetup3 = CutsceneInteractions.StunHumanoidInteractions.RandomElement<CutsceneInteractionsDescription.HumanoidInteraction>().Successful.RandomElement<CutsceneSetup>();
-                            cutsceneSetup4 = CutsceneInteractions.StunHumanoidInteractions.RandomElement<CutsceneInteractionsDescription.HumanoidInteraction>().Failed.RandomElement<CutsceneSetup>();
+                            killCutscene = CutsceneInteractions.HumanoidInteractions.RandomElement().Successful.RandomElement();
+                            killFailedCutscene = CutsceneInteractions.HumanoidInteractions.RandomElement().Failed.RandomElement();
+                            stunCutscene = CutsceneInteractions.StunHumanoidInteractions.RandomElement().Successful.RandomElement();
+                            stunFailedCutscene = CutsceneInteractions.StunHumanoidInteractions.RandomElement().Failed.RandomElement();
                         }
                     }
                     // A kill target exists only when a kill cutscene was found.
-                    TrackedKillTarget = ((cutsceneSetup == null) ? null : y);
+                    TrackedKillTarget = ((killCutscene == null) ? null : meleeTarget);
                 }
                 // A humanoid in a lying activity is a kill target even without a cutscene, with
                 // its detect value forced to 0.
-                if (TrackedKillTarget == null && component6 != null && component6.AINavMeshHumanoid != null && LyingHumanoidActivityIds.Has(component6.AINavMeshHumanoid.locomotion.currentActivityType))
+                if (TrackedKillTarget == null && meleeEntity != null && meleeEntity.AINavMeshHumanoid != null && LyingHumanoidActivityIds.Has(meleeEntity.AINavMeshHumanoid.locomotion.currentActivityType))
                 {
-                    TrackedKillTarget = component6.cachedTransform;
+                    TrackedKillTarget = meleeEntity.cachedTransform;
                     TrackedKillOrStunDetectValue = 0f;
                 }
-                // TrackedKillTarget is non-null here only when component6 was found, so its AI is
+                // TrackedKillTarget is non-null here only when meleeEntity was found, so its AI is
                 // available. An already stunned target is not offered as a stun target.
-                if (TrackedKillTarget != null && component6.AINavMeshHumanoid.State != AINavMeshHumanoid.EState.Stunned)
+                if (TrackedKillTarget != null && meleeEntity.AINavMeshHumanoid.State != AINavMeshHumanoid.EState.Stunned)
                 {
                     TrackedStunTarget = TrackedKillTarget;
                 }
-                if (stun && TrackedStunTarget != null && cutsceneSetup3 != null)
+                if (stun && TrackedStunTarget != null && stunCutscene != null)
                 {
-                    Entity.StatusVariable statusVariable = this.entity.Status.Find("Interrogation Start Health");
+                    Entity.StatusVariable interrogationStartHealth = this.entity.Status.Find("Interrogation Start Health");
                     // Stunning needs the detect value below 0.99, or the target's health
                     // percentage at or below the player's "Interrogation Start Health" status
                     // base. A target already in or playing a cutscene is skipped.
-                    if (TrackedKillOrStunDetectValue < 0.99f || (statusVariable != null && component6.Health.GetPercentage() <= statusVariable.Base))
+                    if (TrackedKillOrStunDetectValue < 0.99f || (interrogationStartHealth != null && meleeEntity.Health.GetPercentage() <= interrogationStartHealth.Base))
                     {
-                        CutsceneSetup.ICutsceneActor cutsceneActor = component6.GetComponent<CutsceneSetup.ICutsceneActor>();
+                        CutsceneSetup.ICutsceneActor cutsceneActor = meleeEntity.GetComponent<CutsceneSetup.ICutsceneActor>();
                         if (cutsceneActor == null || (!cutsceneActor.InCutscene && !cutsceneActor.PlayingCutscene))
                         {
-                            StartCoroutine(Interrogate(component6.AINavMeshHumanoid, longLasting, cutsceneSetup3, cutsceneSetup4, 0, new Animator[]
+                            StartCoroutine(Interrogate(meleeEntity.AINavMeshHumanoid, longLasting, stunCutscene, stunFailedCutscene, 0, new Animator[]
                             {
                                 cachedAnimator,
-                                animator
+                                targetAnimator
                             }));
                         }
                     }
@@ -866,32 +850,32 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
                 // plays on both animators. Without a cutscene, melee is always an ordinary attack.
                 if (melee && TrackedMeleeTarget != null)
                 {
-                    if (cutsceneSetup != null)
+                    if (killCutscene != null)
                     {
-                        CutsceneSetup.ICutsceneActor cutsceneActor2 = component6.GetComponent<CutsceneSetup.ICutsceneActor>();
+                        CutsceneSetup.ICutsceneActor cutsceneActor2 = meleeEntity.GetComponent<CutsceneSetup.ICutsceneActor>();
                         if (cutsceneActor2 == null || (!cutsceneActor2.InCutscene && !cutsceneActor2.PlayingCutscene))
                         {
                             if (longLasting)
                             {
-                                StartCoroutine(MeleeAttack(y, vector4, vector5, false));
+                                StartCoroutine(MeleeAttack(meleeTarget, attackDirection, attackPoint, false));
                             }
                             else
                             {
-                                if (component6.AINavMeshHumanoid != null && component6.AINavMeshHumanoid.characterWeaponController != null)
+                                if (meleeEntity.AINavMeshHumanoid != null && meleeEntity.AINavMeshHumanoid.characterWeaponController != null)
                                 {
-                                    component6.AINavMeshHumanoid.characterWeaponController.HideOrDropActiveItem(true);
+                                    meleeEntity.AINavMeshHumanoid.characterWeaponController.HideOrDropActiveItem(true);
                                 }
-                                StartCoroutine(PlayCutscene(cutsceneSetup, 0, new Animator[]
+                                StartCoroutine(PlayCutscene(killCutscene, 0, new Animator[]
                                 {
                                     cachedAnimator,
-                                    animator
+                                    targetAnimator
                                 }));
                             }
                         }
                     }
                     else
                     {
-                        StartCoroutine(MeleeAttack(y, vector4, vector5, false));
+                        StartCoroutine(MeleeAttack(meleeTarget, attackDirection, attackPoint, false));
                     }
                 }
             }
@@ -903,10 +887,10 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
             BaseDialogBox.RemoveAllEmptyDialogs();
             while (BaseDialogBox.AllDialogs.Count > 0)
             {
-                BaseDialogBox baseDialogBox = BaseDialogBox.AllDialogs[BaseDialogBox.AllDialogs.Count - 1];
-                if (baseDialogBox != null && baseDialogBox.CanBeAutoClosed())
+                BaseDialogBox topDialog = BaseDialogBox.AllDialogs[BaseDialogBox.AllDialogs.Count - 1];
+                if (topDialog != null && topDialog.CanBeAutoClosed())
                 {
-                    baseDialogBox.Close();
+                    topDialog.Close();
                 }
                 else
                 {
@@ -921,10 +905,10 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
             BaseDialogBox.RemoveAllEmptyDialogs();
             if (BaseDialogBox.AllDialogs.Count > 0)
             {
-                BaseDialogBox baseDialogBox2 = BaseDialogBox.AllDialogs[BaseDialogBox.AllDialogs.Count - 1];
-                if (baseDialogBox2 != null && baseDialogBox2.CanBeAutoClosed())
+                BaseDialogBox topDialog = BaseDialogBox.AllDialogs[BaseDialogBox.AllDialogs.Count - 1];
+                if (topDialog != null && topDialog.CanBeAutoClosed())
                 {
-                    baseDialogBox2.Close();
+                    topDialog.Close();
                 }
             }
             else if (entity.ActiveItem != null && entity.ActiveItem.CanBeUsed)
@@ -933,80 +917,79 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
             }
             else
             {
-                ItemBase itemBase3 = null;
-                ItemContainer itemContainer2 = null;
-                ItemSource itemSource2 = null;
-                PersistentDeadBody persistentDeadBody2 = null;
-                WagonControllerEx wagonControllerEx2 = null;
-                IdlePointOfInterest idlePointOfInterest2 = null;
-                ConditionSwitchablePoint conditionSwitchablePoint2 = null;
-                AnimalController animalController5 = null;
+                ItemBase item = null;
+                ItemContainer container = null;
+                ItemSource itemSource = null;
+                PersistentDeadBody deadBody = null;
+                WagonControllerEx wagon = null;
+                IdlePointOfInterest pointOfInterest = null;
+                ConditionSwitchablePoint switchablePoint = null;
+                AnimalController animal = null;
                 // Components are re-queried from LookingAt here without the earlier filters. Only
                 // the enabled checks and the order of the else-if chain below decide what happens.
                 if (LookingAt != null)
                 {
-                    animalController5 = LookingAt.GetComponent<AnimalController>();
-                    itemBase3 = LookingAt.GetComponent<ItemBase>();
-                    itemContainer2 = LookingAt.GetComponentInParent<ItemContainer>();
-                    itemSource2 = LookingAt.GetComponentInParent<ItemSource>();
-                    persistentDeadBody2 = LookingAt.GetComponentInParent<PersistentDeadBody>();
-                    wagonControllerEx2 = LookingAt.GetComponentInParent<WagonControllerEx>();
+                    animal = LookingAt.GetComponent<AnimalController>();
+                    item = LookingAt.GetComponent<ItemBase>();
+                    container = LookingAt.GetComponentInParent<ItemContainer>();
+                    itemSource = LookingAt.GetComponentInParent<ItemSource>();
+                    deadBody = LookingAt.GetComponentInParent<PersistentDeadBody>();
+                    wagon = LookingAt.GetComponentInParent<WagonControllerEx>();
                     // A wagon is kept only if its nearest mount trigger is within CheckDistance.
                     // It then clears the container so the wagon, later in the chain, can be
                     // reached.
-                    if (wagonControllerEx2 != null && wagonControllerEx2.CanInteract())
+                    if (wagon != null && wagon.CanInteract())
                     {
-                        WagonMountTriggers nearestMountTrigger = wagonControllerEx2.GetNearestMountTrigger(cachedTransform.position);
-                        Vector3 vector7 = nearestMountTrigger.cachedTransform.position - cachedTransform.position;
-                        if (vector7.magnitude > CheckDistance)
+                        WagonMountTriggers nearestMountTrigger = wagon.GetNearestMountTrigger(cachedTransform.position);
+                        if ((nearestMountTrigger.cachedTransform.position - cachedTransform.position).magnitude > CheckDistance)
                         {
-                            wagonControllerEx2 = null;
+                            wagon = null;
                         }
                         else
                         {
-                            itemContainer2 = null;
+                            container = null;
                         }
                     }
-                    idlePointOfInterest2 = LookingAt.GetComponentInParent<IdlePointOfInterest>();
-                    conditionSwitchablePoint2 = LookingAt.GetComponentInParent<ConditionSwitchablePoint>();
+                    pointOfInterest = LookingAt.GetComponentInParent<IdlePointOfInterest>();
+                    switchablePoint = LookingAt.GetComponentInParent<ConditionSwitchablePoint>();
                 }
                 // Chain order sets precedence: item, then container (not on an animal), source,
                 // dead body, wagon, point of interest and switchable point. An item is picked up
                 // if allowed, otherwise used.
-                if (itemBase3 != null && itemBase3.enabled)
+                if (item != null && item.enabled)
                 {
-                    if (itemBase3.CanBePickedUp)
+                    if (item.CanBePickedUp)
                     {
-                        StartCoroutine(PickUpItem(itemBase3, true));
+                        StartCoroutine(PickUpItem(item, true));
                     }
-                    else if (itemBase3.CanBeUsed)
+                    else if (item.CanBeUsed)
                     {
-                        StartCoroutine(UseItem(itemBase3));
+                        StartCoroutine(UseItem(item));
                     }
                 }
-                else if (animalController5 == null && itemContainer2 != null && itemContainer2.enabled)
+                else if (animal == null && container != null && container.enabled)
                 {
-                    StartCoroutine(ShowItemContainerDialog(itemContainer2, string.Empty));
+                    StartCoroutine(ShowItemContainerDialog(container, string.Empty));
                 }
-                else if (itemSource2 != null && itemSource2.enabled)
+                else if (itemSource != null && itemSource.enabled)
                 {
-                    StartCoroutine(PickUpItemSource(itemSource2));
+                    StartCoroutine(PickUpItemSource(itemSource));
                 }
-                else if (persistentDeadBody2 != null && persistentDeadBody2.enabled)
+                else if (deadBody != null && deadBody.enabled)
                 {
-                    StartCoroutine(ShowDeadBodyDialog(persistentDeadBody2));
+                    StartCoroutine(ShowDeadBodyDialog(deadBody));
                 }
-                else if (wagonControllerEx2 != null)
+                else if (wagon != null)
                 {
-                    StartCoroutine(MountWagon(wagonControllerEx2));
+                    StartCoroutine(MountWagon(wagon));
                 }
-                else if (idlePointOfInterest2 != null)
+                else if (pointOfInterest != null)
                 {
-                    StartCoroutine(InteractWithIdlePointOfInterest(idlePointOfInterest2));
+                    StartCoroutine(InteractWithIdlePointOfInterest(pointOfInterest));
                 }
-                else if (conditionSwitchablePoint2 != null)
+                else if (switchablePoint != null)
                 {
-                    StartCoroutine(InteractWithConditionSwitchablePoint(conditionSwitchablePoint2));
+                    StartCoroutine(InteractWithConditionSwitchablePoint(switchablePoint));
                 }
             }
         }
@@ -1015,16 +998,16 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
         {
             if (PlayerInputManager.Instance.InteractHold || PlayerInputManager.Instance.DragBodyHold)
             {
-                RestPoint componentInParent4 = LookingAt.GetComponentInParent<RestPoint>();
-                if (componentInParent4 != null)
+                RestPoint restPoint = LookingAt.GetComponentInParent<RestPoint>();
+                if (restPoint != null)
                 {
                     bool isDiscovered = true;
                     // The first hold on an undiscovered save point only marks it discovered.
                     // Resting and saving with DefaultSaveName happen on a later hold, with
                     // DragBodyHold passed as modifyWorld.
-                    if (componentInParent4 is WorldSavePoint)
+                    if (restPoint is WorldSavePoint)
                     {
-                        WorldSavePoint worldSavePoint = componentInParent4 as WorldSavePoint;
+                        WorldSavePoint worldSavePoint = restPoint as WorldSavePoint;
                         isDiscovered = worldSavePoint.IsDiscovered;
                         if (!worldSavePoint.IsDiscovered)
                         {
@@ -1041,10 +1024,10 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
                 }
                 if (PlayerInputManager.Instance.InteractHold)
                 {
-                    Door componentInParent5 = LookingAt.GetComponentInParent<Door>();
-                    if (componentInParent5 != null)
+                    Door door = LookingAt.GetComponentInParent<Door>();
+                    if (door != null)
                     {
-                        StartCoroutine(OpenCloseDoor(componentInParent5));
+                        StartCoroutine(OpenCloseDoor(door));
                     }
                 }
                 if (PlayerInputManager.Instance.DragBodyHold)
@@ -1052,41 +1035,41 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
                     // DragBodyHold disassembles a wagon. It also adds a captured, non-hostile
                     // humanoid to the squads, but only when both squad delegates exist and
                     // CanAddToSquads allows it.
-                    WagonControllerEx component8 = LookingAt.GetComponent<WagonControllerEx>();
-                    if (component8 != null)
+                    WagonControllerEx wagon = LookingAt.GetComponent<WagonControllerEx>();
+                    if (wagon != null)
                     {
-                        StartCoroutine(component8.Disassemble());
+                        StartCoroutine(wagon.Disassemble());
                     }
-                    Entity component9 = LookingAt.GetComponent<Entity>();
-                    if (component9 != null && !entity.Faction.EnemyFactions.Has(component9.Faction) && component9.AINavMeshHumanoid != null && component9.AINavMeshHumanoid.State == AINavMeshHumanoid.EState.Captured && FeaturesTribeControl.SquadController.CanAddToSquads != null && FeaturesTribeControl.SquadController.CanAddToSquads() && FeaturesTribeControl.SquadController.AddToSquads != null)
+                    Entity captive = LookingAt.GetComponent<Entity>();
+                    if (captive != null && !entity.Faction.EnemyFactions.Has(captive.Faction) && captive.AINavMeshHumanoid != null && captive.AINavMeshHumanoid.State == AINavMeshHumanoid.EState.Captured && FeaturesTribeControl.SquadController.CanAddToSquads != null && FeaturesTribeControl.SquadController.CanAddToSquads() && FeaturesTribeControl.SquadController.AddToSquads != null)
                     {
-                        FeaturesTribeControl.SquadController.AddToSquads(component9);
+                        FeaturesTribeControl.SquadController.AddToSquads(captive);
                     }
-                    AnimalController component10 = LookingAt.GetComponent<AnimalController>();
-                    if (component10 != null)
+                    AnimalController animal = LookingAt.GetComponent<AnimalController>();
+                    if (animal != null)
                     {
                         // On the personal horse, the hold heals it if knocked and otherwise opens
                         // its bag. Other animals open paint only when no personal horse exists.
-                        PersonalHorse personalHorse2 = component10 as PersonalHorse;
-                        if (personalHorse2 != null)
+                        PersonalHorse horse = animal as PersonalHorse;
+                        if (horse != null)
                         {
-                            if (personalHorse2.GetIsKnocked())
+                            if (horse.GetIsKnocked())
                             {
-                                personalHorse2.HealKnocked();
+                                horse.HealKnocked();
                             }
                             else
                             {
-                                ItemContainer component11 = LookingAt.GetComponent<ItemContainer>();
-                                if (component11 != null)
+                                ItemContainer bag = LookingAt.GetComponent<ItemContainer>();
+                                if (bag != null)
                                 {
                                     CallHorseAbilityUsed = false;
-                                    StartCoroutine(ShowHorseBag(component11));
+                                    StartCoroutine(ShowHorseBag(bag));
                                 }
                             }
                         }
                         else if (PersonalHorse.Instance == null)
                         {
-                            StartCoroutine(ShowHorsePaint(component10));
+                            StartCoroutine(ShowHorsePaint(animal));
                         }
                     }
                 }
@@ -1101,8 +1084,7 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
         dragCooldown -= Time.deltaTime;
         if (NearestInteractableObject != null && !interacting && PlayerInputManager.Instance.Interact)
         {
-            InteractableObject interact = NearestInteractableObject;
-            InteractWith(interact);
+            InteractWith(NearestInteractableObject);
         }
         // Aim is granted only when not reloading and not sneaking on foot or horse. This is the
         // only place in the method that sets Aiming back to true.
@@ -1116,7 +1098,7 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
             // an active item. A held fire needs CanBeUsedHold; a single press needs a WeaponItem.
             if (characterWeaponController.Aiming && !PlayerInputManager.Instance.ShowItemSelector && characterWeaponController.CanAttack() && characterWeaponController.Locomotion.WeaponHandsState < 0.1f && entity.ActiveItem != null && ((PlayerInputManager.Instance.FireHold && entity.ActiveItem.CanBeUsedHold) || (PlayerInputManager.Instance.Fire && entity.ActiveItem is WeaponItem)))
             {
-                bool flag17 = true;
+                bool canFire = true;
                 RangedWeaponItem rangedWeaponItem = entity.ActiveItem as RangedWeaponItem;
                 if (rangedWeaponItem != null)
                 {
@@ -1126,34 +1108,34 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
                     // EmptyWeaponSound.
                     if (rangedWeaponItem.Description.Grade == RangedWeaponItem.WeaponDescription.EWeaponGrade.Broken)
                     {
-                        flag17 = false;
+                        canFire = false;
                     }
                     if (rangedWeaponItem.Description.CurrentBullets == 0 || UnityEngine.Random.value < rangedWeaponItem.Description.JamChance)
                     {
-                        flag17 = false;
+                        canFire = false;
                         Statistics.Add("player:WeaponJammed", cachedTransform.position, rangedWeaponItem.Name, 0, new string[] { rangedWeaponItem.Description.Grade.ToString() });
                         int weaponType = (int)rangedWeaponItem.WeaponType;
                         if (weaponType >= 0 && weaponType < EmptyWeaponSound.Length)
                         {
-                            GameObject gameObject3 = EmptyWeaponSound[weaponType];
-                            if (gameObject3 != null)
+                            GameObject emptySound = EmptyWeaponSound[weaponType];
+                            if (emptySound != null)
                             {
-                                gameObject3.SetActive(true);
+                                emptySound.SetActive(true);
                             }
                         }
                     }
                 }
-                bool flag18 = false;
-                if (flag17)
+                bool roundFired = false;
+                if (canFire)
                 {
                     // Loaded rounds are read before Use, so wear applies only to shots fired with
                     // a round in the weapon.
-                    flag18 = (rangedWeaponItem != null && rangedWeaponItem.Description.CurrentBullets > 0);
+                    roundFired = (rangedWeaponItem != null && rangedWeaponItem.Description.CurrentBullets > 0);
                     entity.ActiveItem.Use(entity, characterWeaponController.Aiming);
                 }
                 if (rangedWeaponItem != null)
                 {
-                    if (flag18)
+                    if (roundFired)
                     {
                         // -1 means the free-use count has not been rolled yet; it is rolled from
                         // the range on the first shot. For example, a roll of 5 counts down to 0
@@ -1175,20 +1157,20 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
                             if (rangedWeaponItem.Description.Grade == RangedWeaponItem.WeaponDescription.EWeaponGrade.LowQuality)
                             {
                                 Statistics.Add("player:WeaponBroke", cachedTransform.position, rangedWeaponItem.Name, 0, new string[] { rangedWeaponItem.Description.Grade.ToString() });
-                                InformationalScreen.Instance.AddMessage("$PlayerActions_HasBroke".Localize(new object[] { rangedWeaponItem.Name }), InformationalScreen_InGame.EMessageSize.Center, 3f, 0.5f, false);
+                                InformationalScreen.Instance.AddMessage("$PlayerActions_HasBroke".Localize(rangedWeaponItem.Name), InformationalScreen_InGame.EMessageSize.Center, 3f, 0.5f, false);
                             }
                             else
                             {
                                 Statistics.Add("player:WeaponDegraded", cachedTransform.position, rangedWeaponItem.Name, 0, new string[] { rangedWeaponItem.Description.Grade.ToString() });
-                                InformationalScreen.Instance.AddMessage("$PlayerActions_HasDegraded".Localize(new object[] { rangedWeaponItem.Name }), InformationalScreen_InGame.EMessageSize.Center, 3f, 0.5f, false);
+                                InformationalScreen.Instance.AddMessage("$PlayerActions_HasDegraded".Localize(rangedWeaponItem.Name), InformationalScreen_InGame.EMessageSize.Center, 3f, 0.5f, false);
                             }
                             // The replacement is created under the same parent, marked owned,
                             // keeps the loaded round count and becomes the active item. The old
                             // weapon is hidden, detached and destroyed after 10 seconds.
-                            RangedWeaponItem rangedWeaponItem2 = UnityEngine.Object.Instantiate<RangedWeaponItem>(rangedWeaponItem.Description.LowerGradeWeapon, rangedWeaponItem.cachedTransform.parent);
-                            rangedWeaponItem2.MarkAsOwned();
-                            rangedWeaponItem2.Description.CurrentBullets = currentBullets;
-                            entity.ActiveItem = rangedWeaponItem2;
+                            RangedWeaponItem lowerGradeWeapon = UnityEngine.Object.Instantiate(rangedWeaponItem.Description.LowerGradeWeapon, rangedWeaponItem.cachedTransform.parent);
+                            lowerGradeWeapon.MarkAsOwned();
+                            lowerGradeWeapon.Description.CurrentBullets = currentBullets;
+                            entity.ActiveItem = lowerGradeWeapon;
                             rangedWeaponItem.Destroy(10f);
                             rangedWeaponItem.gameObject.SetActive(false);
                             rangedWeaponItem.cachedTransform.parent = null;
@@ -1215,8 +1197,7 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
         }
         // The ability wheel needs at least one known ability, no free camera, no interaction and
         // no features menu.
-        bool flag19 = entity.KnownAbilities.Count > 0 && !CharacterCamera.Instance.InFreeCamera && !interacting && !MenuFeatures.Active;
-        if (flag19)
+        if (entity.KnownAbilities.Count > 0 && !CharacterCamera.Instance.InFreeCamera && !interacting && !MenuFeatures.Active)
         {
             if (PlayerInputManager.Instance.AbilitySlot.HoldBinding && SelectionWheelHandler.ActiveSelectionWheel == null)
             {
@@ -1235,8 +1216,7 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
         }
         // The usable-item wheel opens only with empty hands, under the same camera, interaction
         // and menu conditions.
-        bool flag20 = this.entity.ActiveItem == null && !CharacterCamera.Instance.InFreeCamera && !interacting && !MenuFeatures.Active;
-        if (flag20)
+        if (this.entity.ActiveItem == null && !CharacterCamera.Instance.InFreeCamera && !interacting && !MenuFeatures.Active)
         {
             if (PlayerInputManager.Instance.UseItemSlot.HoldBinding && SelectionWheelHandler.ActiveSelectionWheel == null)
             {
@@ -1247,8 +1227,7 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
                 SelectionWheelHandler.ActiveSelectionWheel.Close();
             }
         }
-        bool flag21 = !interacting && !MenuFeatures.Active;
-        if (flag21)
+        if (!interacting && !MenuFeatures.Active)
         {
             CheckWeaponBinding(PlayerInputManager.Instance.WeaponSlot, ItemBase.EItemSlot.Bow);
         }
@@ -1260,36 +1239,36 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
         // The first N visuals are shown, where N is the total ammo across the visualization's
         // types. For example, 3 rounds with 5 visuals shows the first three and hides the last
         // two.
-        for (int num31 = 0; num31 < AmmoVisualizations.Length; num31++)
+        for (int i = 0; i < AmmoVisualizations.Length; i++)
         {
-            PlayerActions.AmmoVisualization ammoVisualization = AmmoVisualizations[num31];
-            int num32 = 0;
-            for (int num33 = 0; num33 < ammoVisualization.AmmoTypes.Length; num33++)
+            PlayerActions.AmmoVisualization ammoVisualization = AmmoVisualizations[i];
+            int totalAmmo = 0;
+            for (int j = 0; j < ammoVisualization.AmmoTypes.Length; j++)
             {
-                num32 += characterWeaponController.TotalAmmo(ammoVisualization.AmmoTypes[num33]);
+                totalAmmo += characterWeaponController.TotalAmmo(ammoVisualization.AmmoTypes[j]);
             }
-            for (int num34 = 0; num34 < ammoVisualization.Visuals.Length; num34++)
+            for (int j = 0; j < ammoVisualization.Visuals.Length; j++)
             {
-                ammoVisualization.Visuals[num34].gameObject.SetActive(num34 < num32);
+                ammoVisualization.Visuals[j].gameObject.SetActive(j < totalAmmo);
             }
         }
         // A slot's colliders are enabled only when the spare attach point on the same transform
         // holds an item. If no attach point matches, they stay disabled.
-        for (int num35 = 0; num35 < SlotsToDynamicBone.Length; num35++)
+        for (int i = 0; i < SlotsToDynamicBone.Length; i++)
         {
-            bool flag22 = false;
-            PlayerActions.SlotToDynamicBone slotToDynamicBone = SlotsToDynamicBone[num35];
-            for (int num36 = 0; num36 < entity.SpareAttachPoints.Length; num36++)
+            bool hasItem = false;
+            PlayerActions.SlotToDynamicBone slotToDynamicBone = SlotsToDynamicBone[i];
+            for (int j = 0; j < entity.SpareAttachPoints.Length; j++)
             {
-                if (entity.SpareAttachPoints[num36].Point == slotToDynamicBone.Transform)
+                if (entity.SpareAttachPoints[j].Point == slotToDynamicBone.Transform)
                 {
-                    flag22 = (entity.SpareAttachPoints[num36].Item != null);
+                    hasItem = (entity.SpareAttachPoints[j].Item != null);
                     break;
                 }
             }
-            for (int num37 = 0; num37 < slotToDynamicBone.Colliders.Length; num37++)
+            for (int j = 0; j < slotToDynamicBone.Colliders.Length; j++)
             {
-                slotToDynamicBone.Colliders[num37].enabled = flag22;
+                slotToDynamicBone.Colliders[j].enabled = hasItem;
             }
         }
         // The totem prompt needs the tutorial done, no totem animal set, no interaction, a time
@@ -1297,31 +1276,31 @@ public partial class PlayerActions : MonoBehaviour, CutsceneSetup.ICutsceneActor
         // belong to the player's faction.
         if (WorldState.Instance.InitialTutorialCompleted && string.IsNullOrEmpty(WorldState.Instance.TotemAnimal) && !interacting && TimeManager.Instance.CurrentTimeScale > 0.99f && TimeManager.Instance.CurrentTimeScale < 1.01f && BaseDialogBox.AllDialogs.Count == 0)
         {
-            bool flag23 = false;
-            for (int num38 = 0; num38 < WorldGroup.AllGroups.Count; num38++)
+            bool ownsGroup = false;
+            for (int i = 0; i < WorldGroup.AllGroups.Count; i++)
             {
-                WorldGroup worldGroup2 = WorldGroup.AllGroups[num38];
-                if (worldGroup2.Faction == entity.Faction)
+                WorldGroup group = WorldGroup.AllGroups[i];
+                if (group.Faction == entity.Faction)
                 {
-                    flag23 = true;
+                    ownsGroup = true;
                     break;
                 }
             }
-            if (flag23)
+            if (ownsGroup)
             {
                 TotemAnimalSelector.Show();
             }
         }
         // Grounder IK is off during interactions, cutscenes and riding. It is assigned only when
         // its state changes.
-        bool flag24 = true;
+        bool grounderEnabled = true;
         if (inInteraction || InCutscene || characterWeaponController.Mounted || characterWeaponController.MountedWagon)
         {
-            flag24 = false;
+            grounderEnabled = false;
         }
-        if (grounderIk.enabled != flag24)
+        if (grounderIk.enabled != grounderEnabled)
         {
-            grounderIk.enabled = flag24;
+            grounderIk.enabled = grounderEnabled;
         }
         // A pending blood hit spawns two flesh hit objects, facing forward and backward. The field
         // is then cleared so each request spawns once.
