@@ -50,8 +50,8 @@ public class CallHorseAbility : Ability
 		{
 			// Squared distances skip the square root: with CallDistance 150 the limit is 22500, so
 			// a horse 160 away (25600) is refused.
-			float num = Vector3.SqrMagnitude(PersonalHorse.Instance.cachedTransform.position - PlayerActions.Instance.cachedTransform.position);
-			if (num > CallHorseAbility.CallDistance * CallHorseAbility.CallDistance)
+			float sqrDistance = Vector3.SqrMagnitude(PersonalHorse.Instance.cachedTransform.position - PlayerActions.Instance.cachedTransform.position);
+			if (sqrDistance > CallHorseAbility.CallDistance * CallHorseAbility.CallDistance)
 			{
 				this.cantUseString = "$CallHorseAbility_HorseTooFar".Localize();
 				result = false;

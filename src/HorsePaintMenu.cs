@@ -298,8 +298,8 @@ public class HorsePaintMenu : MonoBehaviour
             cat.gameObject.SetActive(true);
             cat.Deselect();
             Tabs[idx].Root = cat;
-            Button butt = cat.GetComponent<Button>();
-            butt.onClick.AddListener(() =>
+            Button button = cat.GetComponent<Button>();
+            button.onClick.AddListener(() =>
                                      {
                                          currentTab = Tabs[idx];
                                          UpdateData();
@@ -342,22 +342,22 @@ public class HorsePaintMenu : MonoBehaviour
                     element.OnSelect = selectedIdx =>
                                        {
                                            PersonalHorse.Instance.BodyMaterialIndex = selectedIdx;
-                                           foreach (var skinMinds in PersonalHorse.Instance.BodySkinRenderers)
+                                           foreach (var skinRenderer in PersonalHorse.Instance.BodySkinRenderers)
                                            {
                                                // sharedMaterials returns an array, so slot 0 is
                                                // replaced and the array assigned back for the
                                                // renderer to pick up the change.
-                                               Material[] materials = skinMinds.sharedMaterials;
+                                               Material[] materials = skinRenderer.sharedMaterials;
                                                materials[0] = HorsePaintsDB.Instance.HorseBodyPaints[selectedIdx].Skin[0];
-                                               skinMinds.sharedMaterials = materials;
+                                               skinRenderer.sharedMaterials = materials;
                                            }
 
                                            // Writes the currently chosen coat pattern textures
                                            // onto the newly assigned body material so the pattern
                                            // carries over.
-                                           foreach (var skinMinds in PersonalHorse.Instance.BodySkinRenderers)
+                                           foreach (var skinRenderer in PersonalHorse.Instance.BodySkinRenderers)
                                            {
-                                               SetHorseMaterials(skinMinds, HorsePaintsDB.Instance.HorseColorPaint[PersonalHorse.Instance.HorseColorPaintIndex].NormalMap as Texture2D,
+                                               SetHorseMaterials(skinRenderer, HorsePaintsDB.Instance.HorseColorPaint[PersonalHorse.Instance.HorseColorPaintIndex].NormalMap as Texture2D,
                                                                  HorsePaintsDB.Instance.HorseColorPaint[PersonalHorse.Instance.HorseColorPaintIndex].Sample as Texture2D);
                                            }
 
@@ -392,11 +392,11 @@ public class HorsePaintMenu : MonoBehaviour
                     element.OnSelect = selectedIdx =>
                                        {
                                            PersonalHorse.Instance.HairMaterialIndex = selectedIdx;
-                                           foreach (var skinMinds in PersonalHorse.Instance.HairSkinRenderers)
+                                           foreach (var skinRenderer in PersonalHorse.Instance.HairSkinRenderers)
                                            {
-                                               Material[] materials = skinMinds.sharedMaterials;
+                                               Material[] materials = skinRenderer.sharedMaterials;
                                                materials[0] = HorsePaintsDB.Instance.HorseHairPaints[selectedIdx].Skin[0];
-                                               skinMinds.sharedMaterials = materials;
+                                               skinRenderer.sharedMaterials = materials;
                                            }
 
                                            foreach (var horsePaintElement in elements)
@@ -427,11 +427,11 @@ public class HorsePaintMenu : MonoBehaviour
                     element.OnSelect = selectedIdx =>
                                        {
                                            PersonalHorse.Instance.SaddleMaterialIndex = selectedIdx;
-                                           foreach (var skinRender in PersonalHorse.Instance.SaddleRenderers)
+                                           foreach (var skinRenderer in PersonalHorse.Instance.SaddleRenderers)
                                            {
-                                               Material[] materials = skinRender.sharedMaterials;
+                                               Material[] materials = skinRenderer.sharedMaterials;
                                                materials[0] = HorsePaintsDB.Instance.HorseSaddlePaints[selectedIdx].Skin[0];
-                                               skinRender.sharedMaterials = materials;
+                                               skinRenderer.sharedMaterials = materials;
                                            }
 
                                            foreach (var horsePaintElement in elements)
@@ -463,9 +463,9 @@ public class HorsePaintMenu : MonoBehaviour
                     element.OnSelect = selectedIdx =>
                                        {
                                            PersonalHorse.Instance.HorseColorPaintIndex = selectedIdx;
-                                           foreach (var skinMinds in PersonalHorse.Instance.BodySkinRenderers)
+                                           foreach (var skinRenderer in PersonalHorse.Instance.BodySkinRenderers)
                                            {
-                                               SetHorseMaterials(skinMinds, HorsePaintsDB.Instance.HorseColorPaint[selectedIdx].NormalMap as Texture2D,
+                                               SetHorseMaterials(skinRenderer, HorsePaintsDB.Instance.HorseColorPaint[selectedIdx].NormalMap as Texture2D,
                                                                  HorsePaintsDB.Instance.HorseColorPaint[selectedIdx].Sample as Texture2D);
                                            }
 

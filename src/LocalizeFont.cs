@@ -78,9 +78,8 @@ public class LocalizeFont : MonoBehaviour
 		TextMeshProData.Clear();
 		// Walks every root object of the scene that holds this component, not just this object's
 		// own hierarchy.
-		var scenes = gameObject.scene.GetRootGameObjects();
-		foreach (var scene in scenes)
-			GetAllChildTextComponents(scene.transform);
+		foreach (var rootObject in gameObject.scene.GetRootGameObjects())
+			GetAllChildTextComponents(rootObject.transform);
 	}
 
 	[Button("Update Root Object Fonts")]

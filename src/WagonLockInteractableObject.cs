@@ -47,10 +47,10 @@ public class WagonLockInteractableObject : InteractableObject
 				}
 				// Each prisoner appears 4 to 5 units behind the wagon and 2 to 3 units to its left
 				// or right, chosen by a coin flip.
-				int side = ((!(Random.Range(0f, 1f) > 0.5f)) ? (-1) : 1);
-				Vector3 position = new Vector3(Random.Range(0f, 1f), 0f, Random.Range(0f, 1f));
-				Vector3 vector = Wagon.VisualPart.position + Wagon.VisualPart.forward * (0f - Random.Range(4f, 5f)) + Wagon.VisualPart.right * Random.Range(2f, 3f) * (float)side;
-				Entity entity = wg.CreateUnit(position, vector, true, wg.PrisonerPrefabs.RandomElement(), null, 0f);
+				int side = Random.Range(0f, 1f) > 0.5f ? 1 : -1;
+				Vector3 formationPoint = new Vector3(Random.Range(0f, 1f), 0f, Random.Range(0f, 1f));
+				Vector3 position = Wagon.VisualPart.position - Wagon.VisualPart.forward * Random.Range(4f, 5f) + Wagon.VisualPart.right * Random.Range(2f, 3f) * side;
+				Entity entity = wg.CreateUnit(formationPoint, position, true, wg.PrisonerPrefabs.RandomElement(), null, 0f);
 				// The unit is marked Captured before release. The wagon and group prisoner counts
 				// each drop by one per spawned unit.
 				entity.AINavMeshHumanoid.State = AINavMeshHumanoid.EState.Captured;
@@ -60,7 +60,7 @@ public class WagonLockInteractableObject : InteractableObject
 			}
 		}
 		// Hiding the lock afterwards keeps the cage from being opened again.
-		if ((bool)base.gameObject)
+		if (base.gameObject)
 		{
 			base.gameObject.SetActive(value: false);
 		}

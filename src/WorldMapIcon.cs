@@ -111,73 +111,70 @@ public class WorldMapIcon : MonoBehaviour
 
 	public virtual void UpdateWithMap()
 	{
-		Vector3 vector = cachedTransform.forward;
-		Vector3 vector2 = cachedTransform.localScale;
+		Vector3 forward = cachedTransform.forward;
+		Vector3 scale = cachedTransform.localScale;
 		Vector3 position = cachedTransform.position;
 		if (ForceOrientation == EOrientationMode.NoRotation)
 		{
-			vector = -Vector3.forward;
+			forward = -Vector3.forward;
 		}
 		else if (ForceOrientation == EOrientationMode.XZ)
 		{
-			vector = cachedTransform.forward.ToPlaneXZ();
+			forward = cachedTransform.forward.ToPlaneXZ();
 		}
 		if (MaintainScreenSize)
 		{
 			// The scale grows with the camera's orthographic size, so the icon keeps a constant
 			// screen size. With the default ScreenSize of 32, an orthographic size of 0.05 gives
 			// 1.6, and a size of 1 gives 32, which is clamped to MaxScale 3.
-			float num = WorldMap.Instance.TargetCamera.orthographicSize * ScreenSize;
-			num = Mathf.Clamp(num, 0f, MaxScale);
-			vector2 = (Vector3.one * num).ToPlaneXZ();
+			float iconScale = WorldMap.Instance.TargetCamera.orthographicSize * ScreenSize;
+			iconScale = Mathf.Clamp(iconScale, 0f, MaxScale);
+			scale = (Vector3.one * iconScale).ToPlaneXZ();
 			if (regionVisualMeshRenderer != null && RegionSize > 0.01f)
 			{
 				// This is the inverse of the icon's scale. For example, RegionSize 6 with a scale
 				// of 2 gives a local X and Z of 3.
-				float num2 = 1f / num * RegionSize;
-				Vector3 b = new Vector3(num2, 1f, num2);
-				Vector3 vector3 = RegionVisual.localScale - b;
+				float regionScale = 1f / iconScale * RegionSize;
+				Vector3 regionLocalScale = new Vector3(regionScale, 1f, regionScale);
 				// Writes happen only when the squared difference exceeds 0.01, so tiny changes
 				// leave the transform untouched.
-				if (vector3.sqrMagnitude > 0.01f)
+				if ((RegionVisual.localScale - regionLocalScale).sqrMagnitude > 0.01f)
 				{
-					RegionVisual.localScale = b;
+					RegionVisual.localScale = regionLocalScale;
 				}
 				regionVisualMeshRenderer.sharedMaterial = RegionMaterial;
 			}
-			bool flag = AlwaysVisible || GameplayExtensions.MapCheatMode();
-			if (!flag && ((IsVisibleSource != null) ? IsVisibleSource.IsVisibleOnMap() : PlayerActions.Instance.IsVisibleOnMap(cachedTransform.position, null, null)))
+			bool visible = AlwaysVisible || GameplayExtensions.MapCheatMode();
+			if (!visible && ((IsVisibleSource != null) ? IsVisibleSource.IsVisibleOnMap() : PlayerActions.Instance.IsVisibleOnMap(cachedTransform.position, null, null)))
 			{
-				flag = true;
+				visible = true;
 			}
-			Vector3 vector4 = cachedTransform.position;
+			Vector3 anchor = cachedTransform.position;
 			if (MaintainParentPosition)
 			{
-				vector4 = cachedTransform.parent.position;
+				anchor = cachedTransform.parent.position;
 			}
 			// The icon sits at a fixed height of 16 plus ExtraHeight above its XZ position.
-			position = vector4.ToPlaneXZ() + Vector3.up * (16f + ExtraHeight);
-			if (iconRenderer.enabled != flag)
+			position = anchor.ToPlaneXZ() + Vector3.up * (16f + ExtraHeight);
+			if (iconRenderer.enabled != visible)
 			{
-				iconRenderer.enabled = flag;
+				iconRenderer.enabled = visible;
 			}
-			if (flag && WorldGroupReference != null)
+			if (visible && WorldGroupReference != null)
 			{
 				NameLabel.text = WorldGroupReference.name.ToUpper();
 				CountLabel.text = WorldGroupReference.Units + "/" + WorldGroupReference.SettlementSetupOverride.Limitations.PreferredUnits.Max;
 			}
 		}
-		Vector3 vector5 = cachedTransform.forward - vector;
-		if (vector5.sqrMagnitude > 0.01f)
+		if ((cachedTransform.forward - forward).sqrMagnitude > 0.01f)
 		{
-			cachedTransform.forward = vector;
+			cachedTransform.forward = forward;
 		}
 		// ExtraScale is added equally on every axis.
-		vector2 += Vector3.one * ExtraScale;
-		Vector3 vector6 = cachedTransform.localScale - vector2;
-		if (vector6.sqrMagnitude > 0.01f)
+		scale += Vector3.one * ExtraScale;
+		if ((cachedTransform.localScale - scale).sqrMagnitude > 0.01f)
 		{
-			cachedTransform.localScale = vector2;
+			cachedTransform.localScale = scale;
 		}
 		if ((cachedTransform.position - position).sqrMagnitude > 0.01f)
 		{

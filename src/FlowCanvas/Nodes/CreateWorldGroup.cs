@@ -36,15 +36,13 @@ namespace FlowCanvas.Nodes
 			{
 				// The same random count goes both to the spawn call and to the loot list's
 				// GetItems.
-				int num = unitsIn.value.RandomValue();
-				WorldGroup worldGroup = prefabIn.value;
-				MinMaxFloat minMaxFloat = radiusIn.value;
-				Vector3 vector = positionIn.value;
+				int units = unitsIn.value.RandomValue();
+				MinMaxFloat radius = radiusIn.value;
 				List<WorldGroup.ItemAmountDescription> list;
 				// With no loot list, an empty list is passed instead of null.
 				if (lootListIn.value != null)
 				{
-					list = lootListIn.value.GetItems(num, false);
+					list = lootListIn.value.GetItems(units, false);
 				}
 				else
 				{
@@ -54,7 +52,7 @@ namespace FlowCanvas.Nodes
 				int distanceToRoad = (int)distanceToRoadIn.value;
 				// The as-cast yields null when the created object is not a WorldGroup, and that
 				// also skips the road alignment below.
-				this.result = (WorldAI.tryToCreateGroupOrObject(num, worldGroup, minMaxFloat.Min, minMaxFloat.Max, vector, list, distanceToRoad, minPlanePointsIn.value, minBigPlanePointsIn.value, placeOnPlanePointIn.value, placeOnBigPlanePointIn.value, placeOnRoadPointIn.value, betterSpotRadiusIn.value, betterSpotSizeIn.value, Vector3.zero, null, false, null, null, -1f, null, null, -1f) as WorldGroup);
+				this.result = WorldAI.tryToCreateGroupOrObject(units, prefabIn.value, radius.Min, radius.Max, positionIn.value, list, distanceToRoad, minPlanePointsIn.value, minBigPlanePointsIn.value, placeOnPlanePointIn.value, placeOnBigPlanePointIn.value, placeOnRoadPointIn.value, betterSpotRadiusIn.value, betterSpotSizeIn.value, Vector3.zero, null, false, null, null, -1f, null, null, -1f) as WorldGroup;
 				if (this.result != null && alignToNearestRoadIn.value)
 				{
 					WorldDescription.NodeDescription nodeAtPosition = WorldDescription.Instance.getNodeAtPosition(this.result.cachedTransform.position);
@@ -62,10 +60,10 @@ namespace FlowCanvas.Nodes
 					if (nodeAtPosition.NearestRoadNode != -1)
 					{
 						WorldDescription.NodeDescription nodeDescription = WorldDescription.Instance.Nodes[nodeAtPosition.NearestRoadNode];
-						Vector3 b = nodeDescription.RoadPoints.NearestPoint(this.result.cachedTransform.position, -1f);
+						Vector3 roadPoint = nodeDescription.RoadPoints.NearestPoint(this.result.cachedTransform.position, -1f);
 						// The direction to the road point goes through ToPlaneXZ before it is
 						// normalized and used as forward.
-						this.result.cachedTransform.forward = (b - this.result.cachedTransform.position).ToPlaneXZ().normalized;
+						this.result.cachedTransform.forward = (roadPoint - this.result.cachedTransform.position).ToPlaneXZ().normalized;
 					}
 				}
 				// This runs on success and on failure alike, so downstream nodes should check

@@ -24,39 +24,39 @@ namespace FlowCanvas.Nodes
 		protected override void RegisterPorts()
 		{
 			base.RegisterPorts();
-			ValueInput<DialogBoxHandler.EType> valueInput = this.AddValueInput<DialogBoxHandler.EType>("Type", string.Empty);
-			ValueInput<string> valueInput2 = this.AddValueInput<string>("Header Upper", string.Empty);
-			ValueInput<string> valueInput3 = this.AddValueInput<string>("Header Lower", string.Empty);
-			ValueInput<string> valueInput4 = this.AddValueInput<string>("Text", string.Empty);
-			ValueInput<string> valueInput5 = this.AddValueInput<string>("Question", string.Empty);
-			ValueInput<string[]> valueInput6 = this.AddValueInput<string[]>("Buttons", string.Empty);
-			FlowOutput flowOutput = this.AddFlowOutput("Done", string.Empty);
-			FlowOutput flowOutput2 = this.AddFlowOutput("Closed", string.Empty);
+			ValueInput<DialogBoxHandler.EType> typeIn = this.AddValueInput<DialogBoxHandler.EType>("Type", string.Empty);
+			ValueInput<string> headerUpperIn = this.AddValueInput<string>("Header Upper", string.Empty);
+			ValueInput<string> headerLowerIn = this.AddValueInput<string>("Header Lower", string.Empty);
+			ValueInput<string> textIn = this.AddValueInput<string>("Text", string.Empty);
+			ValueInput<string> questionIn = this.AddValueInput<string>("Question", string.Empty);
+			ValueInput<string[]> buttonsIn = this.AddValueInput<string[]>("Buttons", string.Empty);
+			FlowOutput doneOut = this.AddFlowOutput("Done", string.Empty);
+			FlowOutput closedOut = this.AddFlowOutput("Closed", string.Empty);
 			// Reads the stored field, so Result is null until In has run and then holds the latest
 			// dialog.
 			this.AddValueOutput<DialogBoxHandler>("Result", () => this.resultDialog , string.Empty);
 			this.AddFlowInput("In", delegate (Flow f)
 			{
-				DialogBoxHandler dialogBoxHandler = DialogBoxHandler.Show(valueInput.value);
-				dialogBoxHandler.SetupHeader(valueInput2.value, valueInput3.value);
-				dialogBoxHandler.SetupText(valueInput4.value);
-				dialogBoxHandler.SetupQuestion(valueInput5.value);
-				string[] value = valueInput6.value ?? new string[0];
+				DialogBoxHandler dialogBoxHandler = DialogBoxHandler.Show(typeIn.value);
+				dialogBoxHandler.SetupHeader(headerUpperIn.value, headerLowerIn.value);
+				dialogBoxHandler.SetupText(textIn.value);
+				dialogBoxHandler.SetupQuestion(questionIn.value);
+				string[] buttons = buttonsIn.value ?? new string[0];
 				// An empty or unconnected Buttons array adds no buttons, so Closed cannot fire through one.
-				for (int i = 0; i < value.Length; i++)
+				for (int i = 0; i < buttons.Length; i++)
 				{
 					Button button;
 					// Every button shares the same callback, so Closed does not tell which button
 					// was pressed.
-					dialogBoxHandler.SetupButton(value[i].DB(), () =>
+					dialogBoxHandler.SetupButton(buttons[i].DB(), () =>
 					{
-						flowOutput2.Call(f);
+						closedOut.Call(f);
 						return true;
 					}, out button);
 				}
 				this.resultDialog = dialogBoxHandler;
 				// Done fires as soon as the dialog is shown, before any button press.
-				flowOutput.Call(f);
+				doneOut.Call(f);
 			}, string.Empty);
 		}
 

@@ -45,22 +45,20 @@ namespace BehaviorDesigner.Runtime.Tasks.Robots
 				return TaskStatus.Failure;
 			}
 
-			ArrayExtensions.Shuffle<ItemContainer>(ItemContainer.AllContainers);
-			float num = radius.Value * radius.Value;
+			ArrayExtensions.Shuffle(ItemContainer.AllContainers);
+			float sqrRadius = radius.Value * radius.Value;
 			for (int i = 0; i < ItemContainer.AllContainers.Count; i++)
 			{
 				ItemContainer itemContainer = ItemContainer.AllContainers[i];
 				if (itemContainer)
 				{
-					Vector3 vector = itemContainer.cachedTransform.position - transform.position;
 					// The comparison is strict, so a container exactly at the radius (sqrMagnitude
 					// 4096 with radius 64) is skipped.
-					if (vector.sqrMagnitude < num)
+					if ((itemContainer.cachedTransform.position - transform.position).sqrMagnitude < sqrRadius)
 					{
 						for (int j = 0; j < itemContainer.AvailableItems.Count; j++)
 						{
-							WorldGroup.ItemAmountDescription ai = itemContainer.AvailableItems[j];
-							if (IsValidItem(ai))
+							if (IsValidItem(itemContainer.AvailableItems[j]))
 							{
 								foundContainer.Value = itemContainer.gameObject;
 								returnedPosition.Value = itemContainer.cachedTransform.position;
@@ -73,19 +71,17 @@ namespace BehaviorDesigner.Runtime.Tasks.Robots
 
 			// Bodies are searched only when no container in range matched, so any matching
 			// container wins over a closer body.
-			ArrayExtensions.Shuffle<PersistentDeadBody>(PersistentDeadBody.AllPersistentDeadBodies);
+			ArrayExtensions.Shuffle(PersistentDeadBody.AllPersistentDeadBodies);
 			for (int k = 0; k < PersistentDeadBody.AllPersistentDeadBodies.Count; k++)
 			{
 				PersistentDeadBody persistentDeadBody = PersistentDeadBody.AllPersistentDeadBodies[k];
-				if ((bool)persistentDeadBody)
+				if (persistentDeadBody)
 				{
-					Vector3 vector2 = persistentDeadBody.cachedTransform.position - transform.position;
-					if (vector2.sqrMagnitude < num)
+					if ((persistentDeadBody.cachedTransform.position - transform.position).sqrMagnitude < sqrRadius)
 					{
 						for (int l = 0; l < persistentDeadBody.AvailableItems.Count; l++)
 						{
-							WorldGroup.ItemAmountDescription ai2 = persistentDeadBody.AvailableItems[l];
-							if (IsValidItem(ai2))
+							if (IsValidItem(persistentDeadBody.AvailableItems[l]))
 							{
 								foundContainer.Value = persistentDeadBody.gameObject;
 								returnedPosition.Value = persistentDeadBody.cachedTransform.position;
@@ -120,7 +116,7 @@ namespace BehaviorDesigner.Runtime.Tasks.Robots
 				Entity.ItemAttachPoint[] spareAttachPoints = entity.SpareAttachPoints;
 				foreach (Entity.ItemAttachPoint itemAttachPoint in spareAttachPoints)
 				{
-					rangedWeaponItem = (itemAttachPoint.Item as RangedWeaponItem);
+					rangedWeaponItem = itemAttachPoint.Item as RangedWeaponItem;
 					if (rangedWeaponItem != null && ArrayExtensions.Has<ItemBase>(rangedWeaponItem.Description.AmmoTypes, ai.Item))
 					{
 						return true;
@@ -129,8 +125,7 @@ namespace BehaviorDesigner.Runtime.Tasks.Robots
 			}
 			if (this.lookForHeals.Value)
 			{
-				StatusChangeItem statusChangeItem;
-				if ((statusChangeItem = (ai.Item as StatusChangeItem)) != null && statusChangeItem.HasModifierFor("Health", true))
+				if (ai.Item is StatusChangeItem statusChangeItem && statusChangeItem.HasModifierFor("Health", true))
 				{
 					return true;
 				}
