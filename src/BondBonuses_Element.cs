@@ -16,8 +16,8 @@ public class BondBonuses_Element : MonoBehaviour {
 	public void Awake() {
 		this.EnterExitTrigger.onPointerEnter = delegate() {
 			// Passes if already achieved or if the level reaches the threshold, e.g. BondLevel 5
-			// against BondSP 4.5.
-			if (PersonalHorse.Instance.AchievedBonds[this.Index] || (float)PersonalHorse.Instance.BondLevel >= PersonalHorse.Instance.BondProgress[this.Index].BondSP) {
+			// against BondSP 4.
+			if (PersonalHorse.Instance.AchievedBonds[this.Index] || PersonalHorse.Instance.BondLevel >= PersonalHorse.Instance.BondProgress[this.Index].BondSP) {
 				PersonalHorse.HorseBondProgressDesc bondProgress = PersonalHorse.Instance.BondProgress[this.Index];
 				TooltipHandler tooltipHandler = TooltipHandler.ShowForHorseBond(bondProgress.AbilityName.Localize(), bondProgress.AbilityDesc.Localize());
 				tooltipHandler.AddItemsToTooltip(from t in bondProgress.Requirements select new WorldGroup.ItemAmountDescription
@@ -55,7 +55,7 @@ public class BondBonuses_Element : MonoBehaviour {
 			this.UpgradeButton.gameObject.SetActive(false);
 			return;
 		}
-		if ((float)PersonalHorse.Instance.BondLevel >= PersonalHorse.Instance.BondProgress[this.Index].BondSP) {
+		if (PersonalHorse.Instance.BondLevel >= PersonalHorse.Instance.BondProgress[this.Index].BondSP) {
 			this.DotElement.gameObject.SetActive(false);
 			this.UpgradeButton.gameObject.SetActive(true);
 			return;

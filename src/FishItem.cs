@@ -12,8 +12,7 @@ public class FishItem : StatusChangeItem
 		{
 			return string.Empty;
 		}
-		// Passes no format arguments to Localize, so the text gets no substitutions.
-		return this.BasicDescription.Localize(Array.Empty<object>());
+		return this.BasicDescription.Localize();
 	}
 
 	public UnityEngine.Sprite TooltipIcon;
@@ -24,9 +23,9 @@ public class FishItem : StatusChangeItem
 
 	public WorldGroup.ItemAmountDescription FishMeat;
 
-	public FishItem.ItemAmountDescriptionChance[] Caviar;
+	public ItemAmountDescriptionChance[] Caviar;
 
-	public FishItem.EFishRarity FishRarity;
+	public EFishRarity FishRarity;
 
 	public enum EFishRarity
 	{

@@ -59,8 +59,7 @@ public class MapTimeControl : MonoBehaviour
 
 	public void Awake()
 	{
-		MapControlButton[] allButtons = AllButtons;
-		foreach (MapControlButton mapControlButton in allButtons)
+		foreach (MapControlButton mapControlButton in AllButtons)
 		{
 			// Each closure captures its own button. A click on a locked button is ignored, and an
 			// allowed click makes that button the only selected one.
@@ -105,8 +104,7 @@ public class MapTimeControl : MonoBehaviour
 
 	public void DeselectAll()
 	{
-		MapControlButton[] allButtons = AllButtons;
-		foreach (MapControlButton mapControlButton in allButtons)
+		foreach (MapControlButton mapControlButton in AllButtons)
 		{
 			mapControlButton.Selected = false;
 			mapControlButton.MainBG.sprite = Default;
@@ -130,8 +128,7 @@ public class MapTimeControl : MonoBehaviour
 		if (withSelection)
 		{
 			DeselectAll();
-			MapControlButton[] allButtons = AllButtons;
-			foreach (MapControlButton mapControlButton in allButtons)
+			foreach (MapControlButton mapControlButton in AllButtons)
 			{
 				if (mapControlButton.Speed == 1)
 				{
@@ -156,8 +153,7 @@ public class MapTimeControl : MonoBehaviour
 		{
 			canChangeSpeed = false;
 		}
-		MapControlButton[] allButtons = AllButtons;
-		foreach (MapControlButton mapControlButton in allButtons)
+		foreach (MapControlButton mapControlButton in AllButtons)
 		{
 			if (canChangeSpeed)
 			{
@@ -168,19 +164,17 @@ public class MapTimeControl : MonoBehaviour
 				mapControlButton.Icon.color = DisabledColor;
 			}
 		}
-		MapControlButton[] allButtons2 = AllButtons;
-		foreach (MapControlButton mapControlButton2 in allButtons2)
+		foreach (MapControlButton mapControlButton in AllButtons)
 		{
-			mapControlButton2.Interactable = canChangeSpeed;
+			mapControlButton.Interactable = canChangeSpeed;
 		}
 		WarningPanel.SetActive(!canChangeSpeed);
 		DeselectAll();
-		MapControlButton[] allButtons3 = AllButtons;
-		foreach (MapControlButton mapControlButton3 in allButtons3)
+		foreach (MapControlButton mapControlButton in AllButtons)
 		{
-			if (mapControlButton3.Speed == 1)
+			if (mapControlButton.Speed == 1)
 			{
-				Select(mapControlButton3);
+				Select(mapControlButton);
 			}
 		}
 		GameplayEvents.LoadingScreenWillAppear.Subscribe(OnLoadingScreenAppear, false);

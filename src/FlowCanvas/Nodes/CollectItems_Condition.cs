@@ -45,10 +45,10 @@ namespace FlowCanvas.Nodes
 
 			// An empty string still overwrites the prefab's text here; only null keeps it.
 			if (prologue != null)
-			{ collectItems.Prologue = string.Format("{0}", prologue); }
+			{ collectItems.Prologue = prologue; }
 
 			if (epilogue != null)
-			{ collectItems.Epilogue = string.Format("{0}", epilogue); }
+			{ collectItems.Epilogue = epilogue; }
 
 			if (target is WorldGroup)
 			{
@@ -63,10 +63,9 @@ namespace FlowCanvas.Nodes
 				{ collectItems.Epilogue = "$CollectItems_StealFrom".Localize() + target.Name; }
 			}
 
-			EpilogueAsDialog epilogue2 = epilogueAsDialog;
 			// The description's epilogue is the raw input, not the localized default set on the
 			// objective, and hideEpilogue blanks it.
-			return EpilogueAsDialog.Set(epilogue2, new ConditionGroup.ConditionDescription
+			return EpilogueAsDialog.Set(epilogueAsDialog, new ConditionGroup.ConditionDescription
 				{
 					Condition = collectItems, ForceComplete = ForceComplete, Ordered = Ordered, Required = Required, Epilogue = hideEpilogue ? string.Empty : epilogue
 				});

@@ -10,10 +10,10 @@ namespace BehaviorDesigner.Runtime.Tasks.Robots.PoI {
         /// <summary>
         /// Lets a plain value be assigned where a shared variable is expected.
         /// </summary>
-        public static implicit operator SharedPointOfInterest(PointOfInterest value) { var variable = new SharedPointOfInterest { mValue = value }; return variable; }
+        public static implicit operator SharedPointOfInterest(PointOfInterest value) { return new SharedPointOfInterest { mValue = value }; }
     }
 
     public class SharedPointOfInterestList : SharedVariable<List<PointOfInterest>> {
-        public static implicit operator SharedPointOfInterestList(List<PointOfInterest> value) { var variable = new SharedPointOfInterestList { mValue = value }; return variable; }
+        public static implicit operator SharedPointOfInterestList(List<PointOfInterest> value) { return new SharedPointOfInterestList { mValue = value }; }
     }
 }
