@@ -25,9 +25,6 @@ public class WorldSavePoint_Manual : WorldSavePoint {
 
     public float CreatedAt = -1f;
 
-    public WorldSavePoint_Manual() {
-    }
-
     public override void Awake() {
         base.Awake();
 

@@ -9,10 +9,6 @@ namespace FlowCanvas.Nodes
     [ParadoxNotion.Design.Category("Helper")]
     public class ShowMessageBox : CallableFunctionNode<bool, string>
     {
-        public ShowMessageBox()
-        {
-        }
-
         public override bool Invoke(string text)
         {
             MessageBoxHandler.Show(text, TMPro.TextAlignmentOptions.Top, "OK", null, null, null);

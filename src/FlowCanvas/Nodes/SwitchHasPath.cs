@@ -1,5 +1,5 @@
 /*
- * Flow control node with only an empty constructor, labeled in the editor as not for use.
+ * Flow control node with no ports or logic of its own, labeled in the editor as not for use.
  */
 using ParadoxNotion;
 using ParadoxNotion.Design;
@@ -10,8 +10,5 @@ namespace FlowCanvas.Nodes
     [Category("Extensions")]
     [Description("DO NOT USE")]
     public class SwitchHasPath : FlowControlNode {
-        public SwitchHasPath() {
-        }
-
     }
 }

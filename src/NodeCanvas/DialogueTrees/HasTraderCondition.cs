@@ -15,10 +15,6 @@ namespace NodeCanvas.DialogueTrees
     public class HasTraderCondition : ConditionTask
     {
 
-        public HasTraderCondition()
-        {
-        }
-
         protected override bool OnCheck()
         {
             var entity = agent.GetComponentInParent<Entity>();

@@ -10,8 +10,6 @@ namespace NodeCanvas.Framework
     [Description("A combination of line of sight and view angle check")]
     public class IsWorldStateLoading : ConditionTask
     {
-        public IsWorldStateLoading() { }
-
         protected override bool OnCheck() {
             // The flag is read fresh on every check and nothing is cached.
             return global::WorldState.LoadingWorldState;

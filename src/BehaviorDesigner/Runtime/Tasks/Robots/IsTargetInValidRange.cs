@@ -14,10 +14,6 @@ namespace BehaviorDesigner.Runtime.Tasks.Robots
         private AIHumanoidSenses senses;
         private Entity entity;
 
-        public IsTargetInValidRange()
-        {
-        }
-
         public override void OnAwake()
         {
             base.OnAwake();
