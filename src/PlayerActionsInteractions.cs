@@ -524,7 +524,7 @@ public partial class PlayerActions
             GameplayEvents.EntityPickedUpItem.Trigger(new GameplayEvents.EntityPickedUpItemEvent { Entity = entity, Item = item });
             if (showMessage)
             {
-                InformationalScreen.Instance.AddSmallMessage("$PlayerActions_PickedUp".Localize(new object[] { 1, item.Name }), 2f, 0.5f, false);
+                InformationalScreen.Instance.AddSmallMessage("$PlayerActions_PickedUp".Localize(1, item.Name), 2f, 0.5f, false);
             }
             Destroy(item.gameObject);
         }));
@@ -543,7 +543,7 @@ public partial class PlayerActions
         {
             entity.GiveItem(source.Item, source.Amount);
             GameplayEvents.EntityPickedUpItem.Trigger(new GameplayEvents.EntityPickedUpItemEvent { Entity = entity, Item = source.Item });
-            InformationalScreen.Instance.AddSmallMessage("$PlayerActions_PickedUp".Localize(new object[] { source.Amount, source.Item.Name }), 2f, 0.5f, false);
+            InformationalScreen.Instance.AddSmallMessage("$PlayerActions_PickedUp".Localize(source.Amount, source.Item.Name), 2f, 0.5f, false);
             if (--source.Uses <= 0)
             {
                 source.enabled = false;
@@ -666,7 +666,7 @@ public partial class PlayerActions
         {
             behaviour.OnGameWasSaved();
         }
-        InformationalScreen.Instance.AddSmallMessage("$PlayerActions_GameSaved".Localize(new object[] { saveName }), 3f, 0.5f, false);
+        InformationalScreen.Instance.AddSmallMessage("$PlayerActions_GameSaved".Localize(saveName), 3f, 0.5f, false);
         onSaved?.Invoke(saveName);
     }
 
